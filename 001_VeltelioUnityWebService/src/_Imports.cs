@@ -1,0 +1,13 @@
+global using Microsoft.Extensions.DependencyInjection;
+global using System;
+global using System.Collections.Concurrent;
+global using System.Collections.Generic;
+global using System.Threading.Tasks;
+global using System.Linq;
+global using System.Text;
+global using Newtonsoft.Json;
+global using System.Net.Http;
+global using System.Threading;
+global using System.Collections;
+global using System.Net;
+global using System.ComponentModel.DataAnnotations;

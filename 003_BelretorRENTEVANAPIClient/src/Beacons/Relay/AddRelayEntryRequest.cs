@@ -1,0 +1,85 @@
+using System;
+using Belretor.RENTEVAN.API.Common;
+using Belretor.RENTEVAN.API.Common.Messaging;
+using Belretor.RENTEVAN.Common;
+using Belretor.RENTEVAN.Common.Validation;
+
+namespace Belretor.RENTEVAN.API.Client.Beacons.Relay
+{
+    /// <summary>
+    /// Represents a request to add relay entry.
+    /// </summary>
+    public class AddRelayEntryRequest : ApiMessageBase, IOutgoingRequest<AddRelayEntryResponse>
+    {
+        /// <summary>
+        /// Identifier of a relay to set the state of.
+        /// </summary>
+        public DeviceId RelayId { get; }
+
+        /// <summary>
+        /// Identifier of a particular entry.
+        /// </summary>
+        public ulong RelayEntryIdentifier { get; }
+
+        /// <summary>
+        /// Proximity radius that the relay entry should be applied on (see notes on RSSI in Byte Interface).
+        /// If the observed signal is greater or equal to this value, the action provided will be performed.
+        /// </summary>
+        public sbyte SignalRadius { get; }
+
+        /// <summary>
+        /// Indicates whether this particular entry has priority over other entries. 
+        /// Relay entries can be distinguished to ones that come from devices, from groups and from positioning groups. 
+        /// By default a device that comes from a device has priority over entries from different sources (relay is prioritising accurate proximity). 
+        /// This byte allows to tell the relay that a positioning group should have priority over a device entry, 
+        /// or that group entry has priority over a position group entry or even device entry, etc. 
+        /// The higher priority value wins if multiple relay entries have beacon affect a relay at the same time.
+        /// </summary>
+        public byte Priority { get; }
+
+        /// <summary>
+        /// Specifies how long should relay wait before performing an action after the entry is activated.
+        /// Should be zero OR at least half a second.
+        /// </summary>             
+        public TimeSpan OnEnterRadiusDelay { get; }
+
+        /// <summary>
+        /// Specifies which action to perform when the entry is activated.
+        /// </summary>
+        public RelayState OnEnterRadiusAction { get; }
+
+        /// <summary>
+        /// Specifies how long should relay wait before performing an action after the entry is deactivated.
+        /// Should be zero OR at least half a second.
+        /// </summary>
+        public TimeSpan OnLeaveRadiusDelay { get; }
+
+        /// <summary>
+        /// Specifies which action to perform when the entry is deactivated.
+        /// </summary>
+        public RelayState OnLeaveRadiusAction { get; }
+
+        /// <summary>
+        /// Only the relay id and both actions are checked. The signal radius, priority, entry
+        /// identifier and delays pass unchecked, so any documented delay limits are not enforced
+        /// here.
+        /// </summary>
+        public AddRelayEntryRequest(DeviceId relayId, ulong relayEntryIdentifier, sbyte signalRadius, byte priority, TimeSpan onEnterRadiusDelay, RelayState onEnterRadiusAction, TimeSpan onLeaveRadiusDelay, RelayState onLeaveRadiusAction, Metadata metadata) : base(metadata)
+        {
+            Ensure.NotDefault(relayId, nameof(relayId));
+            // Rejects RelayState values that were cast from integers outside the enum, before they
+            // reach the wire.
+            Ensure.InEnum(onEnterRadiusAction, nameof(onEnterRadiusAction));
+            Ensure.InEnum(onLeaveRadiusAction, nameof(onLeaveRadiusAction));
+
+            RelayId = relayId;
+            RelayEntryIdentifier = relayEntryIdentifier;
+            SignalRadius = signalRadius;
+            Priority = priority;
+            OnEnterRadiusDelay = onEnterRadiusDelay;
+            OnEnterRadiusAction = onEnterRadiusAction;
+            OnLeaveRadiusDelay = onLeaveRadiusDelay;
+            OnLeaveRadiusAction = onLeaveRadiusAction;
+        }
+    }
+}

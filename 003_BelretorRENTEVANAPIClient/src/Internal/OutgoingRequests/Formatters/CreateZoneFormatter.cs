@@ -1,0 +1,35 @@
+using Belretor.RENTEVAN.API.Client.Zones;
+using Belretor.RENTEVAN.API.Core.OutgoingRequests;
+using Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
+using CreateZoneDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.CreateZone;
+using CreateOperationCompletedDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.CreateOperationCompleted;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
+{
+	/// <summary>
+	/// Turns a create zone request into its protocol message and reads back the new zone's id with
+	/// the status.
+	/// </summary>
+	internal class
+		CreateZoneFormatter : OutgoingRequestFormatter<CreateZone, CreateZoneResult, CreateZoneDto,
+		CreateOperationCompletedDto>
+	{
+		public CreateZoneFormatter()
+			: base(29, 30)
+		{
+		}
+
+		protected override CreateZoneDto CreateDataObjectFromRequest(CreateZone request)
+		{
+			// Only the name is sent.
+			return new CreateZoneDto(request.Name);
+		}
+
+		protected override CreateZoneResult CreateResponseFromDataObject(CreateOperationCompletedDto dto)
+		{
+			// The id is copied whatever the status, so callers should check the status before
+			// trusting the id.
+			return new CreateZoneResult(dto.Id, (CreateZoneResult.RequestStatus) dto.Status, dto.Error);
+		}
+	}
+}

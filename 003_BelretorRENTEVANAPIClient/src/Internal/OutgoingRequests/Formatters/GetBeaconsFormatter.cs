@@ -1,0 +1,81 @@
+using System.Linq;
+using Belretor.RENTEVAN.API.Client.Beacons;
+using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
+using Belretor.RENTEVAN.API.Common;
+using Belretor.RENTEVAN.API.Core.OutgoingRequests;
+using Belretor.RENTEVAN.Common.Utils;
+using Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
+using Beacon = Belretor.RENTEVAN.API.Client.Beacons.Beacon;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
+{
+
+	/// <summary>
+	/// Lists all beacons; no request-to-message override is shown here, so the base class builds
+	/// the outgoing GetAll message.
+	/// </summary>
+	internal class GetBeaconsFormatter: OutgoingRequestFormatter<GetBeacons, Beacon[], GetAllCompleted>
+
+	{
+
+		public GetBeaconsFormatter(): base(GetAll.Id, GetAllCompleted.Id)
+
+		{
+
+
+
+		}
+
+
+
+		#region Implementation of OutgoingRequestFormatter<GetBeacons,Beacon[],GetAllCompleted>
+
+
+
+		/// <summary>
+
+		/// Creates the response from data object.
+
+		/// </summary>
+
+		/// <param name="dto">The dto.</param>
+
+		protected override Beacon[] CreateResponseFromDataObject(GetAllCompleted dto)
+
+		{
+
+			// A null beacon list becomes an empty array, so callers never see null.
+			if(dto.Beacons == null)
+
+				return new Beacon[0];
+
+
+
+			// Each protocol beacon maps to a client Beacon the same way as in the single-beacon
+			// formatter, keeping the reply order.
+			return dto.Beacons
+
+				.Select(b => new Beacon
+					(
+					id: new DeviceId(b.Id),
+					parentId: new DeviceId(b.ParentId),
+					gatewayId: new DeviceId(b.GatewayId),
+					batteryLevel: b.BatteryLevel,
+					mode: Enumeration.Cast<DeviceMode>(b.Mode),
+					scanWindow: b.ScanWindow,
+					firmware: b.Firmware,
+					hardware: b.Hardware,
+					lastActive: b.LastActive.FromDto()
+					)
+				)
+				.ToArray();
+
+		}
+
+
+
+		#endregion
+
+	}
+
+}

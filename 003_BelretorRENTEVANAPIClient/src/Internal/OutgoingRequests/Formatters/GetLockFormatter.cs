@@ -1,0 +1,47 @@
+using Belretor.RENTEVAN.API.Client.Devices.Functionality;
+using Belretor.RENTEVAN.API.Client.Devices.Functionality.Antenna;
+using Belretor.RENTEVAN.API.Client.Devices.Functionality.Lock;
+using Belretor.RENTEVAN.API.Core.OutgoingRequests;
+using Belretor.RENTEVAN.Common.Utils;
+using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
+{
+
+    /// <summary>
+    /// Reads a device's lock setting through the generic device functionality message, picking the
+    /// lock entry by its functionality id.
+    /// </summary>
+    internal class GetLockFormatter : OutgoingRequestFormatter<GetLockRequest, GetLockResponse, GetDeviceFunctionality, GetDeviceFunctionalityResponse>
+    {
+
+        public GetLockFormatter() : base(
+            GetDeviceFunctionality.Id,
+            GetDeviceFunctionalityResponse.Id)
+        {
+        }
+
+        protected override GetDeviceFunctionality CreateDataObjectFromRequest(GetLockRequest request)
+        {
+            var deviceId = request.DeviceId.ToULong();
+            // Shares its message ids with the antenna formatter; only this functionality id
+            // selects the lock setting.
+            var functionalityId = (int)DeviceFunctionality.Lock;
+            var result = new GetDeviceFunctionality(deviceId, functionalityId);
+
+            return result;
+        }
+
+        protected override GetLockResponse CreateResponseFromDataObject(GetDeviceFunctionalityResponse dto)
+        {
+            // The value is passed through as it stands, so a missing value reaches the caller
+            // unchanged.
+            var result = new GetLockResponse(
+                requestStatus: Enumeration.Cast<RequestResult.RequestStatus>(dto.RequestStatus),
+                lockState: dto.Value,
+                userState: null);
+            return result;
+        }
+    }
+
+}

@@ -1,0 +1,29 @@
+using System;
+using Belretor.RENTEVAN.API.Core.OutgoingRequests;
+using Belretor.RENTEVAN.API.Client.Sensors.Pressure;
+using Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+using Belretor.RENTEVAN.Protocol.Client.Dto.Extensions;
+using Belretor.RENTEVAN.Protocol.Client.Dto;
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using Belretor.RENTEVAN.API.Common;
+using System.Linq;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
+{
+    /// <summary>
+    /// Only the reply type is mapped here; the base formatter builds the outgoing data from the
+    /// request.
+    /// </summary>
+    internal class GetPressureReadingsFormatter : OutgoingRequestFormatter<GetPressureReadings, RENTEVAN.API.Client.Sensors.Pressure.PressureReading[], GetPressureAllCompleted>
+    {
+        public GetPressureReadingsFormatter() : base(60, 61)
+        {   
+        }
+
+        protected override RENTEVAN.API.Client.Sensors.Pressure.PressureReading[] CreateResponseFromDataObject(GetPressureAllCompleted dto)
+        {
+            // A missing readings list becomes an empty array rather than null.
+            return dto.PressureReadings?.Select((pr) => new RENTEVAN.API.Client.Sensors.Pressure.PressureReading((DeviceId)pr.DeviceId, pr.Pressure, pr.Updated.FromDto())).ToArray() ?? Array.Empty<RENTEVAN.API.Client.Sensors.Pressure.PressureReading>();
+        }
+    }
+}

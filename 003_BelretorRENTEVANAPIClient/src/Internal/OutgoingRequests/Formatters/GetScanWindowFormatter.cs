@@ -1,0 +1,33 @@
+using Belretor.RENTEVAN.API.Core.OutgoingRequests;
+using Belretor.RENTEVAN.API.Client.Devices.Functionality.ScanWindow;
+using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
+using Belretor.RENTEVAN.Protocol.Client.Dto.Extensions;
+using Belretor.RENTEVAN.Protocol.Client.Dto;
+using Belretor.RENTEVAN.API.Client.Devices.Functionality.RequestResult;
+using Belretor.RENTEVAN.Common.Utils;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
+{
+    /// <summary>
+    /// Scan windows are read through the generic device functionality request.
+    /// </summary>
+    internal class GetScanWindowFormatter : OutgoingRequestFormatter<GetScanWindowRequest, GetScanWindowResponse, GetDeviceFunctionality, GetDeviceFunctionalityResponse>
+    {
+        public GetScanWindowFormatter() : base(111, 112)
+        {   
+        }
+
+        protected override GetDeviceFunctionality CreateDataObjectFromRequest(GetScanWindowRequest request)
+        {
+            // The 0 is sent as the functionality selector; any other value would query a different
+            // functionality.
+            return new GetDeviceFunctionality(request.DeviceId.ToULong(), 0);
+        }
+        protected override GetScanWindowResponse CreateResponseFromDataObject(GetDeviceFunctionalityResponse dto)
+        {
+            // Status goes through Enumeration.Cast rather than a direct cast; the third argument
+            // is always null.
+            return new GetScanWindowResponse(Enumeration.Cast<Devices.Functionality.RequestResult.RequestStatus>(dto.RequestStatus), dto.Value, null);
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using Belretor.RENTEVAN.API.Client.Zones;
+using Belretor.RENTEVAN.API.Core.OutgoingRequests;
+using Belretor.RENTEVAN.Common.Utils;
+
+using Response = Belretor.RENTEVAN.API.Client.Zones.RemoveZoneBeaconResult;
+using Request = Belretor.RENTEVAN.API.Client.Zones.RemoveZoneBeacon;
+using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.RemoveBeacon;
+using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
+{
+    /// <summary>
+    /// Removes a beacon from a zone; the reply is the generic request-completed message, which
+    /// holds only a status and an error.
+    /// </summary>
+    internal class RemoveZoneBeaconFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    {
+        /// <summary>
+        /// Message codes for the request and its reply.
+        /// </summary>
+        public RemoveZoneBeaconFormatter() : base(
+            37,
+            38)
+        { }
+
+        /// <summary>
+        /// Zone id first, then the beacon id as an unsigned 64-bit number, in the order the message
+        /// expects.
+        /// </summary>
+        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
+            new ResultDto(request.ZoneId, request.BeaconId.ToULong());
+
+        protected override Response CreateResponseFromDataObject(ResultDtoReceived dto) 
+            => new Response((Response.RequestStatus) dto.Status, dto.Error);
+    }
+}

@@ -1,0 +1,35 @@
+using Belretor.RENTEVAN.API.Client.Devices.Lights;
+using Belretor.RENTEVAN.API.Core.OutgoingRequests;
+
+using Response = Belretor.RENTEVAN.API.Client.Devices.Lights.LightSwitchResult;
+using Request = Belretor.RENTEVAN.API.Client.Devices.Lights.SwitchLightOff;
+using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceLightDtos.SwitchOff;
+using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
+{
+    /// <summary>
+    /// Turns a light off on a device, addressed by the device id and the light id.
+    /// </summary>
+    internal class SwitchLightOffFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    {
+        /// <summary>
+        /// The reply code 68 is the same one the switch-on formatter uses.
+        /// </summary>
+        public SwitchLightOffFormatter() : base(
+            67,
+            68)
+        { }
+
+        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
+            new ResultDto(
+                request.DeviceId.ToULong(),
+                request.LightId);
+
+        /// <summary>
+        /// The raw status is cast directly to the result enum.
+        /// </summary>
+        protected override Response CreateResponseFromDataObject(ResultDtoReceived dto)
+            => new Response((Response.RequestStatus) dto.Status, dto.Error);
+    }
+}

@@ -1,0 +1,28 @@
+using Belretor.RENTEVAN.API.Client.Alarms;
+using Belretor.RENTEVAN.API.Common;
+using Belretor.RENTEVAN.API.Core.Subscriptions;
+using Belretor.RENTEVAN.Common.Utils;
+using Belretor.RENTEVAN.Protocol.Client.Dto;
+using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+
+namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
+{
+    /// <summary>
+    /// Turns a clearing-failed message into an AlarmClearFailed event that carries the reason.
+    /// </summary>
+    internal class AlarmClearFailedFormatter : SubscriptionFormatter<AlarmClearFailed, ClearingFailed>
+    {
+        public AlarmClearFailedFormatter() 
+            : base((ushort) ClientEvent.AlarmClearFailed, (ushort) DeviceEvent.AlarmClearFailed)
+        {
+        }
+
+        protected override AlarmClearFailed CreateEvent(ClearingFailed dto)
+        {
+            // The wire reason is cast straight to AlarmClearFailedReason. Both enums must keep the
+            // same numeric values, because a value with no match still casts without error.
+            return new AlarmClearFailed(new DeviceId(dto.DeviceId), (AlarmClearFailedReason) dto.Reason);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using Belretor.RENTEVAN.API.Core.Subscriptions;
+using Belretor.RENTEVAN.Protocol.Client.Dto;
+
+
+namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
+{
+    using Belretor.RENTEVAN.API.Client.Sensors.NoiseLevel;
+    using Belretor.RENTEVAN.API.Common;
+
+    using ClientSensorDtos = Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+
+    /// <summary>
+    /// Maps a noise-level sensor message to NoiseLevelReadingUpdated. The reading keeps whatever
+    /// unit and scale the message uses.
+    /// </summary>
+    internal class NoiseLevelReadingUpdatedFormatter : SubscriptionFormatter<NoiseLevelReadingUpdated, ClientSensorDtos.NoiseLevelUpdated>
+    {
+        public NoiseLevelReadingUpdatedFormatter()
+            : base((ushort)BeaconEvent.NOISE_LEVEL_READING_UPDATED, (ushort)AapMessageType.NoiseLevelUpdated)
+        {
+        }
+
+        protected override NoiseLevelReadingUpdated CreateEvent(ClientSensorDtos.NoiseLevelUpdated dto)
+        {
+            // No conversion or range check is applied to the noise level.
+            return new NoiseLevelReadingUpdated(dto.DeviceId, dto.NoiseLevel);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using Belretor.RENTEVAN.API.Common.Messaging;
+
+namespace Belretor.RENTEVAN.API.Client.Messages
+{
+    /// <summary>
+    /// Reply to SendMessage; the base success flag is true only for Success.
+    /// </summary>
+    public class SendMessageResult : Response
+    {
+        public RequestStatus Status { get; }
+
+        internal SendMessageResult(RequestStatus status, string errorMessage = null) : base(status == RequestStatus.Success, errorMessage)
+        {
+            Status = status;
+        }
+
+        /// <summary>
+        /// Success is zero, so a default Status reads as success.
+        /// </summary>
+        public enum RequestStatus : byte
+        {
+            Success,
+            NotSupported,
+            NoRoute
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using Belretor.RENTEVAN.Common.Serialization;
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using ProtoBuf;
+
+namespace Belretor.RENTEVAN.Serialization.Protobuf
+{
+    public class ProtobufSerializer : ISerializer<byte[]>
+    {
+        public byte[] Serialize<T>(T item)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                Serializer.SerializeWithLengthPrefix(stream, item, PrefixStyle.Base128);
+
+                // ToArray copies only the written bytes, not the stream's spare capacity.
+                return stream.ToArray();
+            }
+
+        }
+
+        public byte[] Serialize<T>(T item, MetadataDto metadata)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                // Each part carries a Base128 length prefix, so the metadata record can follow the
+                // message in the same buffer and be read back in order.
+                Serializer.SerializeWithLengthPrefix(stream, item, PrefixStyle.Base128);
+
+                if (metadata != null)
+                {
+                    Serializer.SerializeWithLengthPrefix(stream, metadata, PrefixStyle.Base128);
+                }
+
+                return stream.ToArray();
+            }
+        }
+
+        public T Deserialize<T>(byte[] data)
+        {
+            using (MemoryStream stream = new MemoryStream(data))
+            {
+                return Serializer.DeserializeWithLengthPrefix<T>(stream, PrefixStyle.Base128);
+            }
+        }
+
+        public T Deserialize<T>(byte[] data, out MetadataDto metadataDto)
+        {
+            using (MemoryStream stream = new MemoryStream(data))
+            {
+                T deserializeObject = Serializer.DeserializeWithLengthPrefix<T>(stream, PrefixStyle.Base128);
+                // When the stream ends after the message, as when Serialize was given null
+                // metadata, protobuf-net returns the default, so metadataDto comes back null.
+                metadataDto = Serializer.DeserializeWithLengthPrefix<MetadataDto>(stream, PrefixStyle.Base128);
+
+                return deserializeObject;
+            }
+        }
+        public object Deserialize(Type type, byte[] data)
+        {
+            // Runtime-typed deserialization is not supported; callers must use the generic
+            // overloads.
+            throw new NotSupportedException();
+        }
+    }
+}

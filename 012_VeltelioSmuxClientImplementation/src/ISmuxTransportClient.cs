@@ -1,0 +1,44 @@
+using System;
+using System.Threading.Tasks;
+using Veltelio.SmuxClient.Contracts;
+
+namespace Veltelio.SmuxClient.Implementation
+{
+    public interface ISmuxTransportClient
+    {
+        Task Connect(ConnectTransportRequest request);
+        /// <summary>
+        /// Returns false when the message was not delivered; the queue retries such messages.
+        /// </summary>
+        Task<bool> SendMessage(SmuxMessage message);
+        Task<ConnectedResponse> GetCurrentConnection();
+        bool IsConnected { get; }
+        Task Shutdown();
+
+        event ConnectedHandler OnConnected;
+    }
+
+    public class ConnectTransportRequest
+    {
+        public string Host { get; set; }
+        public int Port { get; set; }
+        /// <summary>
+        /// Pre-created so transports can fill in success and error details without null checks.
+        /// </summary>
+        public ConnectTransportResponse Response { get; set; } = new ConnectTransportResponse();
+        public Func<Task> OnConnected { get; set; }
+        public Func<DisconnectType, DisconnectReason, Task> OnDisconnected { get; set; }
+        /// <summary>
+        /// Handler for incoming messages; the boolean result is passed back to the transport.
+        /// </summary>
+        public Func<SmuxMessage, Task<bool>> MessageReceived { get; set; }
+        public Func<bool> ValidateServerCertificate { get; set; }
+        public string Token { get; set; }
+    }
+
+    public class ConnectTransportResponse
+    {
+        public bool Success { get; set; }
+        public string ErrorMessage { get; set; }
+    }
+}

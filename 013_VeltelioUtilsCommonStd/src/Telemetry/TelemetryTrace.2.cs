@@ -1,0 +1,37 @@
+using System.Runtime.CompilerServices;
+
+namespace Veltelio.Utils.CommonStd.Telemetry
+{
+    /// <summary>
+    /// Trace severities from least to most severe.
+    /// </summary>
+    public enum SeverityLevel
+    {
+        Verbose,
+        Information,
+        Warning,
+        Error,
+        Critical
+    }
+
+    /// <summary>
+    /// Message with an optional severity.
+    /// </summary>
+    public class TelemetryTrace
+    {
+        public string Message { get; protected set; }
+        /// <summary>
+        /// Null means the severity is left unspecified.
+        /// </summary>
+        public SeverityLevel? Level { get; protected set; }
+
+        public TelemetryTrace(string message, SeverityLevel? level)
+        {
+            this.Message = message;
+            this.Level = level;
+        }
+        public TelemetryTrace()
+        {
+        }
+    }
+}
