@@ -8,6 +8,7 @@ namespace Veltelio.SmuxClient.Contracts
         TokenInvalid = 0,
         YouToldMeTo = 1,
         Redirect = 2,
-        Other = 3
+        Other = 3,
+        RemoteClientDisconnected = 4
     }
 }

@@ -6,6 +6,7 @@ namespace Veltelio.SmuxClient.Contracts
         /// Permanent is 0, so an unassigned type reads as Permanent.
         /// </summary>
         Permanent = 0,
-        Transient = 1
+        Transient = 1,
+        Graceful = 2
     }
 }

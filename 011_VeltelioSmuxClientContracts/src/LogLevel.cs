@@ -9,6 +9,8 @@ namespace Veltelio.SmuxClient.Contracts
         Verbose = 1,
         Normal = 2,
         Warning = 3,
-        Error = 4
+        Error = 4,
+        Trace = 5,
+        Info = 6
     }
 }

@@ -5,7 +5,7 @@ using Veltelio.SmuxClient.Contracts;
 namespace Veltelio.SmuxClient.Implementation
 {
     // this class copy the properties of ConnectRequest because it is used internally only.
-    public class ConnectTransportRequest
+    public partial class ConnectTransportRequest
     {
         public Func<DisconnectType, DisconnectReason, Task> OnDisconnected { get; set; }
         public Func<Task> OnConnected { get; set; }

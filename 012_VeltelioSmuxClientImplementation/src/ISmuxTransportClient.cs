@@ -18,22 +18,20 @@ namespace Veltelio.SmuxClient.Implementation
         event ConnectedHandler OnConnected;
     }
 
-    public class ConnectTransportRequest
+    /// <summary>
+    /// The members that this copy adds to the request in ConnectTransportRequest.cs.
+    /// </summary>
+    public partial class ConnectTransportRequest
     {
-        public string Host { get; set; }
-        public int Port { get; set; }
         /// <summary>
         /// Pre-created so transports can fill in success and error details without null checks.
         /// </summary>
         public ConnectTransportResponse Response { get; set; } = new ConnectTransportResponse();
-        public Func<Task> OnConnected { get; set; }
-        public Func<DisconnectType, DisconnectReason, Task> OnDisconnected { get; set; }
         /// <summary>
         /// Handler for incoming messages; the boolean result is passed back to the transport.
         /// </summary>
         public Func<SmuxMessage, Task<bool>> MessageReceived { get; set; }
         public Func<bool> ValidateServerCertificate { get; set; }
-        public string Token { get; set; }
     }
 
     public class ConnectTransportResponse

@@ -20,7 +20,7 @@ namespace Veltelio.SmuxClient.Implementation
             IsConnected = true;
             // The request's OnConnected callback runs in the background and is not awaited, so it
             // may finish after Connect returns or after the OnConnected event fires.
-            _ = Utils.CommonStd.Tasks.AsyncHelper.RunBackgroundTaskPreserveScope(() =>
+            Utils.CommonStd.Tasks.AsyncHelper.RunBackgroundTaskPreserveScope(() =>
             {
                 return _request.OnConnected();
             });
@@ -74,7 +74,7 @@ namespace Veltelio.SmuxClient.Implementation
             IsConnected = false;
             if (_request != null)
             {
-                _ = Utils.CommonStd.Tasks.AsyncHelper.RunBackgroundTaskPreserveScope(() =>
+                Utils.CommonStd.Tasks.AsyncHelper.RunBackgroundTaskPreserveScope(() =>
                 {
                     return _request.OnDisconnected(DisconnectType.Graceful, DisconnectReason.RemoteClientDisconnected);
                 });

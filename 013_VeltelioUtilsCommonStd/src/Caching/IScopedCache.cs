@@ -20,3 +20,13 @@ namespace Veltelio.Utils.CommonStd.Caching
         void Reset();
     }
 }
+
+namespace Veltelio.Utils.CommonStd.Caching
+{
+    /// <summary>
+    /// Scoped cache keyed by a Guid scope.
+    /// </summary>
+    public interface IScopedGuidCache : IScopedCache<Guid?>
+    {
+    }
+}

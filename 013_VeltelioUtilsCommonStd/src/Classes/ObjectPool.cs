@@ -37,6 +37,12 @@ namespace Veltelio.Utils.CommonStd.Classes
             };
         }
 
+        public ObjectPool(Func<T> generator,
+            [CallerFilePath] string callerFile = null, [CallerLineNumber] int? callerLine = default)
+            : this(generator, null, callerFile, callerLine)
+        {
+        }
+
         public long Available => _queue.Count();
         public long PoolSize => Interlocked.Read(ref _poolSize);
         

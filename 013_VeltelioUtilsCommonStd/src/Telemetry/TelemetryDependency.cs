@@ -6,7 +6,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// One call to an outside dependency, as handed to writers.
     /// </summary>
-    public class TelemetryDependency
+    public partial class TelemetryDependency
     {
         public TelemetryDependency()
         {

@@ -5,13 +5,8 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// One measured value with optional string properties.
     /// </summary>
-    public class TelemetryMetric
+    public partial class TelemetryMetric
     {
-        public string Name { get; protected set; }
-        public double Value { get; protected set; }
-
-        public Dictionary<string, string> Properties { get; protected set; }
-        
         public TelemetryMetric(string name, double value, Dictionary<string, string> properties = null)
         {
             Name = name;

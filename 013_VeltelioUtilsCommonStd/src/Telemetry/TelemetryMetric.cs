@@ -5,7 +5,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// A single named metric value with optional properties.
     /// </summary>
-    public class TelemetryMetric
+    public partial class TelemetryMetric
     {
         public TelemetryMetric()
         {

@@ -6,15 +6,13 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// Page view record; name and url are required.
     /// </summary>
-    public class TelemetryPageView
+    public partial class TelemetryPageView
     {
-        public string Name { get; }
         /// <summary>
         /// The unit of Duration is set by the caller.
         /// </summary>
         public int Duration { get; }
         public string Url { get; }
-        public Dictionary<string, string> Properties { get; }
 
         public TelemetryPageView(string name, int duration, string url, Dictionary<string, string> properties = null)
         {

@@ -6,7 +6,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// A page view; Uri is held as text, not parsed.
     /// </summary>
-    public class TelemetryPageView
+    public partial class TelemetryPageView
     {
         public TelemetryPageView()
         {

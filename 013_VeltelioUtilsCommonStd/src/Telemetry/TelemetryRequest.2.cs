@@ -7,18 +7,11 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// Inbound request or job record.
     /// </summary>
-    public class TelemetryRequest
+    public partial class TelemetryRequest
     {
         public string ExternalId { get; protected set; }
-        public string Name { get; protected set; }
         public DateTime StartTimeUtc { get; protected set; }
-        public TimeSpan Duration { get; protected set; }
         public bool IsSuccessful { get; protected set; }
-        
-        /// <summary>
-        /// Publicly settable, unlike the other members, so callers can replace the dictionary.
-        /// </summary>
-        public Dictionary<string, string> Properties { get; set; }
 
         public TelemetryRequest(string externalId, string name, DateTime startTimeUtc, TimeSpan duration, bool isSuccessful)
         {
@@ -27,13 +20,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
             this.StartTimeUtc = startTimeUtc;
             this.Duration = duration;
             this.IsSuccessful = isSuccessful;
-            // The parameterless constructor leaves Properties null; only this one creates an empty
-            // dictionary.
             this.Properties = new Dictionary<string, string>();
-        }
-        public TelemetryRequest()
-        {
-            
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// A completed request with duration, outcome and optional address.
     /// </summary>
-    public class TelemetryRequest
+    public partial class TelemetryRequest
     {
         public TelemetryRequest()
         {

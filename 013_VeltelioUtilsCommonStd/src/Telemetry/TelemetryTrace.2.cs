@@ -17,9 +17,8 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// Message with an optional severity.
     /// </summary>
-    public class TelemetryTrace
+    public partial class TelemetryTrace
     {
-        public string Message { get; protected set; }
         /// <summary>
         /// Null means the severity is left unspecified.
         /// </summary>
@@ -29,9 +28,6 @@ namespace Veltelio.Utils.CommonStd.Telemetry
         {
             this.Message = message;
             this.Level = level;
-        }
-        public TelemetryTrace()
-        {
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// A log message with severity, as handed to writers.
     /// </summary>
-    public class TelemetryTrace
+    public partial class TelemetryTrace
     {
         public TelemetryTrace()
         {

@@ -21,6 +21,11 @@ namespace Veltelio.Utils.CommonStd.Threading {
             return Interlocked.Exchange(ref _value, toggle) != toggle; // Indicate whether we changed it
         }
 
+        /// <summary>
+        /// Turns the toggle on; true only for the caller that turned it on.
+        /// </summary>
+        public bool Set() => Set(true);
+
         public bool Value => _value != 0;
     }
 }
