@@ -29,6 +29,15 @@ namespace Belretor.RENTEVAN.API.Core.IncomingMessages
         public ushort MessageId { get; }
         public Type MessageType { get; }
 
+        /// <summary>
+        /// Decodes the message payload (TData, then optional metadata) and builds the message.
+        /// </summary>
+        public TMessage CreateMessageFromPackage(MessagePackage package, ISerializer<byte[]> serializer)
+        {
+            var dto = serializer.Deserialize<TData>(package.Data, out _);
+            return CreateMessage(dto);
+        }
+
         protected abstract TMessage CreateMessage(TData dto);
     }
 }

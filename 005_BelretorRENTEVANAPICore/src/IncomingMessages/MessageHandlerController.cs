@@ -85,7 +85,7 @@ namespace Belretor.RENTEVAN.API.Core.IncomingMessages
             {
                 var errorMsg = $"Failed to register message handlder for message type '{handler.Formatter.MessageType.Name}'. Message handler limit reached. Max Message Handlers: '{_settings.MaxMessageHandlers}'";
                 _logger.Error(errorMsg);
-                handler.Drop(MessageHandlerDropReason.Rejected, new LimitReachedException(errorMsg));
+                handler.Drop(MessageHandlerDropReason.RegistrationError, new LimitReachedException(errorMsg));
 
                 return;
             }
@@ -98,7 +98,7 @@ namespace Belretor.RENTEVAN.API.Core.IncomingMessages
                 var errorMsg = $"Failed to register message hanlder. Handler for message type '{handler.Formatter.MessageType.Name}' is already registered.";
                 _logger.Error(errorMsg);
 
-                handler.Drop(MessageHandlerDropReason.Rejected, new APIException(errorMsg));
+                handler.Drop(MessageHandlerDropReason.RegistrationError, new APIException(errorMsg));
                 return;
             }
 

@@ -154,7 +154,7 @@ namespace Belretor.RENTEVAN.API.Core.IncomingMessages
                 _connectionMarshaller.Marshal(() =>
                 {
                     // Drop failed message handler - so it can be removed from MessageHandlerController.
-                    _commandBus.Send(new UnregisterMessageHandler(Id, MessageHandlerDropReason.UnexpectedMessageReceived, exception));
+                    _commandBus.Send(new UnregisterMessageHandler(Id, MessageHandlerDropReason.HandlingError, exception));
                 });
 
                 return;
@@ -198,7 +198,7 @@ namespace Belretor.RENTEVAN.API.Core.IncomingMessages
                 _connectionMarshaller.Marshal(() =>
                 {
                     // Drop failed message handler - so it can be removed from MessageHandlerController.
-                    _commandBus.Send(new UnregisterMessageHandler(Id, MessageHandlerDropReason.ErrorWhileHandlingMessage, apiException));
+                    _commandBus.Send(new UnregisterMessageHandler(Id, MessageHandlerDropReason.MessageHandlerException, apiException));
                 });
             }
         }
@@ -216,7 +216,7 @@ namespace Belretor.RENTEVAN.API.Core.IncomingMessages
             sb.AppendLine($"TcpPackage data dump:");
             sb.AppendLine(Binary.DumpToString(package.Data));
 
-            Drop(MessageHandlerDropReason.UnexpectedMessageReceived, new UnexpectedMessageException(sb.ToString(), exception));
+            Drop(MessageHandlerDropReason.HandlingError, new UnexpectedMessageException(sb.ToString(), exception));
             return MessageHandlerOperationResult.Drop;
         }
     }

@@ -42,7 +42,7 @@ namespace Belretor.RENTEVAN.API.Core.OutgoingMessages
 
             return new Protocol.Core.Protocol.MessagePackage(
                 messageId: MessageId,
-                messageVersion: 0,
+                version: 0,
                 correlationId: correlationId,
                 data: data,
                 flags: 0);

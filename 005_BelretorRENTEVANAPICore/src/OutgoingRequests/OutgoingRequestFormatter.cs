@@ -98,7 +98,7 @@ namespace Belretor.RENTEVAN.API.Core.OutgoingRequests
 
             return new Protocol.Core.Protocol.MessagePackage(
                 messageId: RequestMessageId,
-                messageVersion: 0,
+                version: 0,
                 correlationId: correlationId,
                 data: data,
                 flags: 0);

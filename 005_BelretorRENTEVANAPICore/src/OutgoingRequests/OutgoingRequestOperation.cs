@@ -151,8 +151,8 @@ namespace Belretor.RENTEVAN.API.Core.OutgoingRequests
             // the request again. Every other reason fails it.
             switch (notHandledDto.Reason)
             {
-                case NotHandledDto.NotHandledReason.ControllerNotSet:
-                case NotHandledDto.NotHandledReason.QueueFull:
+                case NotHandledDto.NotHandledReason.NotReady:
+                case NotHandledDto.NotHandledReason.Busy:
                     return OperationResult.Retry;
                 default:
                     var exceptionMsg = $"Unknown NotHandledReason: '{notHandledDto.Reason}'. {(!string.IsNullOrEmpty(notHandledDto.Message) ? $"Message: '{notHandledDto.Message}'" : "")}";

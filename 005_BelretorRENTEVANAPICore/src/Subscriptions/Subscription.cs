@@ -15,7 +15,7 @@ using Belretor.RENTEVAN.Common.Threading;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Core;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
-using Belretor.RENTEVAN.Protocol.Core.Dto.SubscriptionDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.SubscriptionDtos;
 using Belretor.RENTEVAN.Protocol.Core.Protocol;
 
 namespace Belretor.RENTEVAN.API.Core.Subscriptions
@@ -171,9 +171,9 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
       }
       catch (APIException ex)
       {
-        // Serializer or formatter failures surface as APIException and become a ProcessingError
+        // Serializer or formatter failures surface as APIException and become a SubscriptionError
         // drop; other exception types propagate to the caller.
-        Drop(SubscriptionDropReason.ProcessingError, ex);
+        Drop(SubscriptionDropReason.SubscriptionError, ex);
         return SubscriptionOperationResult.Drop;
       }
     }
@@ -244,7 +244,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
         // The drop is sent through the marshaller so Drop runs on the connection's context, not on
         // the receiving thread.
         _connectionMarshaller.Marshal(
-          () => _commandBus.Send(new DropSubscription(Id, SubscriptionDropReason.ProcessingError, ex))
+          () => _commandBus.Send(new DropSubscription(Id, SubscriptionDropReason.SubscriptionError, ex))
         );
       }
       else
@@ -278,7 +278,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
 
     /// <summary>
     /// Runs on the queue processor's thread; a throwing handler stops the queue and drops the
-    /// subscription as SubscriberError.
+    /// subscription as EventHandlerException.
     /// </summary>
     private void DispatchEvent(TEvent @event)
     {
@@ -292,7 +292,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
         _logger.Error($"Subscription id '{Id}' error while processing event in OnEventAppeared callback.", ex);
         var exception = new APIException("Unhandled exception in event handler", ex);
         _connectionMarshaller.Marshal(
-          () => _commandBus.Send(new DropSubscription(Id, SubscriptionDropReason.SubscriberError, exception))
+          () => _commandBus.Send(new DropSubscription(Id, SubscriptionDropReason.EventHandlerException, exception))
         );
       }
     }
@@ -313,7 +313,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
               // and completes it.
               Interlocked.Exchange(ref _unsubscribeCompletion, completion);
               _connectionMarshaller.Marshal(() => _commandBus.Send(
-                new DropSubscription(Id, SubscriptionDropReason.Unsubscribed, null))
+                new DropSubscription(Id, SubscriptionDropReason.UserInitiated, null))
               );
             });
         }
@@ -329,16 +329,16 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
       var dto = _serializer.Deserialize<SubscriptionDropped>(package.Data, out MetadataDto metadata);
       switch (dto.Reason)
       {
-        case SubscriptionDropped.SubscriptionDropReason.UnsubscribeByRequest:
-          Drop(SubscriptionDropReason.Unsubscribed);
+        case SubscriptionDropped.SubscriptionDropReason.Unsubscribed:
+          Drop(SubscriptionDropReason.UserInitiated);
           break;
-        case SubscriptionDropped.SubscriptionDropReason.UnsupportedEvent:
+        case SubscriptionDropped.SubscriptionDropReason.MessageNotSupported:
           var ex1 = new APIException($"Event type '{typeof(TEvent).Name}' is not supported as subscription target by the server.");
-          Drop(SubscriptionDropReason.UnsubscribeFromServer, ex1);
+          Drop(SubscriptionDropReason.ServerError, ex1);
           break;
-        case SubscriptionDropped.SubscriptionDropReason.TooManySubscriptions:
+        case SubscriptionDropped.SubscriptionDropReason.SubscriberMaxCountReached:
           var ex2 = new APIException("Server cannot accept anymore subscriptions.");
-          Drop(SubscriptionDropReason.UnsubscribeFromServer, ex2);
+          Drop(SubscriptionDropReason.ServerError, ex2);
           break;
         default:
           // An unrecognised server reason escapes as ArgumentOutOfRangeException, which the
@@ -372,11 +372,11 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
       if (!string.IsNullOrEmpty(dto.Message))
       {
         var message = $"Authentication error: '{dto.Message}'. " + ((dto.Code.HasValue) ? $"Code '{dto.Code}'" : "");
-        Drop(SubscriptionDropReason.AuthenticationError, new NotAuthorizedException(message));
+        Drop(SubscriptionDropReason.NotAuthorized, new NotAuthorizedException(message));
       }
       else
       {
-        Drop(SubscriptionDropReason.AuthenticationError, new NotAuthorizedException());
+        Drop(SubscriptionDropReason.NotAuthorized, new NotAuthorizedException());
       }
       return SubscriptionOperationResult.Drop;
     }
@@ -425,7 +425,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
       // size.
       sb.AppendLine(Binary.DumpToString(package.Data));
 
-      Drop(SubscriptionDropReason.ProcessingError, new UnexpectedMessageException(sb.ToString(), exception));
+      Drop(SubscriptionDropReason.SubscriptionError, new UnexpectedMessageException(sb.ToString(), exception));
       return SubscriptionOperationResult.Drop;
     }
   }

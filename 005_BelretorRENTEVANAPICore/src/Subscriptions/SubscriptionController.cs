@@ -78,14 +78,14 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
             // ones.
             if (_subscriptions.Count >= _settings.MaxSubscriptions) {
                 var message = $"Failed to enqueue subscription. Maximum active subscriptions limit reached. Max Subscriptions: '{_settings.MaxSubscriptions}'";
-                subscription.Drop(SubscriptionDropReason.Internal, new QueueFullException(message));
+                subscription.Drop(SubscriptionDropReason.SubscribingError, new QueueFullException(message));
                 _logger.Error(message);
                 return;
             }
 
             if (_pendingOperations.Count >= _settings.MaxPendingRequests) {
                 var message = $"Failed to enqueue subscription. Pending subscription queue is full. Max Pending Operations: '{_settings.MaxPendingRequests}'";
-                subscription.Drop(SubscriptionDropReason.Internal, new LimitReachedException(message));
+                subscription.Drop(SubscriptionDropReason.SubscribingError, new LimitReachedException(message));
                 _logger.Error(message);
                 return;
             }
@@ -150,7 +150,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
                 // no operation is tracked for it.
                 if (package == null) {
                     var message = $"Subscription '{subscription.Id}' produced null tcp package. Operation id '{operation.Id}', Subscription: [{subscription}]. Cannot execute request.";
-                    subscription.Drop(SubscriptionDropReason.Internal, new APIException(message));
+                    subscription.Drop(SubscriptionDropReason.SubscribingError, new APIException(message));
                     _logger.Error(message);
                     continue;
                 }
@@ -220,7 +220,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
             // states are left as they are.
             foreach (var subscription in _subscriptions.Values) {
                 subscription.Subscribe();
-                if (subscription.Status == SubscriptionStatus.Pending) {
+                if (subscription.Status == SubscriptionStatus.Subscribing) {
                     EnqueueSubscribeOperation(subscription);
                 }
             }
@@ -295,7 +295,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
                     if (_settings.FailOnNoServerResponse) {
                         var message = $"Subscription '{operation.Subscription.Id}' operation timed out. RequestTimeout: '{_settings.RequestTimeout}', " +
                                       $"FailOnNoServerResponse: '{_settings.FailOnNoServerResponse}', Subscription: [{operation}]";
-                        operation.Subscription.Drop(SubscriptionDropReason.Internal, new RequestTimeoutException(message));
+                        operation.Subscription.Drop(SubscriptionDropReason.SubscribingError, new RequestTimeoutException(message));
                         _logger.Error(message);
                         dropOperations.Add(operation);
                         continue;
@@ -304,7 +304,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
                     if (_settings.MaxRequestRetries == 0) {
                         var message = $"Subscription '{operation.Subscription.Id}' operation timed out. Operation retries disabled." +
                                       $"RequestTimeout: '{_settings.RequestTimeout}', MaxRequestRetries: '{_settings.MaxRequestRetries}', Subscription: [{operation}]";
-                        operation.Subscription.Drop(SubscriptionDropReason.Internal, new RequestTimeoutException(message));
+                        operation.Subscription.Drop(SubscriptionDropReason.SubscribingError, new RequestTimeoutException(message));
                         _logger.Error(message);
                         dropOperations.Add(operation);
                         continue;
@@ -351,7 +351,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
             // With a limit of 3, the fourth attempt (RetryCount 3) drops the subscription and
             // removes it.
             if (_settings.MaxRequestRetries > 0 && operation.RetryCount >= _settings.MaxRequestRetries) {
-                operation.Subscription.Drop(SubscriptionDropReason.Internal, new RequestRetryLimitException(operation.ToString(), operation.RetryCount));
+                operation.Subscription.Drop(SubscriptionDropReason.SubscribingError, new RequestRetryLimitException(operation.ToString(), operation.RetryCount));
                 RemoveSubscription(operation.Subscription.Id);
                 _logger.Error($"Subscription '{operation.Subscription.Id}' operation [{operation}] timed out after '{operation.RetryCount}' retries.");
                 return;

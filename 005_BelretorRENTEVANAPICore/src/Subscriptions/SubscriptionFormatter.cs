@@ -4,6 +4,8 @@ using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Common.Messaging;
 using Belretor.RENTEVAN.API.Common.Subscriptions;
+using Belretor.RENTEVAN.Common.Serialization;
+using Belretor.RENTEVAN.Protocol.Core.Protocol;
 
 namespace Belretor.RENTEVAN.API.Core.Subscriptions {
     /// <summary>
@@ -18,6 +20,14 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
         protected SubscriptionFormatter(ushort subscriptionMessageId, ushort eventId) {
             SubscriptionMessageId = subscriptionMessageId;
             EventId = eventId;
+        }
+
+        /// <summary>
+        /// Decodes the event payload (TData, then optional metadata) and builds the event.
+        /// </summary>
+        public TEvent CreateEventFromPackage(MessagePackage package, ISerializer<byte[]> serializer) {
+            var dto = serializer.Deserialize<TData>(package.Data, out _);
+            return CreateEvent(dto);
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ using Belretor.RENTEVAN.Common.Serialization;
 using Belretor.RENTEVAN.Common.Threading;
 using Belretor.RENTEVAN.Protocol.Core;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
-using Belretor.RENTEVAN.Protocol.Core.Dto.ConnectDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.ConnectDtos;
 using Belretor.RENTEVAN.Protocol.Core.Protocol;
 
 namespace Belretor.RENTEVAN.API.Core.Connection.State
@@ -163,7 +163,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                 if (_cancellationToken.IsCancellationRequested) {
                     _completion?.Cancel();
 
-                    _commandBus.Send(new ConnectionClose(CloseReason.UserCancel, "Connecting has been cancelled."));
+                    _commandBus.Send(new ConnectionClose(CloseReason.ClosedByClient, "Connecting has been cancelled."));
 
                     return;
                 }
@@ -193,7 +193,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                     var error = $"Failed to connect and connection retries are disabled in settings.";
                     
                     _completion?.Fail(new ConnectionFailedException(error));
-                    _commandBus.Send(new ConnectionClose(CloseReason.ConnectAttemptsExceeded, error));
+                    _commandBus.Send(new ConnectionClose(CloseReason.FailedToConnect, error));
                 } 
                 else if (_settings.MaxConnectAttempts > 0 && _connectState.Attempts >= _settings.MaxConnectAttempts)
                 {
@@ -203,7 +203,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                     _logger.Debug($"Connect attempts limit reached for Connection Id: '{_connection.Id:D}'. Max Connect Attempts: '{_settings.MaxConnectAttempts}', Actual Connect Attempts: '{_connectState.Attempts}'");
                     
                     _completion?.Fail(new ConnectionFailedException(_settings.MaxConnectAttempts));
-                    _commandBus.Send(new ConnectionClose(CloseReason.ConnectAttemptsExceeded, $"Failed to connect after {_settings.MaxConnectAttempts} attempts."));
+                    _commandBus.Send(new ConnectionClose(CloseReason.FailedToConnect, $"Failed to connect after {_settings.MaxConnectAttempts} attempts."));
                 }
                 else
                 {
@@ -219,7 +219,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                 var error = $"Connect timout reached. Timeout: '{_settings.ConnectTimeout}'.";
                 HandleHandshakeError(error);
                 _logger.Debug($"Connect timout reached. Connection Id: '{_connection.Id:D}', Timeout: '{_settings.ConnectTimeout}'.");
-                _commandBus.Send(new ConnectionClose(CloseReason.Timeout, error));
+                _commandBus.Send(new ConnectionClose(CloseReason.ConnectTimeout, error));
             }
         }
 
@@ -307,7 +307,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                             var error = $"Connection rejected by the server. Reason:' {responsePackage.Reason}', Error: '{responsePackage.Error}'";
                             
                             HandleHandshakeError(error);
-                            _commandBus.Send(new ConnectionClose(CloseReason.Unauthorized, error));
+                            _commandBus.Send(new ConnectionClose(CloseReason.ConnectError, error));
                         }
                         else
                         {

@@ -127,7 +127,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
 
                     var error = $"Connection timeout due to unanswered heartbeat for: '{elapsedFromPreviousHeartbeat}'";
                     
-                    _commandBus.Send(new ConnectionDisconnect(CloseReason.HeartbeatTimeout, error));
+                    _commandBus.Send(new ConnectionDisconnect(CloseReason.ConnectionTimeout, error));
                 }
             }
         }

@@ -109,7 +109,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                 && _isEnabled)
             {
                 var error = $"Connection was terminated.";
-                _commandBus.Send(new ConnectionDisconnect(CloseReason.TransportClosed, error));
+                _commandBus.Send(new ConnectionDisconnect(CloseReason.ConnectionError, error));
                 _connection.SetStatus(ConnectionStatus.Reconnecting);
             }
         }
@@ -135,7 +135,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                     {
                         _logger.Debug($"Reconnection limit reached. Connection Id: '{_connection.Id:D}', Max Reconnect Attempts: '{_reconnectAttemptsLimit}', Actual Reconnect Attempts: '{_reconnectAttempts}'");
                         
-                        _commandBus.Send(new ConnectionClose(CloseReason.ReconnectAttemptsExceeded, $"Failed to reconnect after {_reconnectAttemptsLimit} attempts."));
+                        _commandBus.Send(new ConnectionClose(CloseReason.FailedToReconnect, $"Failed to reconnect after {_reconnectAttemptsLimit} attempts."));
                     }
                     else
                     {

@@ -75,6 +75,11 @@ namespace Belretor.RENTEVAN.API.Core.Messaging.Marshaller
             return true;
         }
 
+        public bool Marshal(Action execAction)
+        {
+            return Marshal(execAction, null);
+        }
+
         /// <summary>
         /// Exceptions from an action are caught so one failing action does not end the worker loop.
         /// </summary>

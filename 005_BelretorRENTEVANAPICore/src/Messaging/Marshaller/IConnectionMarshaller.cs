@@ -30,6 +30,11 @@ namespace Belretor.RENTEVAN.API.Core.Messaging.Marshaller {
         bool Marshal(Action execAction, Action cancelAction);
 
         /// <summary>
+        /// Marshal with nothing to run if the action is drained unrun.
+        /// </summary>
+        bool Marshal(Action execAction);
+
+        /// <summary>
         /// After Stop, Marshal may return false instead of queuing, so callers check the result and
         /// rely on cancelAction for cleanup.
         /// </summary>

@@ -1,0 +1,11 @@
+using System;
+
+namespace Belretor.RENTEVAN.Common.Logging
+{
+    public interface ILogger
+    {
+        void Debug(string message);
+        void Error(string message, Exception exception = null);
+        void Warning(Exception exception);
+    }
+}
