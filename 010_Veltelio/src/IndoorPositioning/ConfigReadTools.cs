@@ -47,14 +47,14 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
-        /// Optional setting with a fallback; suppressWarning skips the log line, for keys where
+        /// Optional setting with a fallback; isOptional skips the log line, for keys where
         /// absence is normal.
         /// </summary>
-        public static T GetConfigString<T>(IReadOnlyDictionary<string, string> keys, string key, T defaultValue, Func<string, T> transform, bool suppressWarning = false)
+        public static T GetConfigString<T>(IReadOnlyDictionary<string, string> keys, string key, T defaultValue, Func<string, T> transform, bool isOptional = false)
         {
             if (keys.TryGetValue(key, out string? value) && !string.IsNullOrWhiteSpace(value)) return transform(value);
 
-            if (!suppressWarning) Logging.LogWarning($"Config is missing parameter {key} - defaulting to {defaultValue}", default);
+            if (!isOptional) Logging.LogWarning($"Config is missing parameter {key} - defaulting to {defaultValue}", default);
             return defaultValue;
         }
 

@@ -79,7 +79,7 @@ namespace Veltelio.IndoorPositioning
         /// Snaps a point to the cell containing it. With Precision 0.5, x = 1.2 gives 2 and x =
         /// -0.1 gives -1, since Floor rounds down rather than toward zero.
         /// </summary>
-        public static CubeCoordinate Get( double x, double y, int floor, Zone zone )
+        public static CubeCoordinate Get( double x, double y, int floor, Zone zone = null )
         {
             double coordinateSize = Program.Configuration.Settings.Precision;
             int mapX = (int)Math.Floor( x / coordinateSize );

@@ -6,15 +6,12 @@ using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
 using Veltelio.IndoorPositioningSystem.Host.ClimaxServer;
 using Veltelio.IndoorPositioningSystem.Host.SmuxClient;
-using Belretor.RENTEVAN.API.Common;
-using Belretor.RENTEVAN.Common;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using Polly;
 using Polly.Timeout;
 using Veltelio.IndoorPositioning.BelretorClient;
 using Veltelio.UnityWebService.Client;
-using Alarm = Veltelio.IndoorPositioningSystem.Host.ClimaxServer.Alarm;
 
 using static Veltelio.IndoorPositioning.Events;
 using static Veltelio.UnityWebService.Client.AlarmStateCodes;
@@ -73,7 +70,7 @@ public interface IIndoorPositioning
 
     bool ShouldComplainAboutUnknownDevice(string id);
 
-    Task OnDeviceSignalUpdate(DeviceSignalUpdate deviceSignalUpdate);
+    Task OnDeviceSignalUpdate(IndoorPositioning.DeviceSignalUpdate deviceSignalUpdate);
 
     /// <summary>
     /// triggerAction is optional and defaults to null.

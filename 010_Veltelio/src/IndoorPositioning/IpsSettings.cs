@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using Veltelio.IndoorPositioningSystem.Host.Utils;
 using Veltelio.Utils.CommonStd.Strings;
-using Veltelio.Utils.CommonStd.CollectionExtensions;
 using Veltelio.UnityWebService.Client;
 using TrackingForMode = Veltelio.UnityWebService.Client.TrackingForMode;
 

@@ -1,9 +1,6 @@
 using Microsoft.Extensions.Caching.Memory;
 using Polly;
-using Veltelio.IndoorPositioning.Cache;
-using Veltelio.IndoorPositioning.Configuration;
 using Veltelio.IndoorPositioning.Core;
-using Veltelio.Utils.AppDiagnostics;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -38,7 +35,7 @@ namespace Veltelio.IndoorPositioning
                             {
                                 if (existing != zone)
                                 {
-                                    if (string.Compare(existing.Id, zone.Id) >= 0)
+                                    if (existing.Id.CompareTo(zone.Id) >= 0)
                                     {
                                         overlappingZones.Add(Tuple.Create(zone, existing));
                                     }

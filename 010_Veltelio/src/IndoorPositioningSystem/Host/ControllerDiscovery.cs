@@ -18,7 +18,7 @@ using Veltelio.IndoorPositioningSystem.Host.Utils;
 using Veltelio.UnityWebService.Client;
 using Veltelio.Utils.CommonStd.Tasks;
 
-using Veltelio.Utils.Crypto.Crypt;
+using static Veltelio.Utils.Crypto.Crypt;
 
 
 #pragma warning disable 1591

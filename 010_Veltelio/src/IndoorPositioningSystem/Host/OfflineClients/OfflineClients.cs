@@ -1,10 +1,7 @@
 using Newtonsoft.Json;
-using Veltelio.IndoorPositioning.Logging;
-using Veltelio.IPS.Core;
-using Veltelio.IPS.DataModels.Global;
+using static Veltelio.IndoorPositioning.Logging;
 using Veltelio.UnityWebService.Client;
 using Veltelio.Utils.CommonStd.Tasks;
-using Veltelio.Utils.Extensions;
 using System;
 using System.IO;
 using System.Security.Cryptography;

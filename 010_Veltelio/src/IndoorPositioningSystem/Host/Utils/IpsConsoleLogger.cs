@@ -48,8 +48,8 @@ namespace Veltelio.IndoorPositioningSystem.Host.Utils
         }
 
         /// <summary>
-        /// Each level is mapped one step up: Debug goes to Log, Info to LogWarning, Warn to
-        /// LogError. Trace is dropped, and any other level throws.
+        /// Each level is mapped one step up: Debug goes to Log, Info to LogWarning, Warning to
+        /// LogError, Error and Fatal to LogError.
         /// </summary>
         public void WriteEntry(LogWriterLevel level, string message, string details, Exception exception, string component)
         {
@@ -58,17 +58,16 @@ namespace Veltelio.IndoorPositioningSystem.Host.Utils
             {
                 default:
                     throw new ArgumentOutOfRangeException(nameof(level), level, null);
-                case LogWriterLevel.Trace:
-                    break;
                 case LogWriterLevel.Debug:
                     Log(errorText, IpsLogLevel.Trace);
                     break;
                 case LogWriterLevel.Info:
                     LogWarning(errorText, IpsLogLevel.Trace);
                     break;
-                case LogWriterLevel.Warn:
+                case LogWriterLevel.Warning:
                     LogError(errorText, IpsLogLevel.Trace);
                     break;
+                case LogWriterLevel.Fatal:
                 case LogWriterLevel.Error:
                     LogError(errorText, IpsLogLevel.Trace);
                     break;
