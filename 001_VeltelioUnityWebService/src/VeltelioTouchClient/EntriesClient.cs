@@ -1,6 +1,7 @@
-namespace Veltelio.UnityWebService.VeltelioTouchClient
+namespace Veltelio.UnityWebService.Client
 {
     using System = global::System;
+    using DeviceType = Veltelio.UnityWebService.VeltelioTouchClient.DeviceType;
     using System.Collections.Generic;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("NJsonSchema", "13.18.2.0 (NJsonSchema v10.8.0.0 (Newtonsoft.Json v11.0.0.0))")]
@@ -48,6 +49,9 @@ namespace Veltelio.UnityWebService.VeltelioTouchClient
     
         [Newtonsoft.Json.JsonProperty("IsMaster", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public bool? IsMaster { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("Model", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public ControllerModel? Model { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("NJsonSchema", "13.18.2.0 (NJsonSchema v10.8.0.0 (Newtonsoft.Json v11.0.0.0))")]
@@ -313,7 +317,7 @@ namespace Veltelio.UnityWebService.VeltelioTouchClient
         public ICollection<System.Guid>? Zones { get; set; }
     
         [Newtonsoft.Json.JsonProperty("DeviceSets", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public ICollection<ICollection<System.Guid>>? DeviceSets { get; set; }
+        public ICollection<IList<System.Guid>>? DeviceSets { get; set; }
     
         [Newtonsoft.Json.JsonProperty("Mode", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public DayPeriod? Mode { get; set; }

@@ -1,10 +1,10 @@
-using System = global::System;
-
 #pragma warning disable 108 // Disable "CS0108 '{derivedDto}.ToJson()' hides inherited member '{dtoBase}.ToJson()'. Use the new keyword if hiding was intended."
 #pragma warning disable 1591 // Disable missing XML comment warnings
 
-namespace Veltelio.UnityWebService.VeltelioTouchClient
+namespace Veltelio.UnityWebService.Client
 {
+    using System = global::System;
+
     [System.CodeDom.Compiler.GeneratedCodeAttribute("NJsonSchema", "13.18.2.0 (NJsonSchema v10.8.0.0 (Newtonsoft.Json v11.0.0.0))")]
     public class FileInfoDto 
     {

@@ -1,10 +1,10 @@
-using System = global::System;
-
 #pragma warning disable 108 // Disable "CS0108 '{derivedDto}.ToJson()' hides inherited member '{dtoBase}.ToJson()'. Use the new keyword if hiding was intended."
 #pragma warning disable 1591 // Disable missing XML comment warnings
 
-namespace Veltelio.UnityWebService.VeltelioTouchClient
+namespace Veltelio.UnityWebService.Client
 {
+    using System = global::System;
+
     /// <summary>
     /// An SNTF Event code.
     /// </summary>
@@ -168,7 +168,16 @@ namespace Veltelio.UnityWebService.VeltelioTouchClient
 
         RegularCallMiracle = 10017,
 
-        SocialCareAlarmCallMiracle = 10018
+        SocialCareAlarmCallMiracle = 10018,
+
+        // The names the host uses for the codes above.
+        PatientSignal = PatientSignalAlarm,
+
+        SensorBatteryLow = BatteryLowAlert,
+
+        SabotageTriggered = TamperAlert,
+
+        IpsProjectRerunFailure = MalfunctionAlert
     }
 
     /// <summary>
@@ -473,10 +482,18 @@ namespace Veltelio.UnityWebService.VeltelioTouchClient
 
         Generic = 61,
 
+        FloorControl = 62,
+
         Virtual = 1000,
 
         Unknown = 1001
     }
+}
+
+// Kept out of the flat namespace: the host's Climax enum of the same name is used next to it.
+namespace Veltelio.UnityWebService.VeltelioTouchClient
+{
+    using System = global::System;
 
     /// <summary>
     /// Device type.
@@ -631,6 +648,10 @@ namespace Veltelio.UnityWebService.VeltelioTouchClient
         /// </summary>
         NfcIdentityTag = 1060,
 
+        UnclassifiedPwsrDevice = 1061,
+
+        UnclassifiedPoEDevice = 1062,
+
         /// <summary>
         /// A software client of a device with the roles Veltelio-Tunstall.
         /// </summary>
@@ -638,6 +659,11 @@ namespace Veltelio.UnityWebService.VeltelioTouchClient
 
         Controller = 11000
     }
+}
+
+namespace Veltelio.UnityWebService.Client
+{
+    using System = global::System;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("NSwag", "13.18.2.0 (NJsonSchema v10.8.0.0 (Newtonsoft.Json v11.0.0.0))")]
     public interface IClientsClient : Veltelio.UnityWebService.Client.IUnityApiClientBase

@@ -1,7 +1,7 @@
-using System = global::System;
-
-namespace Veltelio.UnityWebService.VeltelioTouchClient
+namespace Veltelio.UnityWebService.Client
 {
+    using System = global::System;
+
     [System.CodeDom.Compiler.GeneratedCodeAttribute("NJsonSchema", "13.18.2.0 (NJsonSchema v10.8.0.0 (Newtonsoft.Json v11.0.0.0))")]
     public class IpsSettings 
     {
@@ -95,5 +95,8 @@ namespace Veltelio.UnityWebService.VeltelioTouchClient
 
         [Newtonsoft.Json.JsonProperty("LogLevel", Required = Newtonsoft.Json.Required.DisallowNull)]
         public IpsLogLevel LogLevel { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("SkipCertificateValidation", Required = Newtonsoft.Json.Required.DisallowNull)]
+        public bool SkipCertificateValidation { get; set; }
     }
 }

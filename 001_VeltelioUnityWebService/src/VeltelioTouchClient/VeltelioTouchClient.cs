@@ -1,4 +1,4 @@
-namespace Veltelio.UnityWebService.VeltelioTouchClient
+namespace Veltelio.UnityWebService.Client
 {
     [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.18.2.0 (NJsonSchema v10.8.0.0 (Newtonsoft.Json v11.0.0.0))")]
     public interface IUsersClient : Veltelio.UnityWebService.Client.IUnityApiClientBase
