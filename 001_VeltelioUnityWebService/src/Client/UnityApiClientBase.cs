@@ -9,7 +9,7 @@ namespace Veltelio.UnityWebService.Client
 	/// Hands out named HttpClient instances carrying a fresh operation id per call and an optional
 	/// parent id; timeout is 30 seconds unless UseLongTimeout was called.
 	/// </summary>
-	public class UnityApiClientBase : IUnityApiClientBase
+	public partial class UnityApiClientBase : IUnityApiClientBase
 	{
 		public const string UnityApiHttpClientName = "UnityApi";
 		private readonly IHttpClientFactory _httpClientFactory;
