@@ -22,6 +22,7 @@ namespace Veltelio.IndoorPositioning
     {
         private readonly ConcurrentDictionary<(Guid, AlarmTypeCodes), EventStateAndSource> _zoneEvents = new ConcurrentDictionary<(Guid, AlarmTypeCodes), EventStateAndSource>();
         private readonly ConcurrentDictionary<(Guid, AlarmTypeCodes), EventStateAndSource> _deviceEvents = new ConcurrentDictionary<(Guid, AlarmTypeCodes), EventStateAndSource>();
+        private readonly ConcurrentDictionary<(Guid zoneId, Guid deviceId), DateTime> _presence = new ConcurrentDictionary<(Guid, Guid), DateTime>();
 
         /// <summary>
         /// The zone an event of this type in this zone belongs to: the zone or the nearest parent
@@ -140,41 +141,34 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
-        /// A tracker is present in a zone (a carer at an alarm): presence is set on in the zone.
-        /// With allowResetAssistance an assistance call in the zone is reset by it.
+        /// A tracker is present in a zone (a carer at an alarm): its presence is set at the Unity
+        /// API, which with allowResetAssistance may also end the assistance in the zone.
         /// </summary>
         public void RegisterAutoPresenceFromTracker(Guid? zoneId, Guid deviceId, bool allowResetAssistance)
         {
-            if (!zoneId.HasValue)
+            if (!zoneId.HasValue || !_presence.TryAdd((zoneId.Value, deviceId), ServerTime.UtcNow))
                 return;
 
-            Set(_zoneEvents, zoneId.Value, AlarmTypeCodes.Presence, AlarmStateCodes.On, "AutoPresence", deviceId);
-            Report(deviceId.ToString(), "AutoPresence", AlarmStateCodes.On, GuidType.Device, deviceId, AlarmTypeCodes.Presence,
-                new ReportAlarmData { ZoneId = zoneId, TriggerZoneId = zoneId, TriggerDeviceId = deviceId }, Program.ReportTarget.All);
-
-            if (allowResetAssistance && GetEventStateFromZone(zoneId, AlarmTypeCodes.Assistance)?.State == AlarmStateCodes.On)
+            Log($"Auto presence of {deviceId} in {zoneId}");
+            AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
             {
-                Set(_zoneEvents, zoneId.Value, AlarmTypeCodes.Assistance, AlarmStateCodes.Reset, "AutoPresence", deviceId);
-                Report(deviceId.ToString(), "AutoPresence", AlarmStateCodes.Reset, GuidType.Zone, zoneId.Value, AlarmTypeCodes.Assistance,
-                    new ReportAlarmData { ZoneId = zoneId, TriggerZoneId = zoneId, TriggerDeviceId = deviceId }, Program.ReportTarget.All);
-            }
+                await Program.ApiZonesClient.UpdateZonePresenceAsync(zoneId.Value, new UpdateZonePresenceRequest { DeviceId = deviceId, IsPresent = true });
+                if (allowResetAssistance)
+                    await Program.ApiZonesClient.UpdateZoneAssistanceAsync(zoneId.Value, new UpdateZoneAssistanceRequest());
+            });
         }
 
         /// <summary>
-        /// The tracker left the zone: presence it set there goes off.
+        /// The tracker left the zone: the presence it set there ends.
         /// </summary>
         public void DeactivateAutoPresenceFromTracker(Guid? zoneId, Guid deviceId)
         {
-            if (!zoneId.HasValue)
+            if (!zoneId.HasValue || !_presence.TryRemove((zoneId.Value, deviceId), out _))
                 return;
 
-            var presence = GetEventStateFromZone(zoneId, AlarmTypeCodes.Presence);
-            if (presence?.State != AlarmStateCodes.On || presence.SourceDeviceId != deviceId)
-                return;
-
-            Set(_zoneEvents, zoneId.Value, AlarmTypeCodes.Presence, AlarmStateCodes.Off, "AutoPresence", deviceId);
-            Report(deviceId.ToString(), "AutoPresence", AlarmStateCodes.Off, GuidType.Device, deviceId, AlarmTypeCodes.Presence,
-                new ReportAlarmData { ZoneId = zoneId, TriggerZoneId = zoneId, TriggerDeviceId = deviceId }, Program.ReportTarget.All);
+            Log($"Auto presence of {deviceId} in {zoneId} ended");
+            AsyncHelper.RunBackgroundTaskPreserveScope(() =>
+                Program.ApiZonesClient.UpdateZonePresenceAsync(zoneId.Value, new UpdateZonePresenceRequest { DeviceId = deviceId, IsPresent = false }));
         }
 
         /// <summary>
@@ -187,9 +181,9 @@ namespace Veltelio.IndoorPositioning
             foreach (var entry in entries)
             {
                 if (entry.ZoneId.HasValue)
-                    Set(_zoneEvents, entry.ZoneId.Value, entry.AlarmType, entry.State, "Unity", entry.DeviceId);
+                    Set(_zoneEvents, entry.ZoneId.Value, entry.EventType, entry.EventState, "Unity", entry.DeviceId);
                 if (entry.DeviceId.HasValue)
-                    Set(_deviceEvents, entry.DeviceId.Value, entry.AlarmType, entry.State, "Unity", entry.DeviceId);
+                    Set(_deviceEvents, entry.DeviceId.Value, entry.EventType, entry.EventState, "Unity", entry.DeviceId);
             }
         }
 

@@ -11,6 +11,7 @@ using Veltelio.SmuxClient.Implementation.Extensions;
 using Veltelio.UnityWebService.Client;
 using Veltelio.Utils.CommonStd.EventSettings;
 using static Veltelio.IndoorPositioning.Events;
+using DeviceType = Veltelio.UnityWebService.VeltelioTouchClient.DeviceType;
 using static Veltelio.IndoorPositioning.Logging;
 
 namespace Veltelio.IndoorPositioning
@@ -51,7 +52,7 @@ namespace Veltelio.IndoorPositioning
 
         public async Task Rehash(GetZoneChildrenResponse cubeMapData, GetDevicesResponse devicesOnProject, List<EventParameters> ipsEventParameters)
         {
-            var zones = (cubeMapData?.Zones ?? new List<ZoneChild>()).Select(z => new Zone(z)).ToList();
+            var zones = (cubeMapData?.Children ?? new List<ZoneChild>()).Select(z => new Zone(z)).ToList();
             var allZones = zones.ToDictionary(z => z.Id);
             var positionZones = zones.Where(z => z.Map != null && z.Map.Any()).ToDictionary(z => z.Id);
 
@@ -75,7 +76,7 @@ namespace Veltelio.IndoorPositioning
                 }
 
                 var id = device.Serial.ToUpperInvariant();
-                switch (device.GetDeviceKind())
+                switch (KindOf(device))
                 {
                     case DeviceKind.Tracker:
                         var tracker = Trackers.TryGetValue(id, out var old) ? old : new Tracker(device);
@@ -127,6 +128,35 @@ namespace Veltelio.IndoorPositioning
 
             Log($"Rehashed: {allZones.Count} zones ({positionZones.Count} with cubes, {CubeCoordinate.Count} cubes), {beacons.Count} beacons ({posBeacons.Count} positioning, {doorBeacons.Count} door control), {trackers.Count} trackers, {mounted.Count} mounted devices, {receivers.Count} receivers, {pwsr.Count} pwsr devices, {_eventParameters.Count} event parameters");
             await Task.CompletedTask;
+        }
+
+        private enum DeviceKind
+        {
+            Mounted,
+            Tracker,
+            Beacon,
+            Receiver,
+            Pwsr
+        }
+
+        private static DeviceKind KindOf(DeviceEntry device)
+        {
+            switch (device.Type)
+            {
+                case DeviceType.Tracker:
+                case DeviceType.TrackerLargeButton:
+                case DeviceType.TrackingTag:
+                    return DeviceKind.Tracker;
+                case DeviceType.Beacon:
+                    return DeviceKind.Beacon;
+                case DeviceType.AlarmReceiver:
+                case DeviceType.UnclassifiedPoEDevice:
+                    return DeviceKind.Receiver;
+                case DeviceType.UnclassifiedPwsrDevice:
+                    return DeviceKind.Pwsr;
+                default:
+                    return DeviceKind.Mounted;
+            }
         }
 
         public void BeaconSignalUpdated(string id, sbyte signal, string origin)
@@ -244,18 +274,18 @@ namespace Veltelio.IndoorPositioning
                 }
             }
 
-            var state = tracker.GetAlarmState(AlarmTypeCodes.Wandering);
+            var state = tracker.GetAlarmState(AlarmTypeCodes.WanderingAlarm);
             if (wandering != null)
             {
                 debugReport.Notes.Add($"Wandering at {wandering.Beacon.Name} ({wandering.SignalStrength} dBm, threshold {wandering.Beacon.WanderingSignalThreshold + offset})");
                 if (state != AlarmStateCodes.On)
-                    updates.Add((AlarmTypeCodes.Wandering, AlarmStateCodes.On));
+                    updates.Add((AlarmTypeCodes.WanderingAlarm, AlarmStateCodes.On));
                 if (wandering.Beacon.WanderingOverridesPositioning)
                     position = new ProbableZonePosition(wandering.Beacon.Position.X, wandering.Beacon.Position.Y, null, wandering.Beacon.Zone) { Time = now };
             }
             else if (state == AlarmStateCodes.On)
             {
-                updates.Add((AlarmTypeCodes.Wandering, AlarmStateCodes.Off));
+                updates.Add((AlarmTypeCodes.WanderingAlarm, AlarmStateCodes.Off));
             }
 
             await Task.CompletedTask;
@@ -268,8 +298,8 @@ namespace Veltelio.IndoorPositioning
         /// </summary>
         private IEnumerable<EventParameters> GetWanderingParameters(Tracker tracker, Zone zone)
         {
-            var eventZone = AllZones.FindEventZone(zone?.Id, AlarmTypeCodes.Wandering);
-            return _eventParameters.Where(p => p.AlarmType == AlarmTypeCodes.Wandering
+            var eventZone = AllZones.FindEventZone(zone?.Id, AlarmTypeCodes.WanderingAlarm);
+            return _eventParameters.Where(p => p.AlarmType == AlarmTypeCodes.WanderingAlarm
                                                && p.EventSettings.EventEnabled
                                                && (p.DeviceId == null || p.DeviceId == tracker.UnityDeviceId)
                                                && (p.ZoneId == zone?.Id || p.ZoneId == eventZone?.Id));

@@ -1,6 +1,7 @@
 using System;
 using Veltelio.IndoorPositioningSystem.Host.ClimaxServer;
 using Veltelio.UnityWebService.Client;
+using DeviceType = Veltelio.UnityWebService.VeltelioTouchClient.DeviceType;
 
 namespace Veltelio.IndoorPositioning
 {
@@ -20,7 +21,7 @@ namespace Veltelio.IndoorPositioning
         public Guid UnityDeviceId => Device.DeviceId;
         public Guid? ZoneId => Device.ZoneId;
         public DeviceTech Tech => Device.Tech;
-        public UnityDeviceType Type => Device.Type;
+        public DeviceType Type => Device.Type;
         public RfStatus? ClimaxState { get; set; }
 
         public override string ToString()

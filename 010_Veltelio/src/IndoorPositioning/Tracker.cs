@@ -47,9 +47,12 @@ namespace Veltelio.IndoorPositioning
         public ZoneTransitionFilterCounter ZoneTransitionFilterCounter { get; set; }
 
         /// <summary>
-        /// Readings below this signal only anchor the search; they are not scored.
+        /// Readings below this signal only anchor the search; they are not scored. The tracker's
+        /// own indoor tracking threshold when it has one, else MULTILATERATION_MIN_SIGNAL.
         /// </summary>
-        public int SignalThresholdForPositioning => (int)Program.Configuration.Settings.MultilaterationMinSignal;
+        public int SignalThresholdForPositioning => Device.IndoorTracking?.IsEnabled == true
+            ? Device.IndoorTracking.SignalThreshold
+            : (int)Program.Configuration.Settings.MultilaterationMinSignal;
 
         public Position Position { get; set; }
         public DateTime? PositionTime { get; set; }

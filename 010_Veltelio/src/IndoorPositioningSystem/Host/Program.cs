@@ -7,21 +7,24 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Veltelio.IndoorPositioning;
 using Veltelio.IndoorPositioning.Core;
+using Veltelio.IndoorPositioningSystem.Host;
+using Veltelio.IndoorPositioningSystem.Host.OfflineClients;
 using Veltelio.IndoorPositioningSystem.Host.Utils;
 using Veltelio.SmuxClient.Contracts;
 using Veltelio.SmuxClient.Implementation;
 using Veltelio.SmuxClient.Implementation.Extensions;
 using Veltelio.UnityWebService.Client;
+using Veltelio.UnityWebService.Client.Utils;
 using Veltelio.Utils.CommonStd.Logging;
 using Veltelio.Utils.CommonStd.OperationContext;
 using Veltelio.Utils.CommonStd.Tasks;
 using static Veltelio.IndoorPositioning.Logging;
-using IpsSettings = Veltelio.IndoorPositioning.IpsSettings;
 
-namespace Veltelio.IndoorPositioningSystem.Host
+namespace Veltelio.IndoorPositioning
 {
     /// <summary>
     /// The host's start. Settings come from the environment (the IpsSettings keys, plus the Unity
@@ -66,6 +69,13 @@ namespace Veltelio.IndoorPositioningSystem.Host
         public static IEventFx EventFx { get; set; }
         public static ISmuxMessageClient TrafficServerClient { get; set; }
         public static ISmuxMessageClient ControllerClient { get; set; }
+
+        public static UsersClient ApiUsersClient { get; set; }
+        public static ProjectsClient ApiProjectClient { get; set; }
+        public static DevicesClient ApiDevicesClient { get; set; }
+        public static ZonesClient ApiZonesClient { get; set; }
+        public static ServerClient ApiServerClient { get; set; }
+        public static ClientsClient ApiClientsClient { get; set; }
 
         /// <summary>
         /// The address the receivers report to: this host's first private IPv4 address.
@@ -137,13 +147,13 @@ namespace Veltelio.IndoorPositioningSystem.Host
             foreach (var trafficServer in (settings.GetValueOrDefault(TrafficServersKey) ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                 Configuration.TrafficServers.TryAdd(trafficServer, 0);
 
-            TrafficServerClient = new SmuxMessageClient(new SmuxTransportClient());
-            ControllerClient = new SmuxMessageClient(new SmuxTransportClient());
+            TrafficServerClient = new SmuxMessageClient(new SmuxTransportClientTestVersion());
+            ControllerClient = new SmuxMessageClient(new SmuxTransportClientTestVersion());
             TrafficServerMessageExtensions.ConfigureQueueClient(() => Task.FromResult(TrafficServerClient.IsConnected ? TrafficServerClient : null));
 
-            Ips = new IndoorPositioning.IndoorPositioning();
-            EventHandler = new IndoorPositioning.EventHandler();
-            EventFx = new IndoorPositioning.EventFx();
+            Ips = new IndoorPositioning();
+            EventHandler = new Veltelio.IndoorPositioning.EventHandler();
+            EventFx = new Veltelio.IndoorPositioning.EventFx();
 
             // The project: exactly one for this token (else the program exits), from the API or,
             // while it fails, from the offline cache.
@@ -161,7 +171,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
 
             try
             {
-                EventHandler.InitializeAlarms(await OfflineClients.OfflineClients.UseLocalIfError(
+                EventHandler.InitializeAlarms(await OfflineClients.UseLocalIfError(
                     ApiProjectClient.GetActiveEventsAsync(project.ProjectId), "ApiProjectClient.GetActiveEventsAsync", project.ProjectId.ToString()));
             }
             catch (Exception ex)
@@ -175,6 +185,21 @@ namespace Veltelio.IndoorPositioningSystem.Host
 
             Log($"Started: project {project.Name} ({project.ProjectId}), {Ips.AllZones.Count} zones, {Ips.Trackers.Count} trackers, {Ips.AllBeacons.Count} beacons");
             return true;
+        }
+
+        /// <summary>
+        /// The Unity API clients, signed in with the token at its hostname.
+        /// </summary>
+        private static void CreateApiClients(Token token)
+        {
+            var httpClientFactory = new ServiceCollection().AddHttpClient().BuildServiceProvider().GetRequiredService<IHttpClientFactory>();
+            var authentication = new TokenAuthentication(token.Id, token.Secret);
+            ApiUsersClient = new UsersClient(token.Hostname, httpClientFactory, authentication);
+            ApiProjectClient = new ProjectsClient(token.Hostname, httpClientFactory, authentication);
+            ApiDevicesClient = new DevicesClient(token.Hostname, httpClientFactory, authentication);
+            ApiZonesClient = new ZonesClient(token.Hostname, httpClientFactory, authentication);
+            ApiServerClient = new ServerClient(token.Hostname, httpClientFactory, authentication);
+            ApiClientsClient = new ClientsClient(token.Hostname, httpClientFactory, authentication);
         }
 
         /// <summary>
@@ -218,20 +243,20 @@ namespace Veltelio.IndoorPositioningSystem.Host
             var project = ProjectData.Global.Project;
             if (ProjectData.Global.ProjectZoneId == null)
             {
-                var details = await OfflineClients.OfflineClients.UseLocalIfError(ApiProjectClient.GetProjectDetailsAsync(project.ProjectId),
+                var details = await OfflineClients.UseLocalIfError(ApiProjectClient.GetProjectDetailsAsync(project.ProjectId),
                     "ApiProjectClient.GetProjectDetailsAsync", project.ProjectId.ToString());
                 ProjectData.Global.ProjectZoneId = details.ZoneId;
             }
 
             var zoneId = ProjectData.Global.ProjectZoneId ?? throw new Exception($"Project {project.Name} has no zone");
-            return await OfflineClients.OfflineClients.UseLocalIfError(ApiZonesClient.GetZoneChildrenAsync(zoneId, "indoorpositioning,events"),
+            return await OfflineClients.UseLocalIfError(ApiZonesClient.GetZoneChildrenAsync(zoneId, "indoorpositioning,events"),
                 "ApiZonesClient.GetZoneChildrenAsync", zoneId.ToString());
         }
 
         public static async Task<GetDevicesResponse> GetDevicesAsync()
         {
             var projectId = ProjectData.Global.Project.ProjectId;
-            return await OfflineClients.OfflineClients.UseLocalIfError(ApiProjectClient.GetDevicesAsync(projectId, "all"),
+            return await OfflineClients.UseLocalIfError(ApiProjectClient.GetDevicesAsync(projectId, "all"),
                 "ApiProjectClient.GetDevicesAsync", projectId.ToString());
         }
 
@@ -321,7 +346,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
                     await ApiClientsClient.CreateLogEntryAsync("self", new CreateLogEntryRequest
                     {
                         Level = level.ToString(),
-                        Title = title,
+                        Message = title,
                         Details = details
                     });
                 }
