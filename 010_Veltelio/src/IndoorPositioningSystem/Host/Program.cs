@@ -28,8 +28,8 @@ namespace Veltelio.IndoorPositioning
 {
     /// <summary>
     /// The host's start. Settings come from the environment (the IpsSettings keys, plus the Unity
-    /// API address and token and the traffic servers below); then logging, server time, the Unity
-    /// clients, the Smux clients, the project and the engine.
+    /// API address and token below); then logging, server time, the Unity clients, the traffic
+    /// server the API names, the project and the engine.
     /// </summary>
     public static partial class Program
     {
@@ -59,11 +59,6 @@ namespace Veltelio.IndoorPositioning
         /// <summary>The Unity token the host signs in with: its id (a Guid) and secret.</summary>
         public const string ApiTokenIdKey = "API_TOKEN_ID";
         public const string ApiTokenSecretKey = "API_TOKEN_SECRET";
-        /// <summary>The traffic servers, host:port separated by commas.</summary>
-        public const string TrafficServersKey = "TRAFFIC_SERVERS";
-
-        public const int SmuxPort = 7075;
-
         public static IIndoorPositioning Ips { get; set; }
         public static IEventHandler EventHandler { get; set; }
         public static IEventFx EventFx { get; set; }
@@ -144,9 +139,6 @@ namespace Veltelio.IndoorPositioning
 
             MyIp = (await LocalIpCache.LocalIps.GetValueAsync()).FirstOrDefault()?.ToString();
 
-            foreach (var trafficServer in (settings.GetValueOrDefault(TrafficServersKey) ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
-                Configuration.TrafficServers.TryAdd(trafficServer, 0);
-
             TrafficServerClient = new SmuxMessageClient(new SmuxTransportClientTestVersion());
             ControllerClient = new SmuxMessageClient(new SmuxTransportClientTestVersion());
             TrafficServerMessageExtensions.ConfigureQueueClient(() => Task.FromResult(TrafficServerClient.IsConnected ? TrafficServerClient : null));
@@ -158,6 +150,16 @@ namespace Veltelio.IndoorPositioning
             // The project: exactly one for this token (else the program exits), from the API or,
             // while it fails, from the offline cache.
             var project = ProjectData.Global.Project;
+            try
+            {
+                var trafficServer = await OfflineClients.UseLocalIfError(ApiServerClient.GetTrafficServerAsync(), "ApiServerClient.GetTrafficServerAsync");
+                Configuration.TrafficServers.TryAdd($"{trafficServer.Hostname}:{trafficServer.Port}", 0);
+            }
+            catch (Exception ex)
+            {
+                LogWarning($"No traffic server from the API: {ex.Message}");
+            }
+
             await ConnectTrafficServerAsync(project.ProjectId);
 
             Exception rehashError = null;
@@ -203,8 +205,8 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
-        /// Connects the traffic server client to the first configured server that takes it, the
-        /// least tried first; the transport keeps a link it got up.
+        /// Connects the traffic server client to the first known server (host:port) that takes it,
+        /// the least tried first; the transport keeps a link it got up.
         /// </summary>
         private static async Task ConnectTrafficServerAsync(Guid projectId)
         {
@@ -215,7 +217,7 @@ namespace Veltelio.IndoorPositioning
                 await TrafficServerClient.Connect(new ConnectRequest
                 {
                     Host = hostAndPort[0],
-                    Port = hostAndPort.Length > 1 && int.TryParse(hostAndPort[1], out var port) ? port : SmuxPort,
+                    Port = int.Parse(hostAndPort[1]),
                     Token = ProjectData.Global.Token.Id.ToString(),
                     Type = AuthType.Ips,
                     ProjectId = projectId,
