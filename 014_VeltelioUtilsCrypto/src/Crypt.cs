@@ -681,6 +681,8 @@ namespace Veltelio.Utils.Crypto
                     _writer.OnAuthComplete();
                     AsyncHelper.RunBackgroundTask(async () =>
                     {
+                        // Its own operation context: the caller's scope ends before this loop does, and StopAsync needs one.
+                        using var osc = new Veltelio.Utils.CommonStd.OperationContext.OperationContextScope();
                         using (var poolItem = BufferPool.Get())
                         {
                             var buffer = poolItem.Value;
