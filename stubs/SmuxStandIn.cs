@@ -69,7 +69,13 @@ namespace Stubs
                 if (line.Length == 0) continue;
                 if (line == "close" || line.StartsWith("close "))
                 {
-                    standIn.CloseClients(line.Length > 6 ? Enum.Parse<DisconnectReason>(line.Substring(6).Trim(), true) : null);
+                    if (!Enum.TryParse<DisconnectReason>(line.Substring(5).Trim(), true, out var reason) && line.Length > 5)
+                    {
+                        Console.WriteLine("reasons: " + string.Join(", ", Enum.GetNames<DisconnectReason>()));
+                        continue;
+                    }
+
+                    standIn.CloseClients(line.Length > 5 ? reason : null);
                     continue;
                 }
 

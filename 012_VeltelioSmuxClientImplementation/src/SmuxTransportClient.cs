@@ -259,6 +259,7 @@ namespace Veltelio.SmuxClient.Implementation
             if (request.OnDisconnected == null) return;
             try
             {
+                using var scope = new OperationContextScope();
                 await request.OnDisconnected(type, reason);
             }
             catch (Exception e)
