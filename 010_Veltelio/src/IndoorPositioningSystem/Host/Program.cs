@@ -117,7 +117,9 @@ namespace Veltelio.IndoorPositioning
             // The telnet console speaks code page 437.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             OperationContext.Init(new AsyncLocalOperationContextProvider("IpsGateway"));
-            OperationContext.NewScope();
+            // Every flow started from here carries the start's operation id, which the background
+            // tasks (DoubleAsyncTask) need.
+            OperationContext.OperationId = Guid.NewGuid().ToString();
             Logger.Init(new IpsConsoleLogger());
 
             Configuration.Settings = new IpsSettings(settings);
@@ -139,8 +141,8 @@ namespace Veltelio.IndoorPositioning
 
             MyIp = (await LocalIpCache.LocalIps.GetValueAsync()).FirstOrDefault()?.ToString();
 
-            TrafficServerClient = new SmuxMessageClient(new SmuxTransportClientTestVersion());
-            ControllerClient = new SmuxMessageClient(new SmuxTransportClientTestVersion());
+            TrafficServerClient = new SmuxMessageClient(new SmuxTransportClient());
+            ControllerClient = new SmuxMessageClient(new SmuxTransportClient());
             TrafficServerMessageExtensions.ConfigureQueueClient(() => Task.FromResult(TrafficServerClient.IsConnected ? TrafficServerClient : null));
 
             Ips = new IndoorPositioning();
