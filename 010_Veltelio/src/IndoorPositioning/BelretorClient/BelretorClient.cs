@@ -86,7 +86,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
                 }));
                 await c.SubscribeTo<BeaconBatteryUpdated>((e, _) => ToEngine("BeaconBatteryUpdated", ips =>
                 {
-                    ips.BeaconBatteryUpdated(new BeaconBatteryUpdate { Id = e.Id.ToString(), BatteryLevel = e.BatteryLevel });
+                    ips.BeaconBatteryUpdated(new Events.BeaconBatteryUpdate { Id = e.Id.ToString(), BatteryPercentage = e.BatteryLevel, TimeUtc = ServerTime.UtcNow });
                     return Task.CompletedTask;
                 }));
                 await c.SubscribeTo<DeviceBatteryUpdated>((e, _) => ToEngine("DeviceBatteryUpdated", ips =>

@@ -158,8 +158,9 @@ namespace Veltelio.IndoorPositioning.DoorControl
             return value.Aggregate(0UL, (key, b) => (key << 8) | b);
         }
 
+        /// <summary>DOORCONTROL_THRESHOLD_MODIFICATION_1039 moves the radius for devices of type 1039 (tracker).</summary>
         private static int TypeOffset(Tracker tracker) =>
-            tracker.IsTrackerType ? Program.Configuration.Settings.DoorcontrolThresholdModification1039 : 0;
+            (int)tracker.Device.Type == 1039 ? Program.Configuration.Settings.DoorcontrolThresholdModification1039 : 0;
 
         private static sbyte SignalRadius(Beacon door, int typeOffset) =>
             (sbyte)Math.Clamp((door.Device.DoorControl?.SignalThreshold ?? 0) + typeOffset, sbyte.MinValue, sbyte.MaxValue);
