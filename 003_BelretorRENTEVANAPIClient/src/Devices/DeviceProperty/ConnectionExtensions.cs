@@ -20,9 +20,9 @@ namespace Belretor.RENTEVAN.API.Client.Devices.DeviceProperty
         /// <param name="property"></param>
         /// <param name="priority"></param>
         /// <returns></returns>
-        public static Task<ReadDevicePropertyResponse> ReadDeviceProperty(this IBackendConnection connection, DeviceId deviceId, Identifier property, MtMessagePriority priority = MtMessagePriority.Normal)
+        public static Task<ReadDevicePropertyResponse> ReadDeviceProperty(this IBackendConnection connection, DeviceId deviceId, Identifier property, MtMessagePriority priority = MtMessagePriority.Medium)
         {
-            // Priority defaults to Normal here, while WriteDeviceProperty takes it as a required
+            // Priority defaults to Medium here, while WriteDeviceProperty takes it as a required
             // argument. The returned response reports only whether the backend accepted the read;
             // the value arrives later in a ReadDevicePropertyComplete or ReadDevicePropertyFailed
             // event.

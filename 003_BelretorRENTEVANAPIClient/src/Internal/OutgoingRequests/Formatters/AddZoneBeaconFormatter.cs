@@ -1,6 +1,6 @@
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
 using AddZoneBeaconDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.AddBeacon;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters

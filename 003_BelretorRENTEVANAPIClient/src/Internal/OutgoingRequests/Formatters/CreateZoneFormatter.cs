@@ -1,6 +1,6 @@
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
 using CreateZoneDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.CreateZone;
 using CreateOperationCompletedDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.CreateOperationCompleted;
 

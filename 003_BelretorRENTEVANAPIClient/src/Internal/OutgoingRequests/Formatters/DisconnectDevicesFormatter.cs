@@ -1,7 +1,7 @@
 using Belretor.RENTEVAN.API.Client.Beacons.Disconnect;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
 using DisconnectDevicesDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos.DisconnectDevices;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters

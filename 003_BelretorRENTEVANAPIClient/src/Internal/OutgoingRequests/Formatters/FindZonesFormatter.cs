@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Common;
@@ -18,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		/// The base class is given the request and reply message ids so it can pair this formatter
 		/// with the matching protocol messages.
 		/// </summary>
-		public FindZonesFormatter(): base(Protocol.Client.Dto.ClientZoneDtos.FindZones.Id, Protocol.Client.Dto.ClientZoneDtos.FindZonesCompleted.Id)
+		public FindZonesFormatter(): base(ClientMessageId.ZONE_FIND_ALL, ClientMessageId.ZONE_FIND_ALL_COMPLETED)
 
 		{
 

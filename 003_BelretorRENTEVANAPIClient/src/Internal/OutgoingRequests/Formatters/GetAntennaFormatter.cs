@@ -1,8 +1,9 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.Antenna;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 {
@@ -15,8 +16,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     {
 
         public GetAntennaFormatter() : base(
-            GetDeviceFunctionality.Id, 
-            GetDeviceFunctionalityResponse.Id)
+            ClientMessageId.DEVICE_GET_FUNCTIONALITY, 
+            ClientMessageId.DEVICE_GET_FUNCTIONALITY_COMPLETED)
         {
         }
 
@@ -35,9 +36,9 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             // When the reply holds no value the antenna type is null, but the request status is
             // still passed through.
             var result = new GetAntennaResponse(
-                requestStatus: Enumeration.Cast<RequestResult.RequestStatus>(dto.RequestStatus),
+                status: Enumeration.Cast<RequestResult.RequestStatus>(dto.RequestStatus),
                 antennaType: dto.Value.HasValue ?Enumeration.Cast<AntennaType>(dto.Value) : (AntennaType?)null,
-                userState: null);
+                errorMessage: null);
             return result;
         }
     }

@@ -1,7 +1,8 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Gateways;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientGatewayDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientGatewayDtos;
 using GetApiVersionResponse = Belretor.RENTEVAN.API.Client.Gateways.GetApiVersionResponse;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -15,8 +16,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	{
 
 		internal GetApiVersionFormatter()
-            : base(GetApiVersion.Id, 
-                Protocol.Client.Dto.ClientGatewayDtos.GetApiVersionResponse.Id)
+            : base(ClientMessageId.GATEWAY_GET_API_VERSION, 
+                ClientMessageId.GATEWAY_GET_API_VERSION_RESPONSE)
         {}
 
 	    protected override GetApiVersion CreateDataObjectFromRequest(GetApiVersionRequest request)
@@ -32,7 +33,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             return new GetApiVersionResponse(
                 Enumeration.Cast<GetApiVersionResponse.ResultCode>(dto.ResultCode), 
                 apiVersion: dto.ApiVersion, 
-                userState: null);
+                errorMessage: null);
 	    }
     }
 }

@@ -1,9 +1,11 @@
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
 using Beacon = Belretor.RENTEVAN.API.Client.Beacons.Beacon;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -15,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 	{
 
-		public GetBeaconFormatter(): base(Get.Id, GetCompleted.Id)
+		public GetBeaconFormatter(): base(ClientMessageId.BEACON_GET, ClientMessageId.BEACON_GET_COMPLETED)
 
 		{
 
@@ -83,10 +85,10 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 				parentId: new DeviceId(source.ParentId),
 				gatewayId: new DeviceId(source.GatewayId),
 				batteryLevel: source.BatteryLevel,
-				mode: Enumeration.Cast<DeviceMode>(source.Mode),
+				deviceMode: Enumeration.Cast<DeviceMode>(source.Mode),
 				scanWindow: source.ScanWindow,
-				firmware: source.Firmware,
-				hardware: source.Hardware,
+				firmwareVersion: source.Firmware,
+				hardwareVersion: source.Hardware,
 				lastActive: source.LastActive.FromDto()
 				);
 

@@ -1,10 +1,12 @@
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Beacons;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
 using Beacon = Belretor.RENTEVAN.API.Client.Beacons.Beacon;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -18,7 +20,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 	{
 
-		public GetBeaconsFormatter(): base(GetAll.Id, GetAllCompleted.Id)
+		public GetBeaconsFormatter(): base(ClientMessageId.BEACON_GET_ALL, ClientMessageId.BEACON_GET_ALL_COMPLETED)
 
 		{
 
@@ -61,10 +63,10 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 					parentId: new DeviceId(b.ParentId),
 					gatewayId: new DeviceId(b.GatewayId),
 					batteryLevel: b.BatteryLevel,
-					mode: Enumeration.Cast<DeviceMode>(b.Mode),
+					deviceMode: Enumeration.Cast<DeviceMode>(b.Mode),
 					scanWindow: b.ScanWindow,
-					firmware: b.Firmware,
-					hardware: b.Hardware,
+					firmwareVersion: b.Firmware,
+					hardwareVersion: b.Hardware,
 					lastActive: b.LastActive.FromDto()
 					)
 				)

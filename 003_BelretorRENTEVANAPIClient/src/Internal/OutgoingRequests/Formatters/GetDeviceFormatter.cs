@@ -1,10 +1,12 @@
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
 using Belretor.RENTEVAN.API.Client.Devices.Locking;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 {
@@ -14,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	internal class GetDeviceFormatter : OutgoingRequestFormatter<GetDevice, Client.Devices.Device, Get, GetCompleted>
 	{
 
-		public GetDeviceFormatter() : base(Get.Id, GetCompleted.Id)
+		public GetDeviceFormatter() : base(ClientMessageId.DEVICE_GET, ClientMessageId.DEVICE_GET_COMPLETED)
 		{
 
 
@@ -62,9 +64,9 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 				batteryLevel: source.BatteryLevel,
 				modelNumber: source.ModelNumber,
 				mode: Enumeration.Cast<DeviceMode>(source.Mode),
-				firmware: source.Firmware,
-				hardware: source.Hardware,
-				@lock: source.Lock,
+				firmwareVersion: source.Firmware,
+				hardwareVersion: source.Hardware,
+				networkLock: source.Lock,
 				lastActive: source.LastActive.FromDto());
 
 			return device;

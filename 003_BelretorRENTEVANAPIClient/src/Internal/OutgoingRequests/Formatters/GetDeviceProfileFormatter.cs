@@ -1,7 +1,8 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceProfileDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceProfileDtos;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Client.Devices.Profiles;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	internal class GetDeviceProfileFormatter : OutgoingRequestFormatter<GetProfile, Profile, Get, GetCompleted>
 	{
 
-		public GetDeviceProfileFormatter() : base(Get.Id, GetCompleted.Id)
+		public GetDeviceProfileFormatter() : base(ClientMessageId.DEVICE_PROFILE_GET, ClientMessageId.DEVICE_PROFILE_GET_COMPLETED)
 		{
 
 

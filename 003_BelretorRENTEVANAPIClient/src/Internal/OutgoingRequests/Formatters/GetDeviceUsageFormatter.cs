@@ -1,7 +1,9 @@
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Usage;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceUsageDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceUsageDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 {
@@ -12,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	internal class GetDeviceUsageFormatter : OutgoingRequestFormatter<GetDeviceUsage, DeviceUsage, Get, GetCompleted>
 	{
 
-		public GetDeviceUsageFormatter() : base(Get.Id, GetCompleted.Id)
+		public GetDeviceUsageFormatter() : base(ClientMessageId.DEVICE_USAGE_GET, ClientMessageId.DEVICE_USAGE_GET_COMPLETED)
 		{
 
 

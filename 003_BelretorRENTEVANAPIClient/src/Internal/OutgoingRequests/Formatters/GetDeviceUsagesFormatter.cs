@@ -1,8 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Devices.Usage;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceUsageDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceUsageDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 {
@@ -14,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	internal class GetDeviceUsagesFormatter: OutgoingRequestFormatter<GetDeviceUsages, DeviceUsage[],GetAllCompleted>
 	{
 
-		public GetDeviceUsagesFormatter(): base(GetAll.Id, GetAllCompleted.Id)
+		public GetDeviceUsagesFormatter(): base(ClientMessageId.DEVICE_USAGE_GET_ALL, ClientMessageId.DEVICE_USAGE_GET_ALL_COMPLETED)
 
 		{
 

@@ -1,3 +1,5 @@
+using Belretor.RENTEVAN.Protocol.Core.Dto;
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
@@ -5,7 +7,7 @@ using Belretor.RENTEVAN.API.Client.Devices.Locking;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 {
@@ -17,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 	{
 
-		public GetDevicesFormatter(): base(GetAll.Id, GetAllCompleted.Id)
+		public GetDevicesFormatter(): base(ClientMessageId.DEVICE_GET_ALL, ClientMessageId.DEVICE_GET_ALL_COMPLETED)
 
 		{
 
@@ -56,9 +58,9 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 					batteryLevel: d.BatteryLevel,
 					modelNumber: d.ModelNumber,
 					mode: Enumeration.Cast<DeviceMode>(d.Mode),
-					firmware: d.Firmware,
-					hardware: d.Hardware,
-					@lock: d.Lock,
+					firmwareVersion: d.Firmware,
+					hardwareVersion: d.Hardware,
+					networkLock: d.Lock,
 					lastActive: d.LastActive.FromDto()
 					)
 				)

@@ -1,6 +1,7 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Gpio;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using GetGpioConfig = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GetGpioConfig;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	internal class GetGpioConfigFormatter : OutgoingRequestFormatter<GetGpioConfig, GpioConfigState, Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioConfig, GetGpioConfigCompleted>
 	{
 
-		public GetGpioConfigFormatter() : base(Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioConfig.Id, GetGpioConfigCompleted.Id)
+		public GetGpioConfigFormatter() : base(ClientMessageId.DEVICE_GPIO_CONFIG_GET, ClientMessageId.DEVICE_GPIO_CONFIG_GET_COMPLETED)
 		{
 
 

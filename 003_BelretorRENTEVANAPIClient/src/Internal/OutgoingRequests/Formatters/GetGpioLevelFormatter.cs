@@ -1,8 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Gpio;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
+using GpioLevel = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GpioLevel;
 using GetGpioLevel = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GetGpioLevel;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -14,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	internal class GetGpioLevelFormatter : OutgoingRequestFormatter<GetGpioLevel, GpioLevelState, Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioLevel, GetGpioLevelCompleted>
 	{
 
-		public GetGpioLevelFormatter() : base(Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioLevel.Id, GetGpioLevelCompleted.Id)
+		public GetGpioLevelFormatter() : base(ClientMessageId.DEVICE_GPIO_LEVEL_GET, ClientMessageId.DEVICE_GPIO_LEVEL_GET_COMPLETED)
 		{
 
 

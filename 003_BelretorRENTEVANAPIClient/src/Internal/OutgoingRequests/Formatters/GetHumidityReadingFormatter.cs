@@ -1,6 +1,7 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Humidity;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using HumidityReading = Belretor.RENTEVAN.API.Client.Sensors.Humidity.HumidityReading;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 	{
 
-		public GetHumidityReadingFormatter(): base(GetHumidity.Id, GetHumidityCompleted.Id)
+		public GetHumidityReadingFormatter(): base(ClientMessageId.DEVICE_HUMIDITY_READING_GET, ClientMessageId.DEVICE_HUMIDITY_READING_GET_COMPLETED)
 
 		{
 

@@ -1,8 +1,9 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Sensors.Humidity;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using HumidityReading = Belretor.RENTEVAN.API.Client.Sensors.Humidity.HumidityReading;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 	internal class GetHumidityReadingsFormatter : OutgoingRequestFormatter<GetHumidityReadings, HumidityReading[], GetHumidityAllCompleted>
 	{
 
-		public GetHumidityReadingsFormatter() : base(GetHumidityAll.Id, GetHumidityAllCompleted.Id)
+		public GetHumidityReadingsFormatter() : base(ClientMessageId.DEVICE_HUMIDITY_READING_GET_ALL, ClientMessageId.DEVICE_HUMIDITY_READING_GET_ALL_COMPLETED)
 
 		{
 

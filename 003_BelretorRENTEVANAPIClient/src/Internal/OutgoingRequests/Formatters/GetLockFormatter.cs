@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.Antenna;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.Lock;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 {
@@ -16,8 +17,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     {
 
         public GetLockFormatter() : base(
-            GetDeviceFunctionality.Id,
-            GetDeviceFunctionalityResponse.Id)
+            ClientMessageId.DEVICE_GET_FUNCTIONALITY,
+            ClientMessageId.DEVICE_GET_FUNCTIONALITY_COMPLETED)
         {
         }
 
@@ -37,9 +38,9 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             // The value is passed through as it stands, so a missing value reaches the caller
             // unchanged.
             var result = new GetLockResponse(
-                requestStatus: Enumeration.Cast<RequestResult.RequestStatus>(dto.RequestStatus),
-                lockState: dto.Value,
-                userState: null);
+                status: Enumeration.Cast<RequestResult.RequestStatus>(dto.RequestStatus),
+                networkLock: dto.Value,
+                errorMessage: null);
             return result;
         }
     }

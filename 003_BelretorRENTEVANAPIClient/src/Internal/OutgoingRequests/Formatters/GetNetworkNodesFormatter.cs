@@ -1,8 +1,8 @@
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.NetworkTree;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientNetworkNodesDtos;
-using Belretor.RENTEVAN.Protocol.Client.Dto.Extensions;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientNetworkNodesDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.Extensions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 using Belretor.RENTEVAN.API.Common;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Sensors.Pressure;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
-using Belretor.RENTEVAN.Protocol.Client.Dto.Extensions;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.Extensions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using Belretor.RENTEVAN.API.Common;

@@ -1,10 +1,10 @@
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.RiserTrackers;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientRiserTrackerDtos;
-using Belretor.RENTEVAN.Protocol.Client.Dto.Extensions;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientRiserTrackerDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.Extensions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
-using Belretor.RENTEVAN.API.Client.Devices.Functionality.RequestResult;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
+using static Belretor.RENTEVAN.API.Client.Devices.Functionality.RequestResult;
 using Belretor.RENTEVAN.Common.Utils;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters

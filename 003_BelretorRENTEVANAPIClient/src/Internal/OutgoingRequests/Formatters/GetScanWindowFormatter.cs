@@ -1,9 +1,9 @@
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.ScanWindow;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
-using Belretor.RENTEVAN.Protocol.Client.Dto.Extensions;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.Extensions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.API.Client.Devices.Functionality.RequestResult;
+using static Belretor.RENTEVAN.API.Client.Devices.Functionality.RequestResult;
 using Belretor.RENTEVAN.Common.Utils;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters

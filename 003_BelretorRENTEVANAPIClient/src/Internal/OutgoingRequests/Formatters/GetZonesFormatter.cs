@@ -1,8 +1,8 @@
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Zones;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos;
-using Belretor.RENTEVAN.Protocol.Client.Dto.Extensions;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.Extensions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using Belretor.RENTEVAN.API.Common;

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class AlarmClearFailedFormatter : SubscriptionFormatter<AlarmClearFailed, ClearingFailed>
     {
         public AlarmClearFailedFormatter() 
-            : base((ushort) ClientEvent.AlarmClearFailed, (ushort) DeviceEvent.AlarmClearFailed)
+            : base((ushort) ClientMessageId.ALARM_CLEARING_FAILED, (ushort) SubscriptionEventType.AlarmClearingFailed)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -19,7 +20,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         /// reaches this formatter.
         /// </summary>
         public AlarmClearSentFormatter() 
-            : base((ushort) ClientEvent.AlarmClearSent, (ushort) DeviceEvent.AlarmClearSent)
+            : base((ushort) ClientMessageId.ALARM_CLEAR_SENT, (ushort) SubscriptionEventType.AlarmClearSent)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -18,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         /// messages go to the wrong formatter.
         /// </summary>
         public AlarmClearedFormatter() 
-            : base((ushort) ClientEvent.AlarmCleared, (ushort) DeviceEvent.AlarmCleared)
+            : base((ushort) ClientMessageId.ALARM_CLEARED, (ushort) SubscriptionEventType.AlarmCleared)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.AlarmCounter;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmCounterDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmCounterDtos;
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
     /// <summary>
@@ -12,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class AlarmCounterUpdatedFormatter : SubscriptionFormatter<AlarmCounterUpdated, Updated>
     {
         public AlarmCounterUpdatedFormatter() 
-            : base((ushort) ClientEvent.AlarmCounterUpdated, (ushort) DeviceEvent.AlarmCounterUpdated)
+            : base((ushort) ClientMessageId.ALARM_COUNTER_UPDATED, (ushort) SubscriptionEventType.AlarmCounterUpdated)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class BeaconBatteryUpdatedFormatter : SubscriptionFormatter<BeaconBatteryUpdated, BatteryUpdated>
     {
         public BeaconBatteryUpdatedFormatter() 
-            : base((ushort) ClientEvent.BeaconBatteryUpdated, (ushort) DeviceEvent.BeaconBatteryUpdated)
+            : base((ushort) ClientMessageId.BEACON_BATTERY_UPDATED, (ushort) SubscriptionEventType.BeaconBatteryUpdated)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
     /// <summary>
@@ -12,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceBatteryUpdatedFormatter : SubscriptionFormatter<DeviceBatteryUpdated, BatteryUpdated>
     {
         public DeviceBatteryUpdatedFormatter() 
-            : base((ushort) ClientEvent.DeviceBatteryUpdated, (ushort) DeviceEvent.DeviceBatteryUpdated)
+            : base((ushort) ClientMessageId.DEVICE_BATTERY_UPDATED, (ushort) SubscriptionEventType.DeviceBatteryUpdated)
         {
         }
 

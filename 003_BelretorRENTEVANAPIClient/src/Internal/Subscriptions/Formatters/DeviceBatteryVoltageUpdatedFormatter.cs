@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceBatteryVoltageUpdatedFormatter : SubscriptionFormatter<DeviceBatteryVoltageUpdated, BatteryVoltageUpdated>
     {
         public DeviceBatteryVoltageUpdatedFormatter()
-            : base((ushort)ClientEvent.DeviceBatteryVoltageUpdated, (ushort)DeviceEvent.DeviceBatteryVoltageUpdated)
+            : base((ushort)ClientMessageId.DEVICE_BATTERY_VOLTAGE_UPDATED, (ushort)SubscriptionEventType.DeviceBatteryVoltageUpdated)
         {
         }
 

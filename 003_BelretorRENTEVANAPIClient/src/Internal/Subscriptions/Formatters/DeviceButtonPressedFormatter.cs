@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Buttons;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceButtonDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceButtonDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceButtonPressedFormatter: SubscriptionFormatter<DeviceButtonPressed, Pressed>
     {
         public DeviceButtonPressedFormatter()
-            : base((ushort) ClientEvent.DeviceButtonPressed, (ushort) DeviceEvent.DeviceButtonPressed)
+            : base((ushort) ClientMessageId.DEVICE_BUTTON_PRESSED, (ushort) SubscriptionEventType.DeviceButtonPressed)
         {
         }
 

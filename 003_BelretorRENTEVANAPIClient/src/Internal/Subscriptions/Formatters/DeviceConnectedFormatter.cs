@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceConnectedFormatter : SubscriptionFormatter<DeviceConnected, Connected>
     {
         public DeviceConnectedFormatter() 
-            : base((ushort) ClientEvent.DeviceConnected, (ushort) DeviceEvent.DeviceConnected)
+            : base((ushort) ClientMessageId.DEVICE_CONNECTED, (ushort) SubscriptionEventType.DeviceConnected)
         {
         }
 

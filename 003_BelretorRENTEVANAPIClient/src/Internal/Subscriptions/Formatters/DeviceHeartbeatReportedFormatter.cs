@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DeviceHeartbeatReported, HeartbeatReported>
     {
         public  DeviceHeartbeatReportedFormatter()
-            : base((ushort) ClientEvent.DeviceHeartbeatReported, (ushort)DeviceEvent.DeviceHeartbeatReported)
+            : base((ushort) ClientMessageId.DEVICE_HEARTBEAT_REPORTED, (ushort)SubscriptionEventType.DeviceHeartbeatReported)
         {
         }
 

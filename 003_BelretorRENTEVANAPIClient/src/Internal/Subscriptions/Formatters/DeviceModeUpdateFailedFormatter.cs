@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 using DeviceModeUpdateFailed = Belretor.RENTEVAN.API.Client.Devices.DeviceMode.DeviceModeUpdateFailed;
 using DtoDeviceModeUpdateFailed = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos.DeviceModeUpdateFailed;
 
@@ -17,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DeviceModeUpdateFailed, DtoDeviceModeUpdateFailed>
     {
         public DeviceModeUpdateFailedFormatter() 
-            : base((ushort) ClientEvent.DeviceModeUpdateFailed, (ushort)DeviceEvent.DeviceModeUpdateFailed)
+            : base((ushort) ClientMessageId.DEVICE_MODE_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceModeUpdateFailed)
         {
         }
 

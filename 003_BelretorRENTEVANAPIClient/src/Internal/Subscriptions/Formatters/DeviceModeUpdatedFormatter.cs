@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 using DeviceModeUpdated = Belretor.RENTEVAN.API.Client.Devices.DeviceMode.DeviceModeUpdated;
 using DtoDeviceModeUpdated = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos.DeviceModeUpdated;
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceModeUpdatedFormatter : SubscriptionFormatter<DeviceModeUpdated, DtoDeviceModeUpdated>
     {
         public DeviceModeUpdatedFormatter() 
-            : base((ushort) ClientEvent.DeviceModeUpdated, (ushort) DeviceEvent.DeviceModeUpdated)
+            : base((ushort) ClientMessageId.DEVICE_MODE_UPDATED, (ushort) SubscriptionEventType.DeviceModeUpdated)
         {
         }
 

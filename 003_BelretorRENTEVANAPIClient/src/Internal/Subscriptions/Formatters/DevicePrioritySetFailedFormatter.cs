@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DevicePriority;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDevicePriorityDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDevicePriorityDtos;
 using DevicePrioritySetFailed = Belretor.RENTEVAN.API.Client.Devices.DevicePriority.DevicePrioritySetFailed;
 using DtoDevicePrioritySetFailed = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDevicePriorityDtos.DevicePrioritySetFailed;
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DevicePrioritySetFailed, DtoDevicePrioritySetFailed>
     {
         public DevicePrioritySetFailedFormatter() 
-            : base((ushort) ClientEvent.DevicePrioritySetFailed, (ushort)DeviceEvent.DevicePrioritySetFailed)
+            : base((ushort) ClientMessageId.DEVICE_PRIORITY_ON_FAILED, (ushort)SubscriptionEventType.DevicePrioritySetFailed)
         {
         }
 

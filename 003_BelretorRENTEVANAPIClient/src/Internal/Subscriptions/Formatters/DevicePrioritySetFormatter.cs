@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DevicePriority;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDevicePriorityDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDevicePriorityDtos;
 using DevicePrioritySet = Belretor.RENTEVAN.API.Client.Devices.DevicePriority.DevicePrioritySet;
 using DtoDevicePrioritySet = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDevicePriorityDtos.DevicePrioritySet;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DevicePrioritySetFormatter : SubscriptionFormatter<DevicePrioritySet, DtoDevicePrioritySet>
     {
         public DevicePrioritySetFormatter() 
-            : base((ushort) ClientEvent.DevicePrioritySet, (ushort)DeviceEvent.DevicePrioritySet)
+            : base((ushort) ClientMessageId.DEVICE_PRIORITY_ON_SUCCEED, (ushort)SubscriptionEventType.DevicePrioritySet)
         {
         }
 

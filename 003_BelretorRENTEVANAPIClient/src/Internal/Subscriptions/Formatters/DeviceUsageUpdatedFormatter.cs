@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Usage;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceUsageDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceUsageDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceUsageUpdatedFormatter : SubscriptionFormatter<DeviceUsageUpdated, Updated>
     {
         public DeviceUsageUpdatedFormatter() 
-            : base((ushort) ClientEvent.DeviceUsageUpdated, (ushort) DeviceEvent.DeviceUsageUpdated)
+            : base((ushort) ClientMessageId.DEVICE_USAGE_UPDATED, (ushort) SubscriptionEventType.DeviceUsageUpdated)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Disconnect;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
 using DevicesDisconnected = Belretor.RENTEVAN.API.Client.Beacons.Disconnect.DevicesDisconnected;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DevicesDisconnected, Protocol.Client.Dto.ClientBeaconDtos.DevicesDisconnected>
     {
         public  DevicesDisconnectedFormatter()
-            : base((ushort) ClientEvent.DevicesDisconnected, (ushort) DeviceEvent.DevicesDisconnected)
+            : base((ushort) ClientMessageId.BEACON_DEVICES_DISCONNECTED, (ushort) SubscriptionEventType.DevicesDisconnected)
         {
         }
 

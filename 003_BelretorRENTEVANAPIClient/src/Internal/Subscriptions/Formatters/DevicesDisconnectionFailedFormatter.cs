@@ -1,8 +1,10 @@
+using Belretor.RENTEVAN.API.Common;
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Disconnect;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientBeaconDtos;
 using DevicesDisconnectionFailed = Belretor.RENTEVAN.API.Client.Beacons.Disconnect.DevicesDisconnectionFailed;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -15,8 +17,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DevicesDisconnectionFailed, Protocol.Client.Dto.ClientBeaconDtos.DevicesDisconnectionFailed>
     {
         public DevicesDisconnectionFailedFormatter()
-            : base((ushort) ClientEvent.DevicesDisconnectionFailed,
-                (ushort) DeviceEvent.DevicesDisconnectionFailed)
+            : base((ushort) ClientMessageId.BEACON_DEVICES_DISCONNECTION_FAILED,
+                (ushort) SubscriptionEventType.DevicesDisconnectionFailed)
         {
         }
 
@@ -25,6 +27,6 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         /// to the nested ResultCode, so both enums must keep the same values.
         /// </summary>
         protected override DevicesDisconnectionFailed CreateEvent(Protocol.Client.Dto.ClientBeaconDtos.DevicesDisconnectionFailed dto) =>
-            new DevicesDisconnectionFailed(dto.BeaconId, (Belretor.RENTEVAN.API.Client.Beacons.Disconnect.DevicesDisconnectionFailed.ResultCode)dto.Reason);
+            new DevicesDisconnectionFailed(new DeviceId(dto.BeaconId), (Belretor.RENTEVAN.API.Client.Beacons.Disconnect.DevicesDisconnectionFailed.ResultCode)dto.Reason);
     }
 }

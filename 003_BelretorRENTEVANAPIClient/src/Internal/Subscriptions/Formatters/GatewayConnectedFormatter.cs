@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Gateways;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientGatewayDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientGatewayDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class GatewayConnectedFormatter : SubscriptionFormatter<GatewayConnected, Connected>
     {
         public GatewayConnectedFormatter() 
-            : base((ushort) ClientEvent.GatewayConnected, (ushort) DeviceEvent.GatewayConnected)
+            : base((ushort) ClientMessageId.GATEWAY_CONNECTED, (ushort) SubscriptionEventType.GatewayConnected)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Gnss;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<GnssReadingUpdated, GnssUpdated>
     {
         public GnssReadingUpdatedFormatter()
-            : base((ushort) ClientEvent.GnssReadingUpdated, (ushort) DeviceEvent.GnssReadingUpdated)
+            : base((ushort) ClientMessageId.DEVICE_GNSS_READING_UPDATED, (ushort) SubscriptionEventType.DeviceGnssReadingUpdated)
         {
         }
 

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Gpio;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using GpioConfigUpdated = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GpioConfigUpdated;
 
@@ -17,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<GpioConfigUpdated, Protocol.Client.Dto.ClientDeviceGpioDtos.GpioConfigUpdated>
     {
         public GpioConfigUpdatedFormatter() 
-            : base((ushort) ClientEvent.GpioConfigUpdated, (ushort)DeviceEvent.GpioConfigUpdated)
+            : base((ushort) ClientMessageId.DEVICE_GPIO_CONFIG_UPDATED, (ushort)SubscriptionEventType.DeviceGpioConfigUpdated)
         {
         }
 

@@ -1,10 +1,12 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Gpio;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
+using GpioLevel = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GpioLevel;
 using GpioLevelUpdated = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GpioLevelUpdated;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -17,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<GpioLevelUpdated, Protocol.Client.Dto.ClientDeviceGpioDtos.GpioLevelUpdated>
     {
         public GpioLevelUpdatedFormatter() 
-            : base((ushort) ClientEvent.GpioLevelUpdated, (ushort)DeviceEvent.GpioLevelUpdated)
+            : base((ushort) ClientMessageId.DEVICE_GPIO_LEVEL_UPDATED, (ushort)SubscriptionEventType.DeviceGpioLevelUpdated)
         {
         }
 

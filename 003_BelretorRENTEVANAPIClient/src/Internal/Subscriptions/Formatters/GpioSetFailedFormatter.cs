@@ -1,10 +1,11 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Sensors.Gpio;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
 using GpioSetFailed = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GpioSetFailed;
 using DtoGpioSetFailed = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos.GpioSetFailed;
 
@@ -17,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class GpioSetFailedFormatter : SubscriptionFormatter<GpioSetFailed, DtoGpioSetFailed>
     {
         public GpioSetFailedFormatter() 
-            : base((ushort) ClientEvent.GpioSetFailed, (ushort) DeviceEvent.GpioSetFailed)
+            : base((ushort) ClientMessageId.DEVICE_GPIO_SET_FAILED, (ushort) SubscriptionEventType.DeviceGpioSetFailed)
         {
         }
 

@@ -1,10 +1,11 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Sensors.Gpio;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos;
 using GpioSet = Belretor.RENTEVAN.API.Client.Sensors.Gpio.GpioSet;
 using DtoGpioSet = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceGpioDtos.GpioSet;
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class GpioSetFormatter : SubscriptionFormatter<GpioSet, DtoGpioSet>
     {
         public GpioSetFormatter() 
-            : base((ushort) ClientEvent.GpioSet, (ushort) DeviceEvent.GpioSet)
+            : base((ushort) ClientMessageId.DEVICE_GPIO_SET_SUCCEED, (ushort) SubscriptionEventType.DeviceGpioSet)
         {
         }
 

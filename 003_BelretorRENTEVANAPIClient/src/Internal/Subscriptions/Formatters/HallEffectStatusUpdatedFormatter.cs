@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.HallEffect;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
 using HallEffectStatusUpdated = Belretor.RENTEVAN.API.Client.Sensors.HallEffect.HallEffectStatusUpdated;
 using DtoHallEffectStatusUpdated = Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos.HallEffectStatusUpdated;
 
@@ -17,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<HallEffectStatusUpdated, DtoHallEffectStatusUpdated>
     {
         public HallEffectStatusUpdatedFormatter() 
-            : base((ushort) ClientEvent.HallEffectStatusUpdated, (ushort)DeviceEvent.HallEffectStatusUpdated)
+            : base((ushort) ClientMessageId.DEVICE_HALL_EFFECT_STATUS_UPDATED, (ushort)SubscriptionEventType.DeviceHallEffectStatusUpdated)
         {
         }
 

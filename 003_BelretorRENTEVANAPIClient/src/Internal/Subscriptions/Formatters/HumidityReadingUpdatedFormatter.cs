@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Humidity;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
     /// <summary>
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<HumidityReadingUpdated, HumidityUpdated>
     {
         public  HumidityReadingUpdatedFormatter() 
-            : base((ushort) ClientEvent.HumidityReadingUpdated, (ushort)DeviceEvent.HumidityReadingUpdated)
+            : base((ushort) ClientMessageId.DEVICE_HUMIDITY_READING_UPDATED, (ushort)SubscriptionEventType.DeviceHumidityReadingUpdated)
         {
         }
 

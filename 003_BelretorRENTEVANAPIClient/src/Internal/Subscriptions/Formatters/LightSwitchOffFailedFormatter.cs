@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchOffFailedFormatter : SubscriptionFormatter<LightSwitchOffFailed, ClientDeviceLightDtos.SwitchFailed>
     {
         public LightSwitchOffFailedFormatter()
-            : base((ushort)BeaconEvent.LIGHT_SWITCH_OFF_FAILED, (ushort)AapMessageType.LightSwitchOffFailed)
+            : base((ushort)ClientMessageId.DEVICE_LIGHT_SWITCH_OFF_FAILED, (ushort)SubscriptionEventType.DeviceLightSwitchOffFailed)
         {
         }
 
@@ -24,7 +25,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         {
             // A plain enum cast does no range check, so a reason code with no named member still
             // passes through as a number.
-            return new LightSwitchOffFailed(dto.DeviceId, dto.LightId, (Devices.Lights.LightSwitchFailedReason)dto.Reason);
+            return new LightSwitchOffFailed(new DeviceId(dto.DeviceId), dto.LightId, (Devices.Lights.LightSwitchFailedReason)dto.Reason);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchOnFailedFormatter : SubscriptionFormatter<LightSwitchOnFailed, ClientDeviceLightDtos.SwitchFailed>
     {
         public LightSwitchOnFailedFormatter()
-            : base((ushort)BeaconEvent.LIGHT_SWITCH_ON_FAILED, (ushort)AapMessageType.LightSwitchOnFailed)
+            : base((ushort)ClientMessageId.DEVICE_LIGHT_SWITCH_ON_FAILED, (ushort)SubscriptionEventType.DeviceLightSwitchOnFailed)
         {
         }
 
@@ -24,7 +25,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         {
             // The reason is cast without validation. Unknown codes reach subscribers as unnamed
             // enum values.
-            return new LightSwitchOnFailed(dto.DeviceId, dto.LightId, (Devices.Lights.LightSwitchFailedReason)dto.Reason);
+            return new LightSwitchOnFailed(new DeviceId(dto.DeviceId), dto.LightId, (Devices.Lights.LightSwitchFailedReason)dto.Reason);
         }
     }
 }

@@ -1,9 +1,10 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Lights;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceLightDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceLightDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
 {
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchedOffFormatter : SubscriptionFormatter<LightSwitchedOff, Switched>
     {
         public LightSwitchedOffFormatter()
-            : base((ushort) ClientEvent.LightSwitchedOff, (ushort) DeviceEvent.LightSwitchedOff)
+            : base((ushort) ClientMessageId.DEVICE_LIGHT_SWITCHED_OFF, (ushort) SubscriptionEventType.DeviceLightSwitchedOff)
         {
         }
 

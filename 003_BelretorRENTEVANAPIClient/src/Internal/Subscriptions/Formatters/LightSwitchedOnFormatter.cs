@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,14 +17,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchedOnFormatter : SubscriptionFormatter<LightSwitchedOn, ClientDeviceLightDtos.Switched>
     {
         public LightSwitchedOnFormatter()
-            : base((ushort)BeaconEvent.LIGHT_SWITCHEDON, (ushort)AapMessageType.LightSwitchedOn)
+            : base((ushort)ClientMessageId.DEVICE_LIGHT_SWITCHED_ON, (ushort)SubscriptionEventType.DeviceLightSwitchedOn)
         {
         }
 
         protected override LightSwitchedOn CreateEvent(ClientDeviceLightDtos.Switched dto)
         {
             // Device and light ids pass through unchanged.
-            return new LightSwitchedOn(dto.DeviceId, dto.LightId);
+            return new LightSwitchedOn(new DeviceId(dto.DeviceId), dto.LightId);
         }
     }
 }

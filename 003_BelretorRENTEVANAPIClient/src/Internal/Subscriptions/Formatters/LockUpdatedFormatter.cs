@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LockUpdatedFormatter : SubscriptionFormatter<LockUpdated, ClientDeviceFunctionalityDtos.LockUpdated>
     {
         public LockUpdatedFormatter()
-            : base((ushort)BeaconEvent.LOCK_UPDATED, (ushort)AapMessageType.LockUpdated)
+            : base((ushort)ClientMessageId.DEVICE_LOCK_UPDATED, (ushort)SubscriptionEventType.DeviceLockUpdated)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class MessageDeliveredFormatter : SubscriptionFormatter<MessageDelivered, ClientMessageDtos.MessageDelivered>
     {
         public MessageDeliveredFormatter()
-            : base((ushort)BeaconEvent.MESSAGE_DELIVERED, (ushort)AapMessageType.MessageDelivered)
+            : base((ushort)ClientMessageId.MESSAGE_DELIVERED, (ushort)SubscriptionEventType.MessageDelivered)
         {
         }
 

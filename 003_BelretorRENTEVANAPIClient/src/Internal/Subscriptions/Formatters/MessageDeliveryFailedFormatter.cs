@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class MessageDeliveryFailedFormatter : SubscriptionFormatter<MessageDeliveryFailed, ClientMessageDtos.MessageDeliveryFailed>
     {
         public MessageDeliveryFailedFormatter()
-            : base((ushort)BeaconEvent.MESSAGE_DELIVERY_FAILED, (ushort)AapMessageType.MessageDeliveryFailed)
+            : base((ushort)ClientMessageId.MESSAGE_DELIVERY_FAILED, (ushort)SubscriptionEventType.MessageDeliveryFailed)
         {
         }
 

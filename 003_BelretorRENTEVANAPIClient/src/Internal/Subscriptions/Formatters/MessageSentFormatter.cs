@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class MessageSentFormatter : SubscriptionFormatter<MessageSent, ClientMessageDtos.MessageSent>
     {
         public MessageSentFormatter()
-            : base((ushort)BeaconEvent.MESSAGE_SENT, (ushort)AapMessageType.MessageSent)
+            : base((ushort)ClientMessageId.MESSAGE_SENT, (ushort)SubscriptionEventType.MessageSent)
         {
         }
 

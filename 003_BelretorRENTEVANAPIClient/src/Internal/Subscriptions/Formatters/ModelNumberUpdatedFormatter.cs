@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ModelNumberUpdatedFormatter : SubscriptionFormatter<ModelNumberUpdated, ClientModelNumberDtos.ModelNumberUpdated>
     {
         public ModelNumberUpdatedFormatter()
-            : base((ushort)BeaconEvent.MODEL_NUMBER_UPDATED, (ushort)AapMessageType.ModelNumberUpdated)
+            : base((ushort)ClientMessageId.MODEL_NUMBER_UPDATED, (ushort)SubscriptionEventType.ModelNumberUpdated)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,14 +17,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class NoiseLevelReadingUpdatedFormatter : SubscriptionFormatter<NoiseLevelReadingUpdated, ClientSensorDtos.NoiseLevelUpdated>
     {
         public NoiseLevelReadingUpdatedFormatter()
-            : base((ushort)BeaconEvent.NOISE_LEVEL_READING_UPDATED, (ushort)AapMessageType.NoiseLevelUpdated)
+            : base((ushort)ClientMessageId.DEVICE_NOISE_LEVEL_READING_UPDATED, (ushort)SubscriptionEventType.DeviceNoiseLevelReadingUpdated)
         {
         }
 
         protected override NoiseLevelReadingUpdated CreateEvent(ClientSensorDtos.NoiseLevelUpdated dto)
         {
             // No conversion or range check is applied to the noise level.
-            return new NoiseLevelReadingUpdated(dto.DeviceId, dto.NoiseLevel);
+            return new NoiseLevelReadingUpdated(new DeviceId(dto.DeviceId), dto.NoiseLevel);
         }
     }
 }

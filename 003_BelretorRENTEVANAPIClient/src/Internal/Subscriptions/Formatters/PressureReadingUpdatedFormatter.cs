@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,14 +17,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class PressureReadingUpdatedFormatter : SubscriptionFormatter<PressureReadingUpdated, ClientSensorDtos.PressureUpdated>
     {
         public PressureReadingUpdatedFormatter()
-            : base((ushort)BeaconEvent.PRESSURE_READING_UPDATED, (ushort)AapMessageType.PressureUpdated)
+            : base((ushort)ClientMessageId.DEVICE_PRESSURE_READING_UPDATED, (ushort)SubscriptionEventType.DevicePressureReadingUpdated)
         {
         }
 
         protected override PressureReadingUpdated CreateEvent(ClientSensorDtos.PressureUpdated dto)
         {
             // Any range check on the reading is up to the event type, because none happens here.
-            return new PressureReadingUpdated(dto.DeviceId, dto.Pressure);
+            return new PressureReadingUpdated(new DeviceId(dto.DeviceId), dto.Pressure);
         }
     }
 }

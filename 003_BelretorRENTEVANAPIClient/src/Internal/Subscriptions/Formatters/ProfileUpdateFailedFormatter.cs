@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ProfileUpdateFailedFormatter : SubscriptionFormatter<ProfileUpdateFailed, ClientDeviceProfileDtos.UpdateFailed>
     {
         public ProfileUpdateFailedFormatter()
-            : base((ushort)BeaconEvent.PROFILE_UPDATE_FAILED, (ushort)AapMessageType.ProfileUpdateFailed)
+            : base((ushort)ClientMessageId.DEVICE_PROFILE_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceProfileUpdateFailed)
         {
         }
 
@@ -24,7 +25,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         {
             // The reason code is cast without checking. Values outside the enum still go through
             // as raw numbers.
-            return new ProfileUpdateFailed(dto.DeviceId, dto.ProfileId, dto.ProfileParameter, (ProfileUpdateFailedReason)dto.Reason);
+            return new ProfileUpdateFailed(new DeviceId(dto.DeviceId), dto.ProfileId, dto.ProfileParameter, (ProfileUpdateFailedReason)dto.Reason);
         }
     }
 }

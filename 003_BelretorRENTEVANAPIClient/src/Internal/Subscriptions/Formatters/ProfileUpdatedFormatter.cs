@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ProfileUpdatedFormatter : SubscriptionFormatter<ProfileUpdated, ClientDeviceProfileDtos.Updated>
     {
         public ProfileUpdatedFormatter()
-            : base((ushort)BeaconEvent.PROFILE_UPDATED, (ushort)AapMessageType.ProfileUpdated)
+            : base((ushort)ClientMessageId.DEVICE_PROFILE_UPDATED, (ushort)SubscriptionEventType.DeviceProfileUpdated)
         {
         }
 
@@ -24,7 +25,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         {
             // The values go in the order device, profile, then parameter, which must match the
             // constructor's signature.
-            return new ProfileUpdated(dto.DeviceId, dto.ProfileId, dto.ProfileParameter);
+            return new ProfileUpdated(new DeviceId(dto.DeviceId), dto.ProfileId, dto.ProfileParameter);
         }
     }
 }

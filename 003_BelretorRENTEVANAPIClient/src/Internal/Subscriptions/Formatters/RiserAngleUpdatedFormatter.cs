@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -15,14 +16,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserAngleUpdatedFormatter : SubscriptionFormatter<RiserAngleUpdated, ClientRiserTrackerDtos.AngleUpdated>
     {
         public RiserAngleUpdatedFormatter()
-            : base((ushort)BeaconEvent.RISER_ANGLE_UPDATED, (ushort)AapMessageType.RiserAngleUpdated)
+            : base((ushort)ClientMessageId.RISER_ANGLE_UPDATED, (ushort)SubscriptionEventType.RiserAngleUpdated)
         {
         }
 
         protected override RiserAngleUpdated CreateEvent(ClientRiserTrackerDtos.AngleUpdated dto)
         {
             // Neither the unit nor the range of the angle is changed here.
-            return new RiserAngleUpdated(dto.DeviceId, dto.Angle);
+            return new RiserAngleUpdated(new DeviceId(dto.DeviceId), dto.Angle);
         }
     }
 }

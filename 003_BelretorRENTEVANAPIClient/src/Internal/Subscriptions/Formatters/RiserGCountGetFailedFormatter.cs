@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserGCountGetFailedFormatter : SubscriptionFormatter<RiserGCountGetFailed, ClientRiserTrackerDtos.RiserGCountGetFailed>
     {
         public RiserGCountGetFailedFormatter()
-            : base((ushort)BeaconEvent.RISER_G_COUNT_GET_FAILED, (ushort)AapMessageType.RiserGCountGetFailed)
+            : base((ushort)ClientMessageId.RISER_G_COUNT_GET_FAILED, (ushort)SubscriptionEventType.RiserGCountGetFailed)
         {
         }
 
@@ -24,7 +25,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         {
             // The threshold is copied from the failure message, and the reason cast has no range
             // check.
-            return new RiserGCountGetFailed(dto.DeviceId,
+            return new RiserGCountGetFailed(new DeviceId(dto.DeviceId),
                                             dto.Threshold,
                                             (RiserGCountGetFailedReason)dto.Reason);
         }

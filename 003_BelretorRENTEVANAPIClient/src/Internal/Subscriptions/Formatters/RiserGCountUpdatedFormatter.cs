@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,14 +17,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserGCountUpdatedFormatter : SubscriptionFormatter<RiserGCountUpdated, ClientRiserTrackerDtos.RiserGCountUpdated>
     {
         public RiserGCountUpdatedFormatter()
-            : base((ushort)BeaconEvent.RISER_G_COUNT_UPDATED, (ushort)AapMessageType.RiserGCountUpdated)
+            : base((ushort)ClientMessageId.RISER_G_COUNT_UPDATED, (ushort)SubscriptionEventType.RiserGCountUpdated)
         {
         }
 
         protected override RiserGCountUpdated CreateEvent(ClientRiserTrackerDtos.RiserGCountUpdated dto)
         {
             // Both numbers pass through unchanged.
-            return new RiserGCountUpdated(dto.DeviceId, dto.Threshold, dto.AccelerationCount);
+            return new RiserGCountUpdated(new DeviceId(dto.DeviceId), dto.Threshold, dto.AccelerationCount);
         }
     }
 }

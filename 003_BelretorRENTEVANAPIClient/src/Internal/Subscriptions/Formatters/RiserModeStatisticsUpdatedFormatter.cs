@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserModeStatisticsUpdatedFormatter : SubscriptionFormatter<RiserModeStatisticsUpdated, ClientRiserTrackerDtos.RiserModeStatisticsUpdated>
     {
         public RiserModeStatisticsUpdatedFormatter()
-            : base((ushort)BeaconEvent.RISER_MODE_STATISTICS_UPDATED, (ushort)AapMessageType.RiserModeStatisticsUpdated)
+            : base((ushort)ClientMessageId.RISER_MODE_STATISTICS_UPDATED, (ushort)SubscriptionEventType.RiserModeStatisticsUpdated)
         {
         }
 
@@ -24,7 +25,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         {
             // The days-active and days-wet arguments sit next to each other, so swapping them
             // would still compile. The order must match the constructor.
-            return new RiserModeStatisticsUpdated(dto.DeviceId, dto.DaysActive, dto.DaysWet);
+            return new RiserModeStatisticsUpdated(new DeviceId(dto.DeviceId), dto.DaysActive, dto.DaysWet);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,14 +17,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserModeUpdateFailedFormatter : SubscriptionFormatter<RiserModeUpdateFailed, ClientRiserTrackerDtos.RiserModeUpdateFailed>
     {
         public RiserModeUpdateFailedFormatter()
-            : base((ushort)BeaconEvent.RISER_MODE_UPDATE_FAILED, (ushort)AapMessageType.RiserModeUpdateFailed)
+            : base((ushort)ClientMessageId.RISER_MODE_UPDATE_FAILED, (ushort)SubscriptionEventType.RiserModeUpdateFailed)
         {
         }
 
         protected override RiserModeUpdateFailed CreateEvent(ClientRiserTrackerDtos.RiserModeUpdateFailed dto)
         {
             // Both the mode and the reason are cast from wire codes without validation.
-            return new RiserModeUpdateFailed(dto.DeviceId, (RiserModes)dto.RiserMode, (RiserModeUpdateFailedReason)dto.Reason);
+            return new RiserModeUpdateFailed(new DeviceId(dto.DeviceId), (RiserModes)dto.RiserMode, (RiserModeUpdateFailedReason)dto.Reason);
         }
     }
 }

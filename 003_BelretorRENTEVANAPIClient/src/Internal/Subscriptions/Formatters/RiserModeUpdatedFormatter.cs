@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserModeUpdatedFormatter : SubscriptionFormatter<RiserModeUpdated, ClientRiserTrackerDtos.RiserModeUpdated>
     {
         public RiserModeUpdatedFormatter()
-            : base((ushort)BeaconEvent.RISER_MODE_UPDATED, (ushort)AapMessageType.RiserModeUpdated)
+            : base((ushort)ClientMessageId.RISER_MODE_UPDATED, (ushort)SubscriptionEventType.RiserModeUpdated)
         {
         }
 
@@ -23,7 +24,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         {
             // The mode cast is unchecked, so a mode code unknown to RiserModes reaches subscribers
             // as a raw number.
-            return new RiserModeUpdated(dto.DeviceId, (RiserModes)dto.RiserMode);
+            return new RiserModeUpdated(new DeviceId(dto.DeviceId), (RiserModes)dto.RiserMode);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,14 +17,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserUptimeUpdatedFormatter : SubscriptionFormatter<RiserUptimeUpdated, ClientRiserTrackerDtos.UptimeUpdated>
     {
         public RiserUptimeUpdatedFormatter()
-            : base((ushort)BeaconEvent.RISER_UPTIME_UPDATED, (ushort)AapMessageType.RiserUptimeUpdated)
+            : base((ushort)ClientMessageId.RISER_UPTIME_UPDATED, (ushort)SubscriptionEventType.RiserUptimeUpdated)
         {
         }
 
         protected override RiserUptimeUpdated CreateEvent(ClientRiserTrackerDtos.UptimeUpdated dto)
         {
             // The day count is passed through without a range check.
-            return new RiserUptimeUpdated(dto.DeviceId, dto.DaysSinceReset);
+            return new RiserUptimeUpdated(new DeviceId(dto.DeviceId), dto.DaysSinceReset);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ScanWindowUpdateFailedFormatter : SubscriptionFormatter<ScanWindowUpdateFailed, ClientDeviceFunctionalityDtos.ScanWindowUpdateFailed>
     {
         public ScanWindowUpdateFailedFormatter()
-            : base((ushort)BeaconEvent.SCAN_WINDOW_UPDATE_FAILED, (ushort)AapMessageType.ScanWindowUpdateFailed)
+            : base((ushort)ClientMessageId.DEVICE_SCAN_WINDOW_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceScanWindowUpdateFailed)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ScanWindowUpdateSentFormatter : SubscriptionFormatter<ScanWindowUpdateSent, ClientDeviceFunctionalityDtos.ScanWindowUpdateSent>
     {
         public ScanWindowUpdateSentFormatter()
-            : base((ushort)BeaconEvent.SCAN_WINDOW_UPDATE_SENT, (ushort)AapMessageType.ScanWindowUpdateSent)
+            : base((ushort)ClientMessageId.DEVICE_SCAN_WINDOW_UPDATE_SENT, (ushort)SubscriptionEventType.DeviceScanWindowUpdateSent)
         {
         }
 

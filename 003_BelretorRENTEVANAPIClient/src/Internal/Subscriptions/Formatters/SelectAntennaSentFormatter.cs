@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -18,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SelectAntennaSentFormatter : SubscriptionFormatter<SelectAntennaSent, ClientDeviceFunctionalityDtos.SelectAntennaSent>
     {
         public SelectAntennaSentFormatter()
-            : base((ushort)BeaconEvent.SELECT_ANTENNA_SENT, (ushort)AapMessageType.SelectAntennaSent)
+            : base((ushort)ClientMessageId.DEVICE_SELECT_ANTENNA_SENT, (ushort)SubscriptionEventType.DeviceSelectAntennaSent)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -18,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SelectAntennaSucceedFormatter : SubscriptionFormatter<SelectAntennaSucceed, ClientDeviceFunctionalityDtos.SelectAntennaSucceed>
     {
         public SelectAntennaSucceedFormatter()
-            : base((ushort)BeaconEvent.SELECT_ANTENNA_SUCCEED, (ushort)AapMessageType.SelectAntennaSucceed)
+            : base((ushort)ClientMessageId.DEVICE_SELECT_ANTENNA_SUCCEED, (ushort)SubscriptionEventType.DeviceSelectAntennaSucceed)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Common.Utils;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -17,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SetLockFailedFormatter : SubscriptionFormatter<SetLockFailed, ClientDeviceFunctionalityDtos.SetLockFailed>
     {
         public SetLockFailedFormatter()
-            : base((ushort)BeaconEvent.LOCK_SET_FAILED, (ushort)AapMessageType.SetLockFailed)
+            : base((ushort)ClientMessageId.DEVICE_SET_LOCK_FAILED, (ushort)SubscriptionEventType.DeviceSetLockFailed)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SetLockSentFormatter : SubscriptionFormatter<SetLockSent, ClientDeviceFunctionalityDtos.SetLockSent>
     {
         public SetLockSentFormatter()
-            : base((ushort)BeaconEvent.LOCK_SET_SENT, (ushort)AapMessageType.SetLockSent)
+            : base((ushort)ClientMessageId.DEVICE_SET_LOCK_SENT, (ushort)SubscriptionEventType.DeviceSetLockSent)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SetLockSucceedFormatter : SubscriptionFormatter<SetLockSucceed, ClientDeviceFunctionalityDtos.SetLockSucceed>
     {
         public SetLockSucceedFormatter()
-            : base((ushort)BeaconEvent.LOCK_SET_SUCCEED, (ushort)AapMessageType.SetLockSucceed)
+            : base((ushort)ClientMessageId.DEVICE_SET_LOCK_SUCCEED, (ushort)SubscriptionEventType.DeviceSetLockSucceed)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
 
@@ -16,14 +17,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class TemperatureReadingUpdatedFormatter : SubscriptionFormatter<TemperatureReadingUpdated, ClientSensorDtos.TemperatureUpdated>
     {
         public TemperatureReadingUpdatedFormatter()
-            : base((ushort)BeaconEvent.TEMPERATURE_READING_UPDATED, (ushort)AapMessageType.TemperatureUpdated)
+            : base((ushort)ClientMessageId.DEVICE_TEMPERATURE_READING_UPDATED, (ushort)SubscriptionEventType.DeviceTemperatureReadingUpdated)
         {
         }
 
         protected override TemperatureReadingUpdated CreateEvent(ClientSensorDtos.TemperatureUpdated dto)
         {
             // Like the other sensor formatters, it uses the raw DeviceId without wrapping it.
-            return new TemperatureReadingUpdated(dto.DeviceId, dto.Temperature);
+            return new TemperatureReadingUpdated(new DeviceId(dto.DeviceId), dto.Temperature);
         }
     }
 }

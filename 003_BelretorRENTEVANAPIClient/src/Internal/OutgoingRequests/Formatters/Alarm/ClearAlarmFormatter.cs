@@ -1,7 +1,8 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Protocol.Client;
-using Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alarm
 {
@@ -10,7 +11,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alar
     /// </summary>
     class ClearAlarmFormatter : OutgoingRequestFormatter<ClearAlarm, AlarmClearResult, Protocol.Client.Dto.ClientAlarmDtos.ClearAlarm, RequestCompleted>
     {
-        public ClearAlarmFormatter() : base(ClientUris.ClearAlarm, ClientUris.ClearAlarmCompleted)
+        public ClearAlarmFormatter() : base(ClientMessageId.ALARM_CLEAR, ClientMessageId.ALARM_CLEAR_COMPLETED)
         {
         }
 

@@ -1,8 +1,9 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Protocol.Client;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alar
     /// </summary>
     class FindAlarmsFormatter : OutgoingRequestFormatter<FindAlarms, Alarms.Alarm[], Protocol.Client.Dto.ClientAlarmDtos.FindAll, FindAllCompleted>
     {
-        public FindAlarmsFormatter() : base(ClientUris.FindAlarms, ClientUris.FindAlarmsCompleted)
+        public FindAlarmsFormatter() : base(ClientMessageId.ALARM_FIND_ALL, ClientMessageId.ALARM_FIND_ALL_COMPLETED)
         {
         }
 

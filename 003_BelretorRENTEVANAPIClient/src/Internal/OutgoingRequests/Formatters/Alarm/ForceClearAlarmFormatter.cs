@@ -1,6 +1,7 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Protocol.Client;
-using Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
+using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alarm
 {
@@ -9,7 +10,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alar
     /// </summary>
     class ForceClearAlarmFormatter : OutgoingRequestFormatter<Alarms.ForceClearAlarm, Alarms.AlarmForceClearResult, Protocol.Client.Dto.ClientAlarmDtos.ForceClearAlarm, RequestCompleted>
     {
-        public ForceClearAlarmFormatter() : base(ClientUris.ForceClearAlarm, ClientUris.ForceClearAlarmCompleted)
+        public ForceClearAlarmFormatter() : base(ClientMessageId.ALARM_FORCE_CLEAR, ClientMessageId.ALARM_FORCE_CLEAR_COMPLETED)
         {
         }
 

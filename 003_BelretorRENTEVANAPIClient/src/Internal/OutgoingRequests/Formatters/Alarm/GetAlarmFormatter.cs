@@ -1,7 +1,8 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Protocol.Client;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alarm
@@ -11,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alar
     /// </summary>
     class GetAlarmFormatter : OutgoingRequestFormatter<GetAlarm, Alarms.Alarm, Protocol.Client.Dto.ClientAlarmDtos.Get, GetCompleted>
     {
-        public GetAlarmFormatter() : base(ClientUris.GetAlarm, ClientUris.GetAlarmCompleted)
+        public GetAlarmFormatter() : base(ClientMessageId.ALARM_GET, ClientMessageId.ALARM_GET_COMPLETED)
         {
         }
 

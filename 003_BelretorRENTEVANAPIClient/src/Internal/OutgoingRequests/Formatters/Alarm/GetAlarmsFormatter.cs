@@ -1,8 +1,9 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Protocol.Client;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmDtos;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alarm
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alar
     /// </summary>
     class GetAlarmsFormatter : OutgoingRequestFormatter<GetAlarms, Alarms.Alarm[], GetAllCompleted>
     {
-        public GetAlarmsFormatter() : base(ClientUris.GetAllAlarms, ClientUris.GetAllAlarmsCompleted)
+        public GetAlarmsFormatter() : base(ClientMessageId.ALARM_GET_ALL, ClientMessageId.ALARM_GET_ALL_COMPLETED)
         {
         }
 

@@ -1,7 +1,7 @@
 using Belretor.RENTEVAN.API.Client.AlarmCounter;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
-using Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmCounterDtos;
+using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientAlarmCounterDtos;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.AlarmCounter
 {
@@ -11,7 +11,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Alar
     /// </summary>
     class GetAlarmCounterFormatter : OutgoingRequestFormatter<GetAlarmCounterRequest, GetAlarmCounterResponse, Protocol.Client.Dto.ClientAlarmCounterDtos.Get, Protocol.Client.Dto.ClientAlarmCounterDtos.GetCompleted>
     {
-        public GetAlarmCounterFormatter() : base(Protocol.Client.ClientUris.GetAlarmCounter, Protocol.Client.ClientUris.GetAlarmCounterCompleted)
+        public GetAlarmCounterFormatter() : base(Protocol.Client.Protocol.ClientMessageId.ALARM_COUNTER_GET, Protocol.Client.Protocol.ClientMessageId.ALARM_COUNTER_GET_COMPLETED)
         {
         }
 

@@ -11,7 +11,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Devi
     /// </summary>
     class GetDevicePropertiesFormatter : OutgoingRequestFormatter<GetDevicePropertiesRequest, GetDevicePropertiesResponse, Protocol.Client.Dto.ClientDevicePropertyDtos.GetDevicePropertiesRequest, Protocol.Client.Dto.ClientDevicePropertyDtos.GetDevicePropertiesResponse>
     {
-        public GetDevicePropertiesFormatter() : base(Protocol.Client.ClientUris.GetDeviceProperties, Protocol.Client.ClientUris.GetDevicePropertiesCompleted)
+        public GetDevicePropertiesFormatter() : base(Protocol.Client.Protocol.ClientMessageId.DEVICE_PROPERTIES_GET_REQUEST, Protocol.Client.Protocol.ClientMessageId.DEVICE_PROPERTIES_GET_RESPONSE)
         {
         }
 
@@ -28,7 +28,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Devi
             // A null property list in the reply stays null rather than becoming an empty array, so
             // callers must check for null.
             var properties = dto.Properties?.Select(p =>
-                new DeviceProperty(dto.DeviceId, new Belretor.RENTEVAN.Common.Identifiers.Identifier(p.Property), p.Value)).ToArray();
+                new DeviceProperty(new DeviceId(dto.DeviceId), new Belretor.RENTEVAN.Common.Identifiers.Identifier(p.Property), p.Value)).ToArray();
 
             // The numeric status is cast unchecked, so an unknown code becomes an unnamed enum
             // value instead of failing.

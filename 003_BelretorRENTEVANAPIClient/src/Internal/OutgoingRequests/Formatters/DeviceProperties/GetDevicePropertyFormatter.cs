@@ -9,7 +9,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Devi
     /// </summary>
     class GetDevicePropertyFormatter : OutgoingRequestFormatter<GetDevicePropertyRequest, GetDevicePropertyResponse, Protocol.Client.Dto.ClientDevicePropertyDtos.GetDevicePropertyRequest, Protocol.Client.Dto.ClientDevicePropertyDtos.GetDevicePropertyResponse>
     {
-        public GetDevicePropertyFormatter() : base(Protocol.Client.ClientUris.GetDeviceProperty, Protocol.Client.ClientUris.GetDevicePropertyCompleted)
+        public GetDevicePropertyFormatter() : base(Protocol.Client.Protocol.ClientMessageId.DEVICE_PROPERTY_GET_REQUEST, Protocol.Client.Protocol.ClientMessageId.DEVICE_PROPERTY_GET_RESPONSE)
         {
         }
 
@@ -27,7 +27,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Devi
             // Only status 0 carries a property; any other status yields a null property, whatever
             // the DTO fields hold.
             DeviceProperty property = status == 0
-                ? new DeviceProperty(dto.DeviceId, new Belretor.RENTEVAN.Common.Identifiers.Identifier(dto.Property), dto.Value)
+                ? new DeviceProperty(new DeviceId(dto.DeviceId), new Belretor.RENTEVAN.Common.Identifiers.Identifier(dto.Property), dto.Value)
                 : null;
 
             // The status is cast unchecked, so codes the enum does not name pass through as raw

@@ -10,7 +10,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Devi
     /// </summary>
     class ReadDevicePropertyFormatter : OutgoingRequestFormatter<ReadDevicePropertyRequest, ReadDevicePropertyResponse, Protocol.Client.Dto.ClientDevicePropertyDtos.ReadDevicePropertyRequest, Protocol.Client.Dto.ClientDevicePropertyDtos.ReadDevicePropertyResponse>
     {
-        public ReadDevicePropertyFormatter() : base(Protocol.Client.ClientUris.ReadDeviceProperty, Protocol.Client.ClientUris.ReadDevicePropertyCompleted)
+        public ReadDevicePropertyFormatter() : base(Protocol.Client.Protocol.ClientMessageId.DEVICE_PROPERTY_READ_REQUEST, Protocol.Client.Protocol.ClientMessageId.DEVICE_PROPERTY_READ_RESPONSE)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceProperty;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -11,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Devi
     /// </summary>
     class WriteDevicePropertyFormatter : OutgoingRequestFormatter<WriteDevicePropertyRequest, WriteDevicePropertyResponse, Protocol.Client.Dto.ClientDevicePropertyDtos.WriteDevicePropertyRequest, Protocol.Client.Dto.ClientDevicePropertyDtos.WriteDevicePropertyResponse>
     {
-        public WriteDevicePropertyFormatter() : base(ClientUris.WriteDeviceProperty, ClientUris.WriteDevicePropertyCompleted)
+        public WriteDevicePropertyFormatter() : base(ClientMessageId.DEVICE_PROPERTY_WRITE_REQUEST, ClientMessageId.DEVICE_PROPERTY_WRITE_RESPONSE)
         {
         }
 
@@ -27,7 +28,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters.Devi
         {
             // The status goes through byte before the enum cast, so only its low eight bits
             // survive.
-            return new WriteDevicePropertyResponse(dto.DeviceId, new Belretor.RENTEVAN.Common.Identifiers.Identifier(dto.Property), (WriteDevicePropertyResponse.RequestStatus)(byte)dto.Status);
+            return new WriteDevicePropertyResponse(new DeviceId(dto.DeviceId), new Belretor.RENTEVAN.Common.Identifiers.Identifier(dto.Property), (WriteDevicePropertyResponse.RequestStatus)(byte)dto.Status);
         }
     }
 }

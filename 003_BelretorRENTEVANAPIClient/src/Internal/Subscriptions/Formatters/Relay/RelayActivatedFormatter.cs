@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayActivatedFormatter : SubscriptionFormatter<RelayActivated, ClientRelayDtos.RelayActivated>
     {
         public RelayActivatedFormatter()
-            : base((ushort)BeaconEvent.RELAY_ACTIVATED, (ushort)AapMessageType.RelayActivated)
+            : base((ushort)ClientMessageId.RELAY_ACTIVATED, (ushort)SubscriptionEventType.RelayActivated)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayEntryAddFailedFormatter : SubscriptionFormatter<RelayEntryAddFailed, ClientRelayDtos.RelayEntryAddFailed>
     {
         public RelayEntryAddFailedFormatter()
-            : base((ushort)BeaconEvent.RELAY_ENTRY_ADD_FAILED, (ushort)AapMessageType.RelayEntryAddFailed)
+            : base((ushort)ClientMessageId.RELAY_ENTRY_ADD_FAILED, (ushort)SubscriptionEventType.RelayEntryAddFailed)
         {
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayEntryAddedFormatter : SubscriptionFormatter<RelayEntryAdded, ClientRelayDtos.RelayEntryAdded>
     {
         public RelayEntryAddedFormatter()
-            : base((ushort)BeaconEvent.RELAY_ENTRY_ADDED, (ushort)AapMessageType.RelayEntryAdded)
+            : base((ushort)ClientMessageId.RELAY_ENTRY_ADDED, (ushort)SubscriptionEventType.RelayEntryAdded)
         {
         }
 

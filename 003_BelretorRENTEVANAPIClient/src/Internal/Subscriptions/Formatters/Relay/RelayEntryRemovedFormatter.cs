@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayEntryRemovedFormatter : SubscriptionFormatter<RelayEntryRemoved, ClientRelayDtos.RelayEntryRemoved>
     {
         public RelayEntryRemovedFormatter()
-            : base((ushort)BeaconEvent.RELAY_ENTRY_REMOVED, (ushort)AapMessageType.RelayEntryRemoved)
+            : base((ushort)ClientMessageId.RELAY_ENTRY_REMOVED, (ushort)SubscriptionEventType.RelayEntryRemoved)
         {
         }
 
