@@ -1,8 +1,10 @@
 // Stands in for the backend server (RENTEVAN protocol, TCP 9988): `dotnet run --project stubs --
 // backend [--port N] [--store FILE] [--key KEY]` (or BACKEND_PORT, BACKEND_STORE, BELRETOR_KEY).
 // It listens on 127.0.0.1 only. Commands on stdin: drop (close every connection), silent, talk,
-// quit.
+// alarm ID (a device raises an alarm), reading ID temperature|humidity|pressure VALUE,
+// gateway ID up|down, quit. IDs are decimal or 0x-hex.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Threading.Tasks;
 using Stubs.Backend;
@@ -32,12 +34,23 @@ namespace Stubs
                 string line;
                 while (!stop.Task.IsCompleted && (line = await Task.Run(Console.In.ReadLineAsync)) != null)
                 {
-                    switch (line.Trim())
+                    var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    try
                     {
-                        case "drop": server.DropConnections(); break;
-                        case "silent": server.Silent = true; break;
-                        case "talk": server.Silent = false; break;
-                        case "quit": stop.TrySetResult(true); break;
+                        switch (words.Length > 0 ? words[0] : "")
+                        {
+                            case "drop": server.DropConnections(); break;
+                            case "silent": server.Silent = true; break;
+                            case "talk": server.Silent = false; break;
+                            case "alarm": DeviceRequests.RaiseAlarm(server, Id(words[1])); break;
+                            case "reading": InfoRequests.ReportReading(server, Id(words[1]), words[2], double.Parse(words[3], CultureInfo.InvariantCulture)); break;
+                            case "gateway": InfoRequests.SetGatewayConnected(server, Id(words[1]), words[2] == "up"); break;
+                            case "quit": stop.TrySetResult(true); break;
+                        }
+                    }
+                    catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+                    {
+                        Console.WriteLine($"backend: cannot read '{line}'");
                     }
                 }
 
@@ -45,6 +58,11 @@ namespace Stubs
             }
 
             return 0;
+        }
+
+        private static ulong Id(string text)
+        {
+            return text.StartsWith("0x") ? Convert.ToUInt64(text.Substring(2), 16) : ulong.Parse(text);
         }
 
         private static string Option(string[] args, string name, string environment)

@@ -40,6 +40,9 @@ namespace Stubs.Backend
             Handle(CoreMessageId.HEARTBEAT_REQUEST, (session, request) => new MessagePackage(CoreMessageId.HEARTBEAT_RESPONSE, request.CorrelationId));
             Handle(CoreMessageId.SUBSCRIBE, Subscribe);
             Handle(CoreMessageId.UNSUBSCRIBE, Unsubscribe);
+            DeviceRequests.Register(this);
+            ControlRequests.Register(this);
+            InfoRequests.Register(this);
         }
 
         public BackendStore Store { get; }
@@ -121,6 +124,21 @@ namespace Stubs.Backend
             return sent;
         }
 
+        public int Push<TDto>(ushort messageId, SubscriptionEventType eventType, TDto dto)
+        {
+            return Push(messageId, (ushort)eventType, dto);
+        }
+
+        public T Read<T>(MessagePackage request)
+        {
+            return Serializer.Deserialize<T>(request.Data, out _);
+        }
+
+        public MessagePackage Reply<TDto>(MessagePackage request, ushort responseId, TDto dto)
+        {
+            return new MessagePackage(responseId, request.CorrelationId, Serializer.Serialize(dto));
+        }
+
         public MessagePackage Error(MessagePackage request, string message, ushort messageId = CoreMessageId.ERROR)
         {
             return new MessagePackage(messageId, request.CorrelationId, Serializer.Serialize(new ErrorDto(message, null)));
@@ -179,7 +197,10 @@ namespace Stubs.Backend
             {
                 try
                 {
-                    response = handler(session, request);
+                    lock (Store)
+                    {
+                        response = handler(session, request);
+                    }
                 }
                 catch (Exception e)
                 {
