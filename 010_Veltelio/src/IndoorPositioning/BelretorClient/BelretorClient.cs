@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 using Belretor.RENTEVAN.API.Client.Alarms;
 using Belretor.RENTEVAN.API.Client.Beacons;
@@ -34,9 +33,9 @@ namespace Veltelio.IndoorPositioning.BelretorClient
     {
         /// <summary>
         /// Device property that holds a device's system key (site and group mask), read by GETDEVICEINFO.
-        /// Property ids are shown and typed as the text of their identifier bytes.
+        /// Property ids are shown and typed as the hex of their identifier bytes.
         /// </summary>
-        public const string WhiteListKeyProperty = "WhiteListKey";
+        public static readonly Identifier WhiteListKeyProperty = new Identifier(new byte[] { 0x01, 0x10 });
 
         private static readonly TimeSpan ReadPropertyTimeout = TimeSpan.FromSeconds(30);
 
@@ -143,9 +142,9 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             });
         }
 
-        private static string PropertyText(Identifier property) => Encoding.UTF8.GetString(property.ToByteArray());
+        private static string PropertyText(Identifier property) => property.ToString();
 
-        private static Identifier PropertyIdentifier(string property) => new Identifier(Encoding.UTF8.GetBytes(property));
+        private static Identifier PropertyIdentifier(string property) => new Identifier(Convert.FromHexString(property));
 
         private static Device ToDevice(Api.Devices.Device d) => d == null
             ? null
@@ -307,7 +306,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
         public async Task<SetDevicePropertyResponse> SetDeviceProperty(string logDec, string trackerId, string property, byte[] value)
         {
             var result = await _wrapper.RunAsync($"{logDec}: WriteDeviceProperty {trackerId} {property}",
-                c => c.WriteDeviceProperty(DeviceId.Parse(trackerId), PropertyIdentifier(property), MtMessagePriority.Normal, value));
+                c => c.WriteDeviceProperty(DeviceId.Parse(trackerId), PropertyIdentifier(property), MtMessagePriority.Medium, value));
             return new SetDevicePropertyResponse { Success = result.Success, Status = result.Status.ToString() };
         }
 
@@ -328,12 +327,14 @@ namespace Veltelio.IndoorPositioning.BelretorClient
         public async Task<ReadDevicePropertyResult> ReadDeviceProperty(string requester, string deviceMac, string propertyId)
         {
             var deviceId = DeviceId.Parse(deviceMac);
+            var property = PropertyIdentifier(propertyId);
+            var key = (deviceId, PropertyText(property));
             var read = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
-            _pendingReads[(deviceId, propertyId)] = read;
+            _pendingReads[key] = read;
             try
             {
                 var result = await _wrapper.RunAsync($"{requester}: ReadDeviceProperty {deviceMac} {propertyId}",
-                    c => c.ReadDeviceProperty(deviceId, PropertyIdentifier(propertyId)));
+                    c => c.ReadDeviceProperty(deviceId, property));
                 if (!result.Success)
                 {
                     throw new Exception($"ReadDeviceProperty on {deviceMac} failed: {result.Status}");
@@ -348,7 +349,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             }
             finally
             {
-                _pendingReads.TryRemove(new KeyValuePair<(DeviceId, string), TaskCompletionSource<byte[]>>((deviceId, propertyId), read));
+                _pendingReads.TryRemove(new KeyValuePair<(DeviceId, string), TaskCompletionSource<byte[]>>(key, read));
             }
         }
 

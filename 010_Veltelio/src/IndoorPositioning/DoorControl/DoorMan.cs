@@ -56,6 +56,7 @@ namespace Veltelio.IndoorPositioning.DoorControl
             _sync = new DoubleAsyncTask(SyncAsync);
             ProjectData.Global.RehashingCompleted += (_, _) => _sync.Poke();
             _sync.AutoPoke = SyncInterval;
+            _sync.Poke();
         }
 
         /// <summary>Per door beacon, the relay entries it should hold.</summary>

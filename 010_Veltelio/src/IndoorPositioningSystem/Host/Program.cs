@@ -186,6 +186,7 @@ namespace Veltelio.IndoorPositioning
             // The listeners and links of the receivers, the controller, the backend and the telnet
             // console start here (ClimaxServer.StartListeners, ClimaxDeviceAdmin.ScheduleConfiguring,
             // ControllerDiscovery.StartDiscover with the ControllerClient, the backend link, the telnet listener).
+            StartBackendLink();
 
             Log($"Started: project {project.Name} ({project.ProjectId}), {Ips.AllZones.Count} zones, {Ips.Trackers.Count} trackers, {Ips.AllBeacons.Count} beacons");
             return true;
