@@ -274,7 +274,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
                                 {"Exception", ex.ToString()},
                                 {"Details", $"Belretor server {Program.Configuration.Settings.BelretorHostname} reported an exception"}
                             },
-                            TelemetryType = TelemetryType.Exception
+                            TelemetryType = TelemetryType.Trace
                         });
                     }
                 }
