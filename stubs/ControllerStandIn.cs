@@ -1,7 +1,8 @@
 // Stands in for the controller: announces itself the way the host's ControllerDiscovery listens for (a scrambled
 // "discovery" datagram on the discovery group, port 19656: one nonce byte, then the text RC4-encrypted with the
 // state that 014's Crypt.Scrambler.UnscrambleBroadcast gives for that nonce). The group is a setting: in runs and
-// tests it is this machine (127.0.0.1), never the real multicast group.
+// tests it is this machine (127.0.0.1), never the real multicast group. Then it plays the controller's Smux server
+// (the smux stand-in): it takes the host's controller link and sends it zone_event_request / zone_event_sync.
 using System;
 using System.Linq;
 using System.Net;
@@ -9,6 +10,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Veltelio.Utils.CommonStd.OperationContext;
 using Veltelio.Utils.Crypto;
 
 namespace Stubs
@@ -45,7 +47,10 @@ namespace Stubs
 
         /// <summary>
         /// controller [--group 127.0.0.1] [--port 19656] [--ip 127.0.0.1] [--priority 10] [--build 5.4.1] [--every 5000]
-        /// Announces the controller at --ip to the discovery group on this machine every --every ms.
+        ///            [--smux-port 7076]
+        /// Plays the controller: its Smux server (the smux stand-in on --smux-port, log controller-standin.log) takes the
+        /// host's link, and it is announced at --ip to the discovery group on this machine every --every ms. Each stdin
+        /// line goes to the host: zone_event_sync, or zone_event_request {"ZoneId":...,"SequenceNumberForAck":"7"}.
         /// </summary>
         public static async Task<int> RunAsync(string[] args)
         {
@@ -57,12 +62,31 @@ namespace Stubs
             var priority = int.Parse(Arg("--priority", "10"));
             var build = Arg("--build", "5.4.1");
             var every = TimeSpan.FromMilliseconds(int.Parse(Arg("--every", "5000")));
-            for (var count = 1; ; count++)
+
+            OperationContext.Init(new AsyncLocalOperationContextProvider("controller-standin"));
+            using var smux = new SmuxStandIn(logPath: "controller-standin.log", console: Console.Out);
+            smux.Start(int.Parse(Arg("--smux-port", "7076")));
+            Console.WriteLine($"controller: Smux on 127.0.0.1:{smux.Port}; type zone_event_sync or zone_event_request {{json}}");
+
+            _ = Task.Run(async () =>
             {
-                await AnnounceAsync(group, ip, priority, build, count);
-                Console.WriteLine($"controller: announced {ip} priority {priority} build {build} to {group}");
-                await Task.Delay(every);
+                for (var count = 1; ; count++)
+                {
+                    await AnnounceAsync(group, ip, priority, build, count);
+                    Console.WriteLine($"controller: announced {ip} priority {priority} build {build} to {group}");
+                    await Task.Delay(every);
+                }
+            });
+
+            string line;
+            while ((line = await Console.In.ReadLineAsync()) != null)
+            {
+                if (line.Trim().Length > 0)
+                    Console.WriteLine($"controller: sent to {smux.Send(line.Trim())} client(s)");
             }
+
+            await Task.Delay(-1);
+            return 0;
         }
     }
 }

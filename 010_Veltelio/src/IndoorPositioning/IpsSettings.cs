@@ -476,6 +476,13 @@ namespace Veltelio.IndoorPositioning
             // when the key is absent.
             MalfunctionTrackerMac = ConfigReadTools.GetConfigString(keys, "MALFUNCTION_TRACKER_MAC", null, mac => mac.ToUpperInvariant());
 
+            // Where the receivers' discovery broadcast and the controllers' announcements go; runs on one
+            // machine point them at it (127.0.0.1).
+            ClimaxBroadcastAddress = ConfigReadTools.GetConfigString(keys, "CLIMAX_BROADCAST_ADDRESS", "255.255.255.255");
+            DiscoveryGroup = ConfigReadTools.GetConfigString(keys, "DISCOVERY_GROUP", "224.0.25.230");
+            // The Smux port of a discovered controller.
+            ControllerPort = ConfigReadTools.GetConfigString(keys, "CONTROLLER_PORT", 7075, ss => int.Parse(ss));
+
             // All keys are parsed before this check so that every invalid value is logged in one
             // run rather than stopping at the first.
             if (isValid)
@@ -583,6 +590,9 @@ namespace Veltelio.IndoorPositioning
 
         public string TelnetPassword { get; set; }
         public string MalfunctionTrackerMac { get; set; }
+        public string ClimaxBroadcastAddress { get; set; } = "255.255.255.255";
+        public string DiscoveryGroup { get; set; } = "224.0.25.230";
+        public int ControllerPort { get; set; } = 7075;
 
         // Adding floor stickyness attributes
         public int FloorStickyness { get; set; }

@@ -38,7 +38,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
         {
             StopDiscover();
 
-            _mcastAddress = IPAddress.Parse("224.0.25.230");
+            _mcastAddress = IPAddress.Parse(Program.Configuration.Settings.DiscoveryGroup);
             _mcastPort = 19656;
 
             await StartMulticast();
@@ -251,7 +251,9 @@ namespace Veltelio.IndoorPositioningSystem.Host
             //Dual socket assignment, bind client to local IP (ip) and server address (multicastIp) - receive messages send to server addres plus local assigned address
             var localEndPoint = new IPEndPoint(ip, _mcastPort);
             mCastSocket.Bind(localEndPoint);
-            mCastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership,
+            // A unicast discovery address (DISCOVERY_GROUP on one machine) is received without joining a group.
+            if (_mcastAddress.GetAddressBytes()[0] >= 224)
+                mCastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership,
                     new MulticastOption(_mcastAddress, ip));
 
             _mcastSockets.Add(mCastSocket);

@@ -187,6 +187,7 @@ namespace Veltelio.IndoorPositioning
             // console start here (ClimaxServer.StartListeners, ClimaxDeviceAdmin.ScheduleConfiguring,
             // ControllerDiscovery.StartDiscover with the ControllerClient, the backend link, the telnet listener).
             StartBackendLink();
+            await StartReceiversAndControllerAsync(project.ProjectId);
 
             Log($"Started: project {project.Name} ({project.ProjectId}), {Ips.AllZones.Count} zones, {Ips.Trackers.Count} trackers, {Ips.AllBeacons.Count} beacons");
             return true;

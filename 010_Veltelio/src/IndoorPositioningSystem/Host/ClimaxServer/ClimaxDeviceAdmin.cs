@@ -39,7 +39,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 		private static void SendBroadcastMessage()
 		{
 			var client = new UdpClient();
-			var requestData = new IPEndPoint(IPAddress.Broadcast, 55030);
+			var requestData = new IPEndPoint(IPAddress.Parse(Program.Configuration.Settings.ClimaxBroadcastAddress), 55030);
 			var climaxMessage = CreateClimaxBroadcastMessage("SEARCH /panel FINDER/1.0\r\n");
 
 			var discoveryCancellation = new CancellationTokenSource(TimeSpan.FromSeconds(30));
@@ -427,10 +427,10 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 				.Where(x => x.Model == ControllerModel.CloudviewPwsr)
 				.Select(x => (x.ControllerId, ClimaxDeviceItem.ClimaxType.Pwsr, macId: x.MacAddress.Replace(":", "").ToUpper(), isController: true)).ToList();
 			var pwsrDevices = Program.Ips.PwsrDevices?.Values
-				.Where(x => x.Tech == DeviceTech.FloorControl && x.Type == DeviceType.UnclassifiedPwsrDevice)
+				.Where(x => x.Tech == DeviceTech.FloorControl && x.Type == Veltelio.UnityWebService.VeltelioTouchClient.DeviceType.UnclassifiedPwsrDevice)
 				.Select(x => (x.UnityDeviceId, ClimaxDeviceItem.ClimaxType.Pwsr, macId: x.Id.Replace(":", "").ToUpper(), isController: false)).ToList();
 			var poeDevices = Program.Ips.ReceiverDevices?.Values
-				.Where(x => x.Tech == DeviceTech.FloorControl && x.Type == DeviceType.UnclassifiedPoEDevice)
+				.Where(x => x.Tech == DeviceTech.FloorControl && x.Type == Veltelio.UnityWebService.VeltelioTouchClient.DeviceType.UnclassifiedPoEDevice)
 				.Select(x => (x.UnityDeviceId, ClimaxDeviceItem.ClimaxType.PoE, macId: x.Id.Replace(":", "").ToUpper(), isController: false)).ToList();
 			if (pwsrControllers == null || poeDevices == null || pwsrDevices == null)
 			{

@@ -12,10 +12,9 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Veltelio.IndoorPosition.Core.Json;
 using Veltelio.IndoorPositioning;
 using Veltelio.IndoorPositioning.Core;
-using Veltelio.IndoorPositioning.Logging;
+using static Veltelio.IndoorPositioning.Logging;
 using Veltelio.IndoorPositioningSystem.Host.Utils;
 using Veltelio.IndoorPositioningSystem.Host.Utils.OperationContext;
 using Veltelio.SmuxClient.Contracts;
@@ -449,7 +448,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                   {"Address", udpResult.RemoteEndPoint.Address.ToString()},
                   {"Port", udpResult.RemoteEndPoint.Port.ToString()},
                },
-               TelemetryType = TelemetryType.Traces
+               TelemetryType = TelemetryType.Trace
             });
 
             return null;
@@ -572,7 +571,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 
          private async Task Read()
          {
-            Log.Invoke($"Climax client {_client} connected, as connection number {_clientNo}");
+            Logging.Log.Invoke($"Climax client {_client} connected, as connection number {_clientNo}");
             var clientMac = "Unknown";
 
             try
@@ -698,7 +697,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
             }
             catch(IOException e)
             {
-               Log.Invoke($"Climax client {_client} Mac:{clientMac} IOError, will disconnect Error: {e.Message}");
+               Logging.Log.Invoke($"Climax client {_client} Mac:{clientMac} IOError, will disconnect Error: {e.Message}");
             }
             catch (Exception e)
             {
@@ -707,7 +706,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
             finally
             {
                _clientNetworkStream.Dispose();
-               Log.Invoke($"Climax client {_client} Mac:{clientMac} connection number {_clientNo} disconnected");
+               Logging.Log.Invoke($"Climax client {_client} Mac:{clientMac} connection number {_clientNo} disconnected");
             }
          }
       }
@@ -816,7 +815,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                   {
                      await Program.TrafficServerClient.WriteTelemetry(new TelemetryInfo("ClimaxFirmwareUpdate")
                      {
-                        TelemetryType = TelemetryType.Traces,
+                        TelemetryType = TelemetryType.Trace,
                         SeverityLevel = TraceSeverityLevel.Error,
                         Properties = new Dictionary<string, string>
                         {
@@ -961,7 +960,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                                     {
                                        if (climaxPacket.SignalStrength == null || climaxPacket.SignalStrength == 0)
                                        {
-                                          Log.Invoke(
+                                          Logging.Log.Invoke(
                                              $"Unable to interpret signal strength in climax udp packet from: " +
                                              $"Ip: '{climaxPacket.Ip}' " +
                                              $"Port: '{climaxPacket.Port}' " +
@@ -1077,7 +1076,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                               {
                                  var isImportant = ButtonPresses.Contains(climaxPacket.RfDeviceAction.Value);
 
-                                 Log.Invoke(
+                                 Logging.Log.Invoke(
                                     $"{climaxPacket.RfDeviceAction} from unknown device '{climaxPacket.RfDeviceId}'. Climax device type: {climaxPacket.RfDeviceType}, Status: {climaxPacket.RfDeviceStatus}, Rssi: {climaxPacket.Rssi}",
                                     isImportant ? IpsLogLevel.warning : IpsLogLevel.debug);
                               }
@@ -1107,13 +1106,13 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                            {
                               if (climaxPacket.AntennaState != null)
                               {
-                                 Log.Invoke($"Antenna {climaxPacket.AntennaState} on {beaconResult}");
+                                 Logging.Log.Invoke($"Antenna {climaxPacket.AntennaState} on {beaconResult}");
 
                                  await Program.TrafficServerClient.WriteTelemetry(new TelemetryInfo(
                                     $"AntennaState change")
                                  {
                                     SeverityLevel = TraceSeverityLevel.Information,
-                                    TelemetryType = TelemetryType.Traces,
+                                    TelemetryType = TelemetryType.Trace,
                                     Properties = new Dictionary<string, string>
                                     {
                                        {"Beacon Id", beaconResult.Guid.ToString()},
@@ -1142,7 +1141,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                               {"Address", udpResult.RemoteEndPoint.Address.ToString()},
                               {"Port", udpResult.RemoteEndPoint.Port.ToString()}
                            },
-                           TelemetryType = TelemetryType.Traces
+                           TelemetryType = TelemetryType.Trace
                         });
                      }
 

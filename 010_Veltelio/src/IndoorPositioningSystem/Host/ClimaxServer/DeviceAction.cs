@@ -32,5 +32,9 @@ public enum DeviceAction
 
     Key4,
 
-    PronePosition
+    PronePosition,
+
+    Slient,
+
+    Fall
 }
