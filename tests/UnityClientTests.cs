@@ -92,14 +92,15 @@ namespace Veltelio.Tests
         {
             var server = new ServerClient(_f.Unity.BaseUrl, _f.Factory, new ClientDeviceAuthentication("ips-service"));
 
+            var before = DateTime.UtcNow;
             var time = await server.GetServerUtcTimeAsync();
+            var after = DateTime.UtcNow;
             var version = await server.GetServerVersionAsync();
             var config = await server.GetServerConfigAsync();
             var traffic = await server.GetTrafficServerAsync();
 
             // The store puts the server's clock 5 s ahead.
-            var ahead = time.ServerTime - DateTime.UtcNow;
-            Assert.InRange(ahead.TotalSeconds, 3, 6);
+            Assert.InRange(time.ServerTime, before.AddSeconds(4.5), after.AddSeconds(5.5));
             Assert.Equal("7.4.0-standin", version.Version);
             Assert.Equal("stand-in", config.Settings["Environment"]);
             Assert.Equal(("127.0.0.1", 5083), (traffic.Hostname, traffic.Port));
