@@ -1,8 +1,9 @@
 // Stands in for the backend server (RENTEVAN protocol, TCP 9988): `dotnet run --project stubs --
 // backend [--port N] [--store FILE] [--key KEY]` (or BACKEND_PORT, BACKEND_STORE, BELRETOR_KEY).
 // It listens on 127.0.0.1 only. Commands on stdin: drop (close every connection), silent, talk,
-// alarm ID (a device raises an alarm), reading ID temperature|humidity|pressure VALUE,
-// gateway ID up|down, quit. IDs are decimal or 0x-hex.
+// what a device reports: alarm ID, signal ID RSSI, battery ID LEVEL, button ID BUTTON,
+// reading ID temperature|humidity|pressure VALUE, gateway ID up|down; quit. IDs are decimal or
+// 0x-hex.
 using System;
 using System.Globalization;
 using System.IO;
@@ -43,12 +44,15 @@ namespace Stubs
                             case "silent": server.Silent = true; break;
                             case "talk": server.Silent = false; break;
                             case "alarm": DeviceRequests.RaiseAlarm(server, Id(words[1])); break;
+                            case "signal": DeviceRequests.ReportSignal(server, Id(words[1]), sbyte.Parse(words[2])); break;
+                            case "battery": DeviceRequests.ReportBattery(server, Id(words[1]), byte.Parse(words[2])); break;
+                            case "button": DeviceRequests.ReportButton(server, Id(words[1]), byte.Parse(words[2])); break;
                             case "reading": InfoRequests.ReportReading(server, Id(words[1]), words[2], double.Parse(words[3], CultureInfo.InvariantCulture)); break;
                             case "gateway": InfoRequests.SetGatewayConnected(server, Id(words[1]), words[2] == "up"); break;
                             case "quit": stop.TrySetResult(true); break;
                         }
                     }
-                    catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+                    catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is OverflowException)
                     {
                         Console.WriteLine($"backend: cannot read '{line}'");
                     }

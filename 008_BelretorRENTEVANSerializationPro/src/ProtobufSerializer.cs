@@ -3,6 +3,7 @@ using System.IO;
 using Belretor.RENTEVAN.Common.Serialization;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using ProtoBuf;
+using ProtoBuf.Meta;
 
 namespace Belretor.RENTEVAN.Serialization.Protobuf
 {
@@ -39,6 +40,10 @@ namespace Belretor.RENTEVAN.Serialization.Protobuf
 
         public T Deserialize<T>(byte[] data)
         {
+            // protobuf-net 3 rejects an array read as the first use of its type in the process
+            // ("repeated type was not expected as an aux type"); asking the model about the
+            // type first prepares it.
+            RuntimeTypeModel.Default.CanSerialize(typeof(T));
             using (MemoryStream stream = new MemoryStream(data))
             {
                 return Serializer.DeserializeWithLengthPrefix<T>(stream, PrefixStyle.Base128);
@@ -47,6 +52,7 @@ namespace Belretor.RENTEVAN.Serialization.Protobuf
 
         public T Deserialize<T>(byte[] data, out MetadataDto metadataDto)
         {
+            RuntimeTypeModel.Default.CanSerialize(typeof(T));
             using (MemoryStream stream = new MemoryStream(data))
             {
                 T deserializeObject = Serializer.DeserializeWithLengthPrefix<T>(stream, PrefixStyle.Base128);

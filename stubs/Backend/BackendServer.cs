@@ -167,8 +167,8 @@ namespace Stubs.Backend
                     _sessions.Remove(session);
                 }
             };
-            connection.RegisterReceiveCallback((c, data) => Receive(session, data));
             _log($"backend: connection {connection.Id:D} accepted");
+            connection.RegisterReceiveCallback((c, data) => Receive(session, data));
         }
 
         private void Receive(BackendSession session, ArraySegment<byte> data)

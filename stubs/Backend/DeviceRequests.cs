@@ -160,6 +160,49 @@ namespace Stubs.Backend
             }
         }
 
+        /// <summary>
+        /// A beacon or device is heard by its parent with the given signal strength.
+        /// </summary>
+        public static void ReportSignal(BackendServer server, ulong id, sbyte signal)
+        {
+            lock (server.Store)
+            {
+                var beacon = server.Store.Beacon(id);
+                var device = server.Store.Device(id);
+                if (beacon != null)
+                    server.Push(ClientMessageId.BEACON_SIGNAL_UPDATED, SubscriptionEventType.BeaconSignalUpdated, new ClientBeaconDtos.SignalUpdated(id, beacon.ParentId, signal));
+                else if (device != null)
+                    server.Push(ClientMessageId.DEVICE_SIGNAL_UPDATED, SubscriptionEventType.DeviceSignalUpdated, new ClientDeviceDtos.SignalUpdated(id, device.ParentId, signal, 0));
+            }
+        }
+
+        /// <summary>
+        /// A beacon or device reports its battery level.
+        /// </summary>
+        public static void ReportBattery(BackendServer server, ulong id, byte level)
+        {
+            lock (server.Store)
+            {
+                var item = server.Store.DeviceOrBeacon(id);
+                if (item == null)
+                    return;
+
+                item.BatteryLevel = level;
+                if (server.Store.Beacon(id) != null)
+                    server.Push(ClientMessageId.BEACON_BATTERY_UPDATED, SubscriptionEventType.BeaconBatteryUpdated, new ClientBeaconDtos.BatteryUpdated(id, level));
+                else
+                    server.Push(ClientMessageId.DEVICE_BATTERY_UPDATED, SubscriptionEventType.DeviceBatteryUpdated, new ClientDeviceDtos.BatteryUpdated(id, level));
+            }
+        }
+
+        /// <summary>
+        /// A button on a device is pressed.
+        /// </summary>
+        public static void ReportButton(BackendServer server, ulong deviceId, byte buttonId)
+        {
+            server.Push(ClientMessageId.DEVICE_BUTTON_PRESSED, SubscriptionEventType.DeviceButtonPressed, new ClientDeviceButtonDtos.Pressed(deviceId, buttonId));
+        }
+
         private static MessagePackage ClearAlarm(BackendServer server, MessagePackage r, ulong deviceId, bool force)
         {
             var responseId = force ? ClientMessageId.ALARM_FORCE_CLEAR_COMPLETED : ClientMessageId.ALARM_CLEAR_COMPLETED;
