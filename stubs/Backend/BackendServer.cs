@@ -73,7 +73,7 @@ namespace Stubs.Backend
             }
 
             Port = port;
-            _acceptor = new TcpAcceptor(new IPEndPoint(IPAddress.Loopback, port), new TcpSettings(),
+            _acceptor = new TcpAcceptor(new IPEndPoint(IPAddress.Loopback, port), new TcpSettings { BufferSize = 524288 },
                 new TlsServerSettings(false, null, null), new LogLogger(_log));
             _acceptor.Start(Accept);
             _log($"backend: listening on 127.0.0.1:{port}");
