@@ -59,6 +59,7 @@ namespace Veltelio.IndoorPositioning
         /// <summary>The Unity token the host signs in with: its id (a Guid) and secret.</summary>
         public const string ApiTokenIdKey = "API_TOKEN_ID";
         public const string ApiTokenSecretKey = "API_TOKEN_SECRET";
+
         public static IIndoorPositioning Ips { get; set; }
         public static IEventHandler EventHandler { get; set; }
         public static IEventFx EventFx { get; set; }
