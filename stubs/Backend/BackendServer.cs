@@ -73,7 +73,7 @@ namespace Stubs.Backend
             }
 
             Port = port;
-            _acceptor = new TcpAcceptor(new IPEndPoint(IPAddress.Loopback, port), new TcpSettings(),
+            _acceptor = new TcpAcceptor(new IPEndPoint(IPAddress.Loopback, port), new TcpSettings { BufferSize = 524288 },
                 new TlsServerSettings(false, null, null), new LogLogger(_log));
             _acceptor.Start(Accept);
             _log($"backend: listening on 127.0.0.1:{port}");
@@ -167,8 +167,8 @@ namespace Stubs.Backend
                     _sessions.Remove(session);
                 }
             };
-            connection.RegisterReceiveCallback((c, data) => Receive(session, data));
             _log($"backend: connection {connection.Id:D} accepted");
+            connection.RegisterReceiveCallback((c, data) => Receive(session, data));
         }
 
         private void Receive(BackendSession session, ArraySegment<byte> data)
