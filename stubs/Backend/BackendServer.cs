@@ -62,21 +62,27 @@ namespace Stubs.Backend
         /// <summary>
         /// Listens on 127.0.0.1:port; port 0 takes a free one.
         /// </summary>
-        public void Start(int port)
+        public void Start(int port) => Start(port, IPAddress.Loopback);
+
+        /// <summary>
+        /// Listens on address:port, another loopback address when the port is a fixed one; port 0
+        /// takes a free one.
+        /// </summary>
+        public void Start(int port, IPAddress address)
         {
             if (port == 0)
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
+                var probe = new TcpListener(address, 0);
                 probe.Start();
                 port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
             }
 
             Port = port;
-            _acceptor = new TcpAcceptor(new IPEndPoint(IPAddress.Loopback, port), new TcpSettings { BufferSize = 524288 },
+            _acceptor = new TcpAcceptor(new IPEndPoint(address, port), new TcpSettings { BufferSize = 524288 },
                 new TlsServerSettings(false, null, null), new LogLogger(_log));
             _acceptor.Start(Accept);
-            _log($"backend: listening on 127.0.0.1:{port}");
+            _log($"backend: listening on {address}:{port}");
         }
 
         public void Stop()

@@ -77,7 +77,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
                                 }
 
                                 // If we previously successfully connected, but then we noted that we disconnected, lets wait a bit
-                                if (isFirstAttempt.Set(true))
+                                if (!isFirstAttempt.Set(true))
                                 {
                                     Logging.Log($"Waiting 10 seconds before reconnecting to Belretor");
                                     await Task.Delay(TimeSpan.FromSeconds(10)).ConfigureAwait(false);

@@ -44,7 +44,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 
 		private class NetworkNodeFull
 		{
-			readonly TimedVariable<Boxed<byte?>> _lockState = new(null, expiresAfter: TimeSpan.FromMinutes(1));
+			readonly TimedVariable<Boxed<byte?>> _lockState = new(null, timeOut: TimeSpan.FromMinutes(1));
 
 			public NetworkNodeFull(NetworkNode node, BelretorBeacon beacon)
 			{
@@ -90,7 +90,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 							$"{NetworkNode.Type} Id: {NetworkNode.Id} Mode: {Beacon?.Mode}{await GetLockState(forest, this, printLockStatus)} Scan: {Beacon?.ScanWindow,3} Bat: {Beacon?.BatteryLevel,3}% FW: {Beacon?.FirmwareVersion} HW: {Beacon?.HardwareVersion} Seen: {Beacon?.LastActive} Uptime: {beacon?.FirstSeen} Name: {beacon?.Name} Signal: {beacon?.NetworkSignalStrength}";
 					case NodeType.Device:
 						var deviceName =
-							Program.Ips.Trackers.GetValueOrDefault(NetworkNode.Id)?.Name ??
+							(Program.Ips.Trackers.TryGetValue(NetworkNode.Id, out var tracker) ? tracker.Name : null) ??
 							Program.Ips.AllBeacons.GetValueOrDefault(NetworkNode.Id)?.Name ?? string.Empty;
 						return
 							$"{NetworkNode.Type} Id: {NetworkNode.Id} Mode: {Device?.Mode}{await GetLockState(forest, this, printLockStatus)} Model: {Device?.GetDeviceType()} Bat: {Device?.BatteryLevel,3}% FW: {Device?.FirmwareVersion} HW: {Device?.HardwareVersion} Seen: {Device?.LastActive} Name: {deviceName}";
@@ -206,7 +206,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 						_client.WriteLine("\nACCESS DENIED!");
 					}
 
-					var password = await _client.ReadLine(new CancellationTokenSource(TimeSpan.FromSeconds(30)).Token, "\nPassword: ", isSecret: true);
+					var password = await _client.ReadLine(new CancellationTokenSource(TimeSpan.FromSeconds(30)).Token, "\nPassword: ", password: true);
 
 					if (password == "watchdog")
 					{
@@ -252,7 +252,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 				string[] words;
 				try
 				{
-					words = (await _client.ReadLine(CancellationToken.None, "IPS> ", isSecret: false)).Trim()
+					words = (await _client.ReadLine(CancellationToken.None, "IPS> ", password: false)).Trim()
 						.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 				}
 				catch (NullReferenceException)
@@ -489,7 +489,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 							targetAntenna = AntennaType.External;
 						}
 
-						var antennaWasSelect = await Program.BelretorClient.SelectAntenna(deviceId, targetAntenna, "Telnet", shouldReboot: false);
+						var antennaWasSelect = await Program.BelretorClient.SelectAntenna(deviceId, targetAntenna, "Telnet", throwErrors: false);
 						if (antennaWasSelect == null)
 						{
 							_client.WriteLine(
@@ -530,7 +530,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 						{
 							_client.WriteLine(
 								$"[{ServerTime.NorwayNow:HH:mm:ss.fff}] Trying to turn off alarm for {mac.Name}...");
-							await mac.UpdateAsync(TrackerFields.AlarmTypeCodes, null, null, null, null, null,
+							await mac.UpdateAsync(TrackerFields.Status, null, null, null, null, null,
 								mac.ButtonAlarmTypeCodes
 									.Select(x => (x, AlarmStateCodes.Reset))
 									.ToList());

@@ -189,6 +189,7 @@ namespace Veltelio.IndoorPositioning
             // ControllerDiscovery.StartDiscover with the ControllerClient, the backend link, the telnet listener).
             StartBackendLink();
             await StartReceiversAndControllerAsync(project.ProjectId);
+            StartTelnetListener(settings);
 
             Log($"Started: project {project.Name} ({project.ProjectId}), {Ips.AllZones.Count} zones, {Ips.Trackers.Count} trackers, {Ips.AllBeacons.Count} beacons");
             return true;
