@@ -231,6 +231,10 @@ namespace Veltelio.Tests
                 new SignalUpdated(DoorHost.Id(HostSetup.Tracker), DoorHost.Id(HostSetup.BeaconRoom101), -55, 37)) == 1));
             Assert.True(await DoorHost.UntilAsync(async () =>
                 (await console.CommandAsync($"REPORT {HostSetup.Tracker}")).Contains("LAST VALID ZONE: Room 101")), door.Host.Output);
+
+            // With the backend gone the link is reported down.
+            door.Backend.Stop();
+            Assert.True(await DoorHost.UntilAsync(async () => (await console.CommandAsync("HEALTH")).Contains("BelreTor:unhealthy")), door.Host.Output);
         }
 
         [Fact]

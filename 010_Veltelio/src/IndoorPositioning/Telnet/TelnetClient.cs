@@ -143,7 +143,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 			Task<ConnectedResponse> cToken = Program.ControllerClient != null ? Program.ControllerClient.GetCurrentConnection() : null;
 			Task<ConnectedResponse> tsToken = Program.TrafficServerClient != null ? Program.TrafficServerClient.GetCurrentConnection() : null;
 
-			if (cToken != null || tsToken != null)
+			if (cToken?.Result != null || tsToken?.Result != null)
 			{
 				controllerStatus = "healthy";
 			}

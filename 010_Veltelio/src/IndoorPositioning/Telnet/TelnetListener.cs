@@ -39,7 +39,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 			}
 			catch (Exception e)
 			{
-				Logging.LogError($"Telnet session {tcp.Client?.RemoteEndPoint} ended: {e.Message}");
+				Logging.Log($"Telnet session {tcp.Client?.RemoteEndPoint} ended: {e.Message}");
 				tcp.Dispose();
 			}
 		}
