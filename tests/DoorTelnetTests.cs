@@ -32,8 +32,9 @@ namespace Veltelio.Tests
         public const string StaleDevice = "A1B2C3D4E5F9";
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
 
-        private SmuxStandIn _smux;
         private UnityStandIn _unity;
+
+        public SmuxStandIn Smux { get; private set; }
 
         public BackendServer Backend { get; private set; }
         public HostProcess Host { get; private set; }
@@ -46,9 +47,9 @@ namespace Veltelio.Tests
             OperationContext.Init(new AsyncLocalOperationContextProvider("DoorTelnetTests"));
             var door = new DoorHost();
             var dir = HostSetup.NewDirectory();
-            door._smux = new SmuxStandIn(HostSetup.TokenId);
-            door._smux.Start();
-            door._unity = await UnityStandIn.StartAsync(HostSetup.WriteStore(dir, door._smux.Port, store =>
+            door.Smux = new SmuxStandIn(HostSetup.TokenId);
+            door.Smux.Start();
+            door._unity = await UnityStandIn.StartAsync(HostSetup.WriteStore(dir, door.Smux.Port, store =>
                 store.Projects[0].Devices.Single(d => d.Serial == HostSetup.BeaconRoom101).DoorControl =
                     new DoorControlConfig { IsEnabled = true, SignalThreshold = DoorThreshold }));
 
@@ -134,7 +135,7 @@ namespace Veltelio.Tests
             Host?.Dispose();
             Backend?.Dispose();
             await _unity.DisposeAsync();
-            _smux.Dispose();
+            Smux.Dispose();
         }
     }
 
@@ -211,7 +212,7 @@ namespace Veltelio.Tests
             && e.SignalRadius == DoorHost.DoorThreshold && e.OnEnterAction == 0x40 && e.OnLeaveAction == 0);
 
         [Fact]
-        public async Task H10_TheLinkConnectsWithTheKey_ReconnectsAfterADrop_AndABackendSignalMovesTheTracker()
+        public async Task H10_TheLinkConnectsWithTheKey_ReconnectsAfterADrop_AndBackendSignalsAndButtonsReachTheEngine()
         {
             await using var door = await DoorHost.StartAsync();
             Assert.True(await DoorHost.UntilAsync(() => door.Backend.ConnectedSessions == 1), door.Host.Output);
@@ -231,6 +232,11 @@ namespace Veltelio.Tests
                 new SignalUpdated(DoorHost.Id(HostSetup.Tracker), DoorHost.Id(HostSetup.BeaconRoom101), -55, 37)) == 1));
             Assert.True(await DoorHost.UntilAsync(async () =>
                 (await console.CommandAsync($"REPORT {HostSetup.Tracker}")).Contains("LAST VALID ZONE: Room 101")), door.Host.Output);
+
+            // A button press on the tracker raises its alarm, which is reported to telemetry.
+            DeviceRequests.ReportButton(door.Backend, DoorHost.Id(HostSetup.Tracker), 1);
+            Assert.NotNull(await door.Smux.WaitForAsync(r => HostSetup.IsTelemetry(r, "IpsEvent")
+                && r.Json.Contains("\"EventType\":\"PatientSignal\"") && r.Json.Contains("\"EventState\":\"On\""), DoorHost.Wait));
 
             // With the backend gone the link is reported down.
             door.Backend.Stop();

@@ -19,6 +19,7 @@ using Belretor.RENTEVAN.API.Client.NetworkTree;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.Common.Identifiers;
 using Veltelio.IndoorPositioning.Core;
+using Veltelio.IndoorPositioningSystem.Host.Utils.OperationContext;
 using Veltelio.UnityWebService.Client;
 using Api = Belretor.RENTEVAN.API.Client;
 
@@ -118,8 +119,8 @@ namespace Veltelio.IndoorPositioning.BelretorClient
         }
 
         /// <summary>
-        /// Backend events arrive on the connection's thread; the engine's work runs apart so a slow
-        /// engine never holds the connection up.
+        /// Backend events arrive on the connection's thread; the engine's work runs apart, each event
+        /// in an operation of its own, so a slow engine never holds the connection up.
         /// </summary>
         private static void ToEngine(string what, Func<IIndoorPositioning, Task> action)
         {
@@ -133,7 +134,10 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             {
                 try
                 {
-                    await action(ips);
+                    using (new DisposableOperationId())
+                    {
+                        await action(ips);
+                    }
                 }
                 catch (Exception e)
                 {
