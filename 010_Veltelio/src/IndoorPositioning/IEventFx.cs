@@ -1,5 +1,6 @@
 using Veltelio.IndoorPositioningSystem.Host.ClimaxServer;
 using System.Threading.Tasks;
+using Belretor.RENTEVAN.API.Common;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using Veltelio.IndoorPositioningSystem.Host;

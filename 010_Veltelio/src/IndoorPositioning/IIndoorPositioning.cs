@@ -6,6 +6,8 @@ using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
 using Veltelio.IndoorPositioningSystem.Host.ClimaxServer;
 using Veltelio.IndoorPositioningSystem.Host.SmuxClient;
+using Belretor.RENTEVAN.API.Common;
+using Belretor.RENTEVAN.Common;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using Polly;
