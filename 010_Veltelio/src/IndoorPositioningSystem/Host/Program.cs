@@ -184,9 +184,9 @@ namespace Veltelio.IndoorPositioning
                 LogWarning($"No active events from the API: {ex.Message}");
             }
 
-            // The listeners and links of the receivers, the controller, the backend and the telnet
-            // console start here (ClimaxServer.StartListeners, ClimaxDeviceAdmin.ScheduleConfiguring,
-            // ControllerDiscovery.StartDiscover with the ControllerClient, the backend link, the telnet listener).
+            // The listeners and links: the backend, the receivers (ClimaxServer.StartListeners,
+            // ClimaxDeviceAdmin.ScheduleConfiguring), the controller (ControllerDiscovery.StartDiscover
+            // with the ControllerClient) and the telnet console.
             StartBackendLink();
             await StartReceiversAndControllerAsync(project.ProjectId);
             StartTelnetListener(settings);
