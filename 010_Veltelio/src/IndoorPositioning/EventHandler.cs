@@ -53,7 +53,7 @@ namespace Veltelio.IndoorPositioning
             if (zone != null)
                 Set(_zoneEvents, zone.Id, eventType, eventState, source, deviceId);
 
-            Log($"{source} {name} ({id}): {eventType} {eventState} in {zone?.Name ?? "<no zone>"}");
+            Log($"{name} ({id}, {source}): {eventType} {eventState} in {zone?.Name ?? "<no zone>"}");
             Report(id, name, eventState, GuidType.Device, deviceId, eventType, new ReportAlarmData
             {
                 TriggerDeviceId = deviceId,

@@ -19,6 +19,7 @@ using Belretor.RENTEVAN.API.Client.NetworkTree;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.Common.Identifiers;
 using Veltelio.IndoorPositioning.Core;
+using Veltelio.IndoorPositioningSystem.Host.Utils.OperationContext;
 using Veltelio.UnityWebService.Client;
 using Api = Belretor.RENTEVAN.API.Client;
 
@@ -131,6 +132,9 @@ namespace Veltelio.IndoorPositioning.BelretorClient
 
             Task.Run(async () =>
             {
+                // Each event is an operation of its own, as the receivers' reports are: the engine's
+                // background reports need an operation id.
+                using var operation = new DisposableOperationId();
                 try
                 {
                     await action(ips);
