@@ -260,19 +260,13 @@ namespace Veltelio.IndoorPositioning
                 .OrderByDescending(r => r.SignalStrength)
                 .ToList();
 
-            Reading wandering = null;
-            foreach (var reading in wanderingReadings)
-            {
-                var parameters = GetWanderingParameters(tracker, reading.Beacon.Zone).ToList();
-                var change = EventSettings.TryGetEarliestChange(parameters.Where(p => p.EventSettings.Timers != null).SelectMany(p => p.EventSettings.Timers), now);
-                if (change.HasValue && change.Value > now && (updateTimeout == null || change.Value - now < updateTimeout))
-                    updateTimeout = change.Value - now;
-                if (parameters.Any(p => p.EventSettings.IsInsideBusinessHours(now)))
-                {
-                    wandering = reading;
-                    break;
-                }
-            }
+            // Wandering counts while one of the tracker's wandering parameters is active; the next
+            // start or end of their timers is when to look again.
+            var parameters = GetWanderingParameters(tracker).ToList();
+            var change = EventSettings.TryGetEarliestChange(parameters.Where(p => p.EventSettings.Timers != null).SelectMany(p => p.EventSettings.Timers), now);
+            if (change.HasValue && change.Value > now)
+                updateTimeout = change.Value - now;
+            var wandering = parameters.Any(p => p.EventSettings.IsInsideBusinessHours(now)) ? wanderingReadings.FirstOrDefault() : null;
 
             var state = tracker.GetAlarmState(AlarmTypeCodes.WanderingAlarm);
             if (wandering != null)
@@ -293,16 +287,17 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
-        /// The enabled wandering parameters for this tracker (or for every device) in the zone or
-        /// the nearest parent zone that has the wandering event.
+        /// The enabled wandering parameters of this tracker: its own, and those for every device in
+        /// its placement zone or the nearest parent zone that has the wandering event.
         /// </summary>
-        private IEnumerable<EventParameters> GetWanderingParameters(Tracker tracker, Zone zone)
+        private IEnumerable<EventParameters> GetWanderingParameters(Tracker tracker)
         {
-            var eventZone = AllZones.FindEventZone(zone?.Id, AlarmTypeCodes.WanderingAlarm);
+            var homeZone = tracker.DevicePlacementZoneId;
+            var eventZone = AllZones.FindEventZone(homeZone, AlarmTypeCodes.WanderingAlarm);
             return _eventParameters.Where(p => p.AlarmType == AlarmTypeCodes.WanderingAlarm
                                                && p.EventSettings.EventEnabled
-                                               && (p.DeviceId == null || p.DeviceId == tracker.UnityDeviceId)
-                                               && (p.ZoneId == zone?.Id || p.ZoneId == eventZone?.Id));
+                                               && (p.DeviceId == tracker.UnityDeviceId
+                                                   || p.DeviceId == null && (p.ZoneId == homeZone || p.ZoneId == eventZone?.Id)));
         }
 
         public bool ShouldComplainAboutUnknownDevice(string id)
