@@ -82,6 +82,10 @@ namespace Veltelio.IndoorPositioning
                         var tracker = Trackers.TryGetValue(id, out var old) ? old : new Tracker(device);
                         tracker.Reset(device);
                         tracker.Id = id;
+                        // The zones are new objects: a tracker keeps its zone by id.
+                        if (tracker.Zone.Value != null)
+                            tracker.Zone.Value = allZones.GetValueOrDefault(tracker.Zone.Value.Id);
+                        tracker.ZoneTransitionFilterCounter = null;
                         trackers[id] = tracker;
                         break;
                     case DeviceKind.Beacon:
