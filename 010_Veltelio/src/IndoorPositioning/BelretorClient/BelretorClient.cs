@@ -119,8 +119,8 @@ namespace Veltelio.IndoorPositioning.BelretorClient
         }
 
         /// <summary>
-        /// Backend events arrive on the connection's thread; the engine's work runs apart, each event
-        /// in an operation of its own, so a slow engine never holds the connection up.
+        /// Backend events arrive on the connection's thread; the engine's work runs apart so a slow
+        /// engine never holds the connection up.
         /// </summary>
         private static void ToEngine(string what, Func<IIndoorPositioning, Task> action)
         {
@@ -132,12 +132,12 @@ namespace Veltelio.IndoorPositioning.BelretorClient
 
             Task.Run(async () =>
             {
+                // Each event is an operation of its own, as the receivers' reports are: the engine's
+                // background reports need an operation id.
+                using var operation = new DisposableOperationId();
                 try
                 {
-                    using (new DisposableOperationId())
-                    {
-                        await action(ips);
-                    }
+                    await action(ips);
                 }
                 catch (Exception e)
                 {
