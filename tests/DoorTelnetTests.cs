@@ -29,6 +29,8 @@ namespace Veltelio.Tests
         public const string Password = "open-sesame";
         public const string Gateway = "A1B2C3D4E500";
         public const int DoorThreshold = -70;
+        /// <summary>DOORCONTROL_THRESHOLD_MODIFICATION_1039: Tracker Anna is a device of type 1039 (tracker).</summary>
+        public const int TrackerOffset = 5;
         public const string StaleDevice = "A1B2C3D4E5F9";
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
 
@@ -59,6 +61,7 @@ namespace Veltelio.Tests
             settings["BELRETOR_HOSTNAME"] = backendAddress.ToString();
             settings["BELRETOR_KEY"] = Key;
             settings["TELNET_PASSWORD"] = Password;
+            settings["DOORCONTROL_THRESHOLD_MODIFICATION_1039"] = TrackerOffset.ToString();
             settings[Program.TelnetPortKey] = door.TelnetPort.ToString();
             door.Host = new HostProcess(dir, settings);
             Assert.True(await door.Host.WaitForLineAsync(l => l.Contains("Telnet console listening"), Wait), door.Host.Output);
@@ -209,7 +212,7 @@ namespace Veltelio.Tests
 
         private static bool HasDoorEntry(BackendStore store) => store.RelayEntries.Any(e =>
             e.RelayId == DoorHost.Id(HostSetup.BeaconRoom101) && e.EntryId == DoorHost.Id(HostSetup.Tracker)
-            && e.SignalRadius == DoorHost.DoorThreshold && e.OnEnterAction == 0x40 && e.OnLeaveAction == 0);
+            && e.SignalRadius == DoorHost.DoorThreshold + DoorHost.TrackerOffset && e.OnEnterAction == 0x40 && e.OnLeaveAction == 0);
 
         [Fact]
         public async Task H10_TheLinkConnectsWithTheKey_ReconnectsAfterADrop_AndBackendSignalsAndButtonsReachTheEngine()
@@ -266,6 +269,18 @@ namespace Veltelio.Tests
             await using var door = await DoorHost.StartAsync();
             Assert.True(await DoorHost.UntilAsync(() => HasDoorEntry(door.Backend.Store)), door.Host.Output);
 
+            // Three wrong passwords end the session.
+            using (var refused = await ConsoleSession.OpenAsync(door.TelnetPort))
+            {
+                for (var i = 0; i < 3; i++)
+                {
+                    await refused.ReadUntilAsync("Password: ");
+                    await refused.SendAsync("not-the-password");
+                }
+
+                Assert.Contains("Please go away.", await refused.ReadUntilAsync("<closed>"));
+            }
+
             using var console = await ConsoleSession.OpenAsync(door.TelnetPort);
             await console.ReadUntilAsync("Password: ");
             await console.SendAsync("not-the-password");
@@ -287,6 +302,7 @@ namespace Veltelio.Tests
             Assert.Contains($"\"IPSDeviceId\": \"{HostSetup.Tracker}\"", await console.CommandAsync("GETDEVICESINFO"));
             Assert.Contains("Result: Success", await console.CommandAsync($"SETDEVICEPROPERTY 0120 AQID {HostSetup.Tracker}"));
             Assert.Contains("Value: 'AQID'", await console.CommandAsync($"READDEVICEPROPERTY 0120 {HostSetup.Tracker}"));
+            Assert.Contains("ERROR: ReadDeviceProperty failed", await console.CommandAsync($"READDEVICEPROPERTY 0999 {HostSetup.Tracker}"));
             Assert.Contains("No device connected", await console.CommandAsync("CLIMAXCONNECTIONS"));
             var groups = await console.CommandAsync("DOOR_GROUPS");
             Assert.Contains("----- GROUP 1-----", groups);
