@@ -14,8 +14,9 @@ namespace Veltelio.IndoorPositioning.DoorControl
     /// <summary>
     /// Door control: a door-control beacon opens for the trackers placed in its zone (or the zone
     /// above it). Trackers sharing the same doors and parameters form a door group. For backend
-    /// doors the desired state is one device relay entry per tracker, kept in sync with the relay
-    /// entries the backend holds; Climax doors are decided per report instead.
+    /// doors the desired state is one device relay entry per backend tracker (the relay only hears
+    /// those), kept in sync with the relay entries the backend holds; Climax doors are decided per
+    /// report instead.
     /// </summary>
     public class DoorMan
     {
@@ -202,7 +203,7 @@ namespace Veltelio.IndoorPositioning.DoorControl
                 BeaconId = d.Id,
                 Time = ServerTime.UtcNow,
                 Devices = input[d.Id]
-                    .SelectMany(g => g.Trackers.Select(t => new DoorEntry(Utils.MacToUlong(t.Id), RelayEntryType.Device,
+                    .SelectMany(g => g.Trackers.Where(t => t.Device.Tech == DeviceTech.BelreTor).Select(t => new DoorEntry(Utils.MacToUlong(t.Id), RelayEntryType.Device,
                         SignalRadius(d, g.TypeOffset), g.Priority, TimeSpan.Zero, g.State, TimeSpan.Zero, LeaveAction)))
                     .ToList()
             }).ToList();
