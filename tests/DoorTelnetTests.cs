@@ -39,6 +39,7 @@ namespace Veltelio.Tests
         public SmuxStandIn Smux { get; private set; }
 
         public BackendServer Backend { get; private set; }
+        public IPAddress BackendAddress { get; private set; }
         public HostProcess Host { get; private set; }
         public int TelnetPort { get; private set; }
 
@@ -55,10 +56,10 @@ namespace Veltelio.Tests
                 store.Projects[0].Devices.Single(d => d.Serial == HostSetup.BeaconRoom101).DoorControl =
                     new DoorControlConfig { IsEnabled = true, SignalThreshold = DoorThreshold }));
 
-            var backendAddress = StartBackend(door);
+            door.BackendAddress = StartBackend(door);
             door.TelnetPort = FreePort();
             var settings = HostSetup.Settings(door._unity);
-            settings["BELRETOR_HOSTNAME"] = backendAddress.ToString();
+            settings["BELRETOR_HOSTNAME"] = door.BackendAddress.ToString();
             settings["BELRETOR_KEY"] = Key;
             settings["TELNET_PASSWORD"] = Password;
             settings["DOORCONTROL_THRESHOLD_MODIFICATION_1039"] = TrackerOffset.ToString();
@@ -215,35 +216,32 @@ namespace Veltelio.Tests
             && e.SignalRadius == DoorHost.DoorThreshold + DoorHost.TrackerOffset && e.OnEnterAction == 0x40 && e.OnLeaveAction == 0);
 
         [Fact]
-        public async Task H10_TheLinkConnectsWithTheKey_ReconnectsAfterADrop_AndBackendSignalsAndButtonsReachTheEngine()
+        public async Task H10_TheLinkConnectsWithTheKey_ComesBackAfterTheBackendWasGone_AndBackendSignalsAndButtonsReachTheEngine()
         {
             await using var door = await DoorHost.StartAsync();
             Assert.True(await DoorHost.UntilAsync(() => door.Backend.ConnectedSessions == 1), door.Host.Output);
-
-            door.Backend.DropConnections();
-            Assert.True(await DoorHost.UntilAsync(() => door.Backend.ConnectedSessions == 0));
-            Assert.True(await DoorHost.UntilAsync(() => door.Backend.ConnectedSessions == 1), door.Host.Output);
-
             using var console = await ConsoleSession.OpenAsync(door.TelnetPort);
             await console.LoginAsync(DoorHost.Password);
-            Assert.Contains("LAST VALID ZONE: <NONE>", await console.CommandAsync($"REPORT {HostSetup.Tracker}"));
+            Assert.True(await DoorHost.UntilAsync(async () => (await console.CommandAsync("HEALTH")).Contains("BelreTor:healthy")), door.Host.Output);
 
-            // The host subscribes again on the new connection; the stand-in pushes the tracker's
-            // reading of Room 101's beacon to it.
+            // The backend goes away: the link is reported down, and is built again when it is back.
+            door.Backend.Stop();
+            Assert.True(await DoorHost.UntilAsync(async () => (await console.CommandAsync("HEALTH")).Contains("BelreTor:unhealthy")), door.Host.Output);
+            door.Backend.Start(9988, door.BackendAddress);
+            Assert.True(await DoorHost.UntilAsync(() => door.Backend.ConnectedSessions == 1), door.Host.Output);
+            Assert.True(await DoorHost.UntilAsync(async () => (await console.CommandAsync("HEALTH")).Contains("BelreTor:healthy")), door.Host.Output);
+
+            // The new connection is subscribed again: the tracker's reading of Room 101's beacon
+            // places it there, and a button press raises its alarm, reported to telemetry.
+            Assert.Contains("LAST VALID ZONE: <NONE>", await console.CommandAsync($"REPORT {HostSetup.Tracker}"));
             Assert.True(await DoorHost.UntilAsync(() => door.Backend.Push(ClientMessageId.DEVICE_SIGNAL_UPDATED,
                 (ushort)SubscriptionEventType.DeviceSignalUpdated,
                 new SignalUpdated(DoorHost.Id(HostSetup.Tracker), DoorHost.Id(HostSetup.BeaconRoom101), -55, 37)) == 1));
             Assert.True(await DoorHost.UntilAsync(async () =>
                 (await console.CommandAsync($"REPORT {HostSetup.Tracker}")).Contains("LAST VALID ZONE: Room 101")), door.Host.Output);
-
-            // A button press on the tracker raises its alarm, which is reported to telemetry.
             DeviceRequests.ReportButton(door.Backend, DoorHost.Id(HostSetup.Tracker), 1);
             Assert.NotNull(await door.Smux.WaitForAsync(r => HostSetup.IsTelemetry(r, "IpsEvent")
                 && r.Json.Contains("\"EventType\":\"PatientSignal\"") && r.Json.Contains("\"EventState\":\"On\""), DoorHost.Wait));
-
-            // With the backend gone the link is reported down.
-            door.Backend.Stop();
-            Assert.True(await DoorHost.UntilAsync(async () => (await console.CommandAsync("HEALTH")).Contains("BelreTor:unhealthy")), door.Host.Output);
         }
 
         [Fact]
