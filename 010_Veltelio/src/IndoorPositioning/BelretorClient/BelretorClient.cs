@@ -119,8 +119,8 @@ namespace Veltelio.IndoorPositioning.BelretorClient
         }
 
         /// <summary>
-        /// Backend events arrive on the connection's thread; the engine's work runs apart so a slow
-        /// engine never holds the connection up.
+        /// Backend events arrive on the connection's thread; the engine's work runs apart, each event
+        /// in an operation of its own, so a slow engine never holds the connection up.
         /// </summary>
         private static void ToEngine(string what, Func<IIndoorPositioning, Task> action)
         {
@@ -137,7 +137,10 @@ namespace Veltelio.IndoorPositioning.BelretorClient
                 using var operation = new DisposableOperationId();
                 try
                 {
-                    await action(ips);
+                    using (new DisposableOperationId())
+                    {
+                        await action(ips);
+                    }
                 }
                 catch (Exception e)
                 {
