@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -38,6 +39,9 @@ namespace Veltelio.Tests
             { "INTERVAL", "0" },
             { "TIME_FRAME", "2" },
             { "PRESENCE_TIME", "2" },
+            // The receivers' discovery broadcast and the controllers' announcements stay on this machine.
+            { "CLIMAX_BROADCAST_ADDRESS", ClimaxSetup.ReceiverAddress },
+            { "DISCOVERY_GROUP", "127.0.0.1" },
         };
 
         /// <summary>
@@ -128,6 +132,7 @@ namespace Veltelio.Tests
         }
     }
 
+    [Collection("Host")] // the started hosts share the receivers' fixed ports with the fixture's host
     public class HostStartTests
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
@@ -194,19 +199,29 @@ namespace Veltelio.Tests
     {
         public SmuxStandIn Smux { get; private set; }
         public UnityStandIn Unity { get; private set; }
+        public SmuxStandIn Controller { get; private set; }
+        public ClimaxStandIn Receiver { get; private set; }
 
         public async Task InitializeAsync()
         {
             Smux = new SmuxStandIn(HostSetup.TokenId);
             Smux.Start();
-            Unity = await UnityStandIn.StartAsync(HostSetup.WriteStore(HostSetup.NewDirectory(), Smux.Port));
-            Assert.True(await Program.StartAsync(HostSetup.Settings(Unity)));
+            Controller = new SmuxStandIn(HostSetup.TokenId);
+            Controller.Start();
+            Receiver = new ClimaxStandIn { Address = IPAddress.Parse(ClimaxSetup.ReceiverAddress), Mac = ClimaxSetup.ReceiverMac };
+            await Receiver.StartAsync();
+            Unity = await UnityStandIn.StartAsync(HostSetup.WriteStore(HostSetup.NewDirectory(), Smux.Port, ClimaxSetup.AddController));
+            var settings = HostSetup.Settings(Unity);
+            settings["CONTROLLER_PORT"] = Controller.Port.ToString();
+            Assert.True(await Program.StartAsync(settings));
         }
 
         public async Task DisposeAsync()
         {
             await Program.TrafficServerClient.Shutdown();
             await Unity.DisposeAsync();
+            await Receiver.DisposeAsync();
+            Controller.Dispose();
             Smux.Dispose();
         }
     }

@@ -12,6 +12,14 @@ using Xunit;
 
 namespace Veltelio.Tests
 {
+    // S2 sets the process-wide queue client (TrafficServerMessageExtensions), which the started host's
+    // telemetry goes through: these run on their own, after the host's tests.
+    [CollectionDefinition("Queue client", DisableParallelization = true)]
+    public class QueueClientCollection
+    {
+    }
+
+    [Collection("Queue client")]
     public class SmuxTests
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);

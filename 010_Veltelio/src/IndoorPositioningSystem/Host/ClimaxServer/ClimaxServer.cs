@@ -492,7 +492,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 
             foreach (var ip in ipList)
             {
-               AsyncHelper.RunBackgroundTask(async () =>
+               AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
                {
                   var receiveEndpoint = new IPEndPoint(ip, UdpListenPort);
                   var listener = new UdpClient(receiveEndpoint);
