@@ -679,7 +679,7 @@ namespace Veltelio.Utils.Crypto
                     if (!_sslStream.IsAuthenticated) return false;
 
                     _writer.OnAuthComplete();
-                    AsyncHelper.RunBackgroundTask(async () =>
+                    AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
                     {
                         using (var poolItem = BufferPool.Get())
                         {

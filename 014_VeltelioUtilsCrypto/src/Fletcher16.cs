@@ -24,9 +24,9 @@ namespace Veltelio.Utils.Crypto
 				do
 				{
 					sum1 += text[tlen++];
-					sum1 &= MODULUS;
+					sum1 %= MODULUS;
 					sum2 += sum1;
-					sum2 &= MODULUS;
+					sum2 %= MODULUS;
 				} while (--tlen1 > 0);
 			}
 
