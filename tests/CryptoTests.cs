@@ -26,6 +26,11 @@ namespace Veltelio.Tests
         [Fact]
         public void Scrambled_and_rc4_encrypted_buffer_comes_back_with_the_same_key_only()
         {
+            // RFC 6229 keystream of the 128-bit key 01..10
+            var zeros = new byte[16];
+            Assert.Equal(Convert.FromHexString("9ac7cc9a609d1ef7b2932899cde41b97"),
+                Crypt.RC4.Run(new Crypt.RC4.State(Enumerable.Range(1, 16).Select(v => (byte)v).ToArray()), zeros, 0, 16));
+
             var data = Encoding.ASCII.GetBytes("announce 1.2.3.4");
             var handshake = Crypt.Scrambler.Scramble(Encoding.ASCII.GetBytes("AABBCCseedmagic."));
             var scrambled = Crypt.Scrambler.Scramble(data);
@@ -119,7 +124,34 @@ namespace Veltelio.Tests
             using var foreignLeaf = leafRequest.Create(foreignCa, now.AddDays(-1), now.AddDays(1), new byte[] { 1, 2, 3, 4 });
 
             Assert.False(Crypt.ValidateVeltelioCertificate("localhost", foreignLeaf, null, SslPolicyErrors.RemoteCertificateChainErrors, null));
+            Assert.True(Crypt.ValidateVeltelioCertificate("localhost", foreignLeaf, null, SslPolicyErrors.RemoteCertificateChainErrors, new[] { foreignCa }));
             Assert.False(Crypt.ValidateVeltelioCertificate("other.host", ServerCertificate(), null, SslPolicyErrors.RemoteCertificateChainErrors, null));
+        }
+
+        [Fact]
+        public async Task Simple_ssl_context_refuses_a_certificate_the_system_does_not_trust()
+        {
+            OperationContext.Init(new AsyncLocalOperationContextProvider("tests"));
+            using var scope = new OperationContextScope();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var accept = listener.AcceptTcpClientAsync();
+                var received = new TaskCompletionSource<bool>();
+                using var context = new SimpleSslContext("localhost", ((IPEndPoint)listener.LocalEndpoint).Port,
+                    (buffer, offset, count) => Task.FromResult(received.TrySetResult(true)));
+                using var tcp = await accept;
+                using var ssl = new SslStream(tcp.GetStream());
+                await ssl.AuthenticateAsServerAsync(ServerCertificate()).WaitAsync(TimeSpan.FromSeconds(10));
+                await ssl.WriteAsync(Encoding.UTF8.GetBytes("hello"));
+                // The project CA is not trusted by the system: the context drops the session and gets nothing.
+                Assert.NotSame(received.Task, await Task.WhenAny(received.Task, Task.Delay(500)));
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]
