@@ -115,11 +115,10 @@ namespace Veltelio.Utils.CommonStd.EventSettings
         return timeIntervals;
 
       // Adds the previous week's copy of any interval that is still running, because the forward
-      // search above skips starts before now. Walks backwards so the copies inserted at index 0
-      // keep the list sorted.
-      for (var i = timeIntervals.Count - 1; i >= 0; i--)
+      // search above skips starts before now. Walks a copy backwards so the copies inserted at
+      // index 0 keep the list sorted and no interval is skipped.
+      foreach (Interval curr in Enumerable.Reverse(timeIntervals.ToList()))
       {
-        Interval curr = timeIntervals[i];
         if (curr.To.AddDays(-7) > now)
           timeIntervals.Insert(0, new Interval(curr.Source, curr.From.AddDays(-7), curr.To.AddDays(-7)));
       }

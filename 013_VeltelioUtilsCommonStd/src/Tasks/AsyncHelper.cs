@@ -115,11 +115,15 @@ namespace Veltelio.Utils.CommonStd.Tasks
                     synch.EndMessageLoop();
                 }
             }, null);
-            synch.BeginMessageLoop();
-
-            // Not reached when the loop throws, so the previous context stays replaced in that
-            // case.
-            SynchronizationContext.SetSynchronizationContext(oldContext);
+            try
+            {
+                synch.BeginMessageLoop();
+            }
+            // Restored also when the loop throws, so the thread does not keep a stopped context.
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(oldContext);
+            }
         }
 
         /// <summary>
@@ -147,8 +151,14 @@ namespace Veltelio.Utils.CommonStd.Tasks
                     synch.EndMessageLoop();
                 }
             }, null);
-            synch.BeginMessageLoop();
-            SynchronizationContext.SetSynchronizationContext(oldContext);
+            try
+            {
+                synch.BeginMessageLoop();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(oldContext);
+            }
             return ret;
         }
 
