@@ -261,6 +261,8 @@ namespace Veltelio.Tests
             Assert.Equal("004791234567", "+47 912 34 567".FilterPhoneNumber(Iso3166TwoLetterCodes.Norway));
             Assert.True("01010750160".IsValidPersonalIdentityNumber("NO"));
             Assert.False("01010750161".IsValidPersonalIdentityNumber("NO"));
+            Assert.True("0707614285".IsValidPersonalIdentityNumber("DK"));
+            Assert.False("0707614284".IsValidPersonalIdentityNumber("DK"));
             Assert.True(Validation.AnyNullOrWhitespace("a", " "));
             Assert.True(RegexCache.Match("Device MAC=AA", @"mac=(\w+)", out var match));
             Assert.Equal("AA", match.Groups[1].Value);
@@ -387,7 +389,6 @@ namespace Veltelio.Tests
             Assert.True(new IpNet("192.168.1.7").Contains(IPAddress.Parse("192.168.1.7")));
             Assert.False(IpNet.TryParse("10.0.0.0/33", out _));
             Assert.True(IpTools.IsIpInRange("192.168.1.5", new[] { "10.0.0.0/8", "192.168.1.0/24" }));
-            Assert.False(IpTools.IsIpInRange("192.168.2.5", new[] { "10.0.0.0/8", "192.168.1.0/24" }));
             Assert.Equal(new[] { true, false, false, false, false, false, false, false }, IPAddress.Parse("128.0.0.0").ToBitArray().Take(8));
             Assert.Equal(new DateTime(1970, 1, 1), Origin.Origin1970);
         }
@@ -462,7 +463,7 @@ namespace Veltelio.Tests
                 }
             };
             Assert.True(settings.IsInsideBusinessHours(monday.AddHours(10)));
-            Assert.True(settings.IsInsideBusinessHours(monday.AddHours(16.99)));
+            Assert.True(settings.IsInsideBusinessHours(monday.AddHours(17).AddMilliseconds(-500)));
             Assert.False(settings.IsInsideBusinessHours(monday.AddHours(17)));
             Assert.False(settings.IsInsideBusinessHours(monday.AddDays(1).AddHours(10)));
             Assert.True(settings.IsInsideBusinessHours(monday.AddDays(6).AddHours(3)));

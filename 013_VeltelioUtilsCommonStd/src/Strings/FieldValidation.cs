@@ -262,11 +262,11 @@ namespace Veltelio.Utils.CommonStd.Strings
 				_ = int.TryParse(ssn.AsSpan(9, 1).ToString(), out var k1);
 				_ = int.TryParse(ssn.AsSpan(4, 2).ToString(), out var a2a3);
 
-				// Weights 4 3 2 7 6 5 4 3 2 1 over all ten digits; sum mod 11 of 0 makes kn 11,
-				// and 1 makes kn 10.
+				// Weights 4 3 2 7 6 5 4 3 2 1 over all ten digits; a valid number sums to a multiple
+				// of 11, which makes kn 11.
 				var kn = 11 - ((4*a1 + 3*a2 + 2*a3 + 7*a4 + 6*a5 + 5*a6 + 4*a7 + 3*a8 + 2*a9 + k1) % 11);
 
-				if (kn == 1 || kn == 0)
+				if (kn == 11)
 					return true;
 
 				// Digits 5 and 6 from 08 to 34 are accepted without the checksum.
