@@ -7,14 +7,13 @@ namespace Belretor.RENTEVAN.Common.Collections
     /// Consumes the queue on a dedicated thread between Start and Stop. Stop waits for the
     /// thread (stopWait, 5 s by default), then calls Clean for what is left in the queue.
     /// </summary>
-    public abstract class ThreadQueueProcessor<T> : IQueueProcessor<T>
+    public abstract class ThreadQueueProcessor<T>
     {
         protected readonly IQueue<T> _queue;
         private readonly Action<T> _consumer;
         private readonly TimeSpan _stopWait;
         private readonly AutoResetEvent _signal = new AutoResetEvent(false);
         private Thread _thread;
-        private int _count;
         private volatile bool _stopRequested;
         private volatile bool _stopped = true;
 
@@ -26,8 +25,6 @@ namespace Belretor.RENTEVAN.Common.Collections
         }
 
         public bool IsStopped => _stopped;
-
-        public int Count => Volatile.Read(ref _count);
 
         public void Start()
         {
@@ -42,7 +39,8 @@ namespace Belretor.RENTEVAN.Common.Collections
 
         public void Stop()
         {
-            RequestStop();
+            _stopRequested = true;
+            _signal.Set();
             var thread = _thread;
             if (thread != null && thread != Thread.CurrentThread)
                 thread.Join(_stopWait);
@@ -50,18 +48,11 @@ namespace Belretor.RENTEVAN.Common.Collections
             Clean();
         }
 
-        public void RequestStop()
-        {
-            _stopRequested = true;
-            _signal.Set();
-        }
-
         public bool TryEnqueue(T item)
         {
             if (_stopRequested || !_queue.TryEnqueue(item))
                 return false;
 
-            Interlocked.Increment(ref _count);
             _signal.Set();
             return true;
         }
@@ -81,7 +72,6 @@ namespace Belretor.RENTEVAN.Common.Collections
                 {
                     if (_queue.TryDequeue(out var item))
                     {
-                        Interlocked.Decrement(ref _count);
                         _consumer(item);
                     }
                     else
