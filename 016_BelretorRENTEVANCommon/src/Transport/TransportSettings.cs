@@ -8,6 +8,5 @@ namespace Belretor.RENTEVAN.Transport.Common
         public int BufferSize { get; set; } = 65536;
         public int BuffersCount { get; set; } = 20;
         public int SendQueueSize { get; set; } = 4096;
-        public int ReceiveQueueSize { get; set; } = 4096;
     }
 }
