@@ -5,7 +5,6 @@ namespace Belretor.RENTEVAN.Transport.Common
     /// </summary>
     public enum ConnectionSecurityType
     {
-        Plain,
         Encrypted
     }
 }
