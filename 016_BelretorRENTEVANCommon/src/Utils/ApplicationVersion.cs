@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Reflection;
 
 namespace Belretor.RENTEVAN.Common.Utils
@@ -13,13 +12,6 @@ namespace Belretor.RENTEVAN.Common.Utils
             var informational = assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion;
             if (!string.IsNullOrEmpty(informational))
                 return informational;
-
-            if (!string.IsNullOrEmpty(assembly.Location))
-            {
-                var productVersion = FileVersionInfo.GetVersionInfo(assembly.Location).ProductVersion;
-                if (!string.IsNullOrEmpty(productVersion))
-                    return productVersion;
-            }
 
             return assembly.GetName().Version?.ToString();
         }
