@@ -6,7 +6,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     /// <summary>
     /// Telemetry information that represents a high level event.
     /// </summary>
-    public partial class TelemetryEvent
+    public class TelemetryEvent
     {
         /// <summary>
         /// A high level event, as handed to writers.
