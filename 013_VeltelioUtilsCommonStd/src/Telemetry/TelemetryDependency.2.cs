@@ -11,7 +11,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
     }
 
     /// <summary>
-    /// Outbound call record; Content carries call details and Type holds the enum name as text.
+    /// Outbound call record; Content carries call details.
     /// </summary>
     public partial class TelemetryDependency
     {
