@@ -26,22 +26,14 @@ namespace Veltelio.SmuxClient.Implementation
         public const string ConnectedVerb = "connected";
         public const string DisconnectVerb = "disconnect";
 
-        public static TimeSpan ConnectTimeout = TimeSpan.FromSeconds(10);
-        public static TimeSpan ReconnectDelay = TimeSpan.FromSeconds(1);
-        public static TimeSpan ReconnectDelayMax = TimeSpan.FromSeconds(30);
+        private static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan ReconnectDelay = TimeSpan.FromSeconds(1);
+        private static readonly TimeSpan ReconnectDelayMax = TimeSpan.FromSeconds(30);
 
-        private readonly Func<bool> _validateServerCertificate;
         private readonly object _lock = new object();
         private ConnectTransportRequest _request;
         private CancellationTokenSource _run;
         private Link _link;
-
-        /// <param name="validateServerCertificate">Used when the request has no ValidateServerCertificate:
-        /// false accepts any server certificate on a TLS link.</param>
-        public SmuxTransportClient(Func<bool> validateServerCertificate = null)
-        {
-            _validateServerCertificate = validateServerCertificate;
-        }
 
         private class Link
         {
@@ -90,9 +82,8 @@ namespace Veltelio.SmuxClient.Implementation
 
                 if (!string.IsNullOrEmpty(request.Secret))
                 {
-                    var validate = request.ValidateServerCertificate ?? _validateServerCertificate;
                     link.Tls = new TlsCryptClient(request.Host, (sender, certificate, chain, errors) =>
-                        errors == SslPolicyErrors.None || validate?.Invoke() == false);
+                        errors == SslPolicyErrors.None || request.ValidateServerCertificate?.Invoke() == false);
                     link.Context.AddEncryptionLayer(link.Tls);
                 }
 
