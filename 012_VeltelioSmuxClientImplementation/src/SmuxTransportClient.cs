@@ -117,7 +117,7 @@ namespace Veltelio.SmuxClient.Implementation
                 {
                     Stop(link, tcp);
                     var type = TypeOf(answer.Result.Value);
-                    Log($"Smux server {request.Host}:{request.Port} refused the connect: {answer.Result}", LogLevel.Warning);
+                    Logger.Warning($"Smux server {request.Host}:{request.Port} refused the connect: {answer.Result}");
                     await RaiseDisconnected(request, type, answer.Result.Value);
                     return (false, type, answer.Result.ToString());
                 }
@@ -128,7 +128,7 @@ namespace Veltelio.SmuxClient.Implementation
                     _link = link;
                 }
 
-                Log($"Smux connected to {request.Host}:{request.Port}{(link.Tls != null ? " (TLS)" : "")}", LogLevel.Info);
+                Logger.Info($"Smux connected to {request.Host}:{request.Port}{(link.Tls != null ? " (TLS)" : "")}");
                 _ = Task.Run(() => WatchLink(link, request, reading, cancel));
                 if (request.OnConnected != null)
                 {
@@ -143,7 +143,7 @@ namespace Veltelio.SmuxClient.Implementation
                 Stop(link, tcp);
                 if (!cancel.IsCancellationRequested)
                 {
-                    Log($"Smux connect to {request.Host}:{request.Port} failed: {e.Message}", LogLevel.Warning);
+                    Logger.Warning($"Smux connect to {request.Host}:{request.Port} failed: {e.Message}");
                 }
 
                 return (false, cancel.IsCancellationRequested ? DisconnectType.Graceful : DisconnectType.Transient, e.Message);
@@ -182,12 +182,12 @@ namespace Veltelio.SmuxClient.Implementation
 
                     if (request.MessageReceived != null && !await request.MessageReceived(frame.Message))
                     {
-                        Log("Smux message not handled: " + text, LogLevel.Debug);
+                        Logger.Debug("Smux message not handled: " + text);
                     }
                 }
                 catch (Exception e)
                 {
-                    Log($"Smux message handler failed: {text} Error: {e.Message}", LogLevel.Error);
+                    Logger.Error($"Smux message handler failed: {text} Error: {e.Message}");
                 }
             }
         }
@@ -204,7 +204,7 @@ namespace Veltelio.SmuxClient.Implementation
             Stop(link, null);
             var reason = link.ServerReason ?? DisconnectReason.RemoteClientDisconnected;
             var type = link.ServerReason == null ? DisconnectType.Transient : TypeOf(reason);
-            Log($"Smux link to {request.Host}:{request.Port} lost: {type} {reason}", LogLevel.Warning);
+            Logger.Warning($"Smux link to {request.Host}:{request.Port} lost: {type} {reason}");
             await RaiseDisconnected(request, type, reason);
             if (type == DisconnectType.Transient && !cancel.IsCancellationRequested)
             {
@@ -321,7 +321,7 @@ namespace Veltelio.SmuxClient.Implementation
                 link.Context.Dispose();
             }
 
-            Log($"Smux link to {request.Host}:{request.Port} shut down", LogLevel.Info);
+            Logger.Info($"Smux link to {request.Host}:{request.Port} shut down");
             if (report)
             {
                 await RaiseDisconnected(request, DisconnectType.Graceful, DisconnectReason.YouToldMeTo);
@@ -329,24 +329,5 @@ namespace Veltelio.SmuxClient.Implementation
         }
 
         public event ConnectedHandler OnConnected;
-
-        private static void Log(string message, LogLevel level)
-        {
-            switch (level)
-            {
-                case LogLevel.Debug:
-                    Logger.Debug(message);
-                    break;
-                case LogLevel.Info:
-                    Logger.Info(message);
-                    break;
-                case LogLevel.Warning:
-                    Logger.Warning(message);
-                    break;
-                default:
-                    Logger.Error(message);
-                    break;
-            }
-        }
     }
 }
