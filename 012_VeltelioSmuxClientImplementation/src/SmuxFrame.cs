@@ -16,8 +16,6 @@ namespace Veltelio.SmuxClient.Implementation
     /// </summary>
     public class SmuxFrame
     {
-        public byte Begin { get; set; } = SmuxTcpConstants.MessageBeginDefault;
-        public DateTime TimestampUtc { get; set; }
         public SmuxMessage Message { get; set; }
 
         public static byte[] Encode(SmuxMessage message, byte begin = SmuxTcpConstants.MessageBeginDefault)
@@ -108,14 +106,10 @@ namespace Veltelio.SmuxClient.Implementation
             if (bytes.Count < header || bytes[1] != SmuxTcpConstants.MessageHeaderBegin) return null;
 
             var array = bytes.ToArray();
-            var timestamp = Encoding.ASCII.GetString(array, 2, SmuxTcpConstants.TimestampSize);
-            long.TryParse(timestamp, NumberStyles.None, CultureInfo.InvariantCulture, out var milliseconds);
             var operationId = Encoding.ASCII.GetString(array, 2 + SmuxTcpConstants.TimestampSize, SmuxTcpConstants.OperationIdSize).TrimEnd();
 
             return new SmuxFrame
             {
-                Begin = array[0],
-                TimestampUtc = DateTimeOffset.FromUnixTimeMilliseconds(milliseconds).UtcDateTime,
                 Message = new SmuxMessage
                 {
                     OperationId = operationId.Length == 0 ? null : operationId,
