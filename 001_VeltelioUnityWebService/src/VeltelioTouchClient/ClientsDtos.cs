@@ -39,19 +39,11 @@ namespace Veltelio.UnityWebService.Client
         public string Status { get; set; }
     }
 
-    public class RaiseEventRequest
+    /// <summary>
+    /// The event to raise: the same fields as an active event (AlarmEntryDto).
+    /// </summary>
+    public class RaiseEventRequest : AlarmEntryDto
     {
-        [Newtonsoft.Json.JsonProperty("EventType", Required = Newtonsoft.Json.Required.DisallowNull)]
-        public AlarmTypeCodes EventType { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("EventState", Required = Newtonsoft.Json.Required.DisallowNull)]
-        public AlarmStateCodes EventState { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("ZoneId", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public System.Guid? ZoneId { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("DeviceId", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public System.Guid? DeviceId { get; set; }
     }
 
     /// <summary>
