@@ -24,15 +24,6 @@ namespace Veltelio.UnityWebService.Client
         public IDictionary<string, string> Properties { get; set; }
     }
 
-    public class CreateTraceTelemetryRequest
-    {
-        [Newtonsoft.Json.JsonProperty("Message", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public string Message { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("Properties", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public IDictionary<string, string> Properties { get; set; }
-    }
-
     public class ReportStatusRequest
     {
         [Newtonsoft.Json.JsonProperty("Status", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
@@ -72,6 +63,7 @@ namespace Veltelio.UnityWebService.Client
     }
 
     // Answers and requests of IClientsClient that nothing reads into yet.
+    public class CreateTraceTelemetryRequest { }
     public class CreatePageViewTelemetryRequest { }
     public class CreateDependencyTelemetryRequest { }
     public class UpdateSiteSelection { }
