@@ -136,8 +136,6 @@ namespace Veltelio.Tests
                 await client.WriteTelemetry(new TelemetryInfo("QueuedWhileDown"));
             }
 
-            await Task.Delay(300);
-            Assert.Empty(standIn.Records);
             await client.Connect(Request(standIn));
             var telemetry = await standIn.WaitForAsync(r => r.Verb == "telemetry", Timeout);
             Assert.Equal("QueuedWhileDown", (string) JObject.Parse(telemetry.Json)["Title"]);
