@@ -16,9 +16,6 @@ namespace Veltelio.Utils.CommonStd.ClrExtensions
         public static TValue GetValueOrNull<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
             => dictionary.TryGetValue(key, out var value) ? value : default;
 
-        public static TValue GetValueOrNull<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key)
-            => dictionary.TryGetValue(key, out var value) ? value : default;
-
         public static string ToJson(this object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value);
 
         /// <summary>
