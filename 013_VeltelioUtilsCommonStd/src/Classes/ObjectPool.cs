@@ -19,7 +19,7 @@ namespace Veltelio.Utils.CommonStd.Classes
         private readonly Action<T> _recycle;
 
         private long _poolSize = 0;
-        private readonly SlimBlockingQueue<T> _queue = new SlimBlockingQueue<T>();
+        private readonly FromCommon.Classes.SlimBlockingQueue<T> _queue = new FromCommon.Classes.SlimBlockingQueue<T>();
         private readonly Queue<int> _cullQueue = new Queue<int>();
 
         public ObjectPool(Func<T> generator, Action<T> cleaner, 
