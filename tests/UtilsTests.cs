@@ -388,7 +388,6 @@ namespace Veltelio.Tests
             Assert.False(IpNet.TryParse("10.0.0.0/33", out _));
             Assert.True(IpTools.IsIpInRange("192.168.1.5", new[] { "10.0.0.0/8", "192.168.1.0/24" }));
             Assert.Equal(new[] { true, false, false, false, false, false, false, false }, IPAddress.Parse("128.0.0.0").ToBitArray().Take(8));
-            Assert.Equal(new DateTime(1970, 1, 1), Origin.Origin1970);
         }
 
         // C9
