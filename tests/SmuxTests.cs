@@ -137,8 +137,8 @@ namespace Veltelio.Tests
             }
 
             await client.Connect(Request(standIn));
-            var telemetry = await standIn.WaitForAsync(r => r.Verb == "telemetry", Timeout);
-            Assert.Equal("QueuedWhileDown", (string) JObject.Parse(telemetry.Json)["Title"]);
+            // The queue is the process's own: the in-process host tests may put their telemetry in it too.
+            Assert.NotNull(await standIn.WaitForAsync(r => r.Verb == "telemetry" && (string) JObject.Parse(r.Json)["Title"] == "QueuedWhileDown", Timeout));
 
             var device = Guid.NewGuid();
             using (new OperationContextScope())
