@@ -1,7 +1,7 @@
 // Stands in for the Smux servers the host links to: the traffic server (TrafficServerClient) and the
 // controller's Smux link (ControllerClient). It speaks the transport's own framing (SmuxFrame) on
 // 127.0.0.1, plain or TLS (told apart by the first byte, SmuxTcpConstants.TlsClientHello; the
-// certificate is self-signed, made at start), accepts the "connect" frame (checks the token, and the
+// certificate is certs/server.crt), accepts the "connect" frame (checks the token, and the
 // secret, when it was given them), records every message it receives in a readable log (console and
 // file), and sends a given message to the connected clients (zone_event_request / zone_event_sync).
 //
@@ -15,7 +15,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
@@ -289,17 +288,9 @@ namespace Stubs
             }
         }
 
-        private static readonly Lazy<X509Certificate2> Certificate = new Lazy<X509Certificate2>(() =>
-        {
-            using var rsa = RSA.Create(2048);
-            var request = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-            var names = new SubjectAlternativeNameBuilder();
-            names.AddDnsName("localhost");
-            names.AddIpAddress(IPAddress.Loopback);
-            request.CertificateExtensions.Add(names.Build());
-            using var cert = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
-            return X509CertificateLoader.LoadPkcs12(cert.Export(X509ContentType.Pfx), null);
-        });
+        /// <summary>The stand-ins' server certificate (certs/server.crt, signed by the project's veltelio_ca).</summary>
+        private static readonly Lazy<X509Certificate2> Certificate = new Lazy<X509Certificate2>(() => X509Certificate2.CreateFromPemFile(
+            Path.Combine(AppContext.BaseDirectory, "certs", "server.crt"), Path.Combine(AppContext.BaseDirectory, "certs", "server.key")));
 
         private class Peer : SmuxTcpContext
         {

@@ -111,7 +111,7 @@ namespace Veltelio.Tests
             var request = new ConnectTransportRequest
             {
                 Host = "127.0.0.1", Port = standIn.Port, Token = "token-1", Secret = "secret-1", Type = AuthType.Ips,
-                ValidateServerCertificate = () => false, // the stand-in's certificate is self-signed
+                ValidateServerCertificate = () => false, // the stand-in's certificate is signed by the project's own CA
             };
 
             await transport.Connect(request);
