@@ -26,22 +26,14 @@ namespace Veltelio.SmuxClient.Implementation
         public const string ConnectedVerb = "connected";
         public const string DisconnectVerb = "disconnect";
 
-        public static TimeSpan ConnectTimeout = TimeSpan.FromSeconds(10);
-        public static TimeSpan ReconnectDelay = TimeSpan.FromSeconds(1);
-        public static TimeSpan ReconnectDelayMax = TimeSpan.FromSeconds(30);
+        private static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan ReconnectDelay = TimeSpan.FromSeconds(1);
+        private static readonly TimeSpan ReconnectDelayMax = TimeSpan.FromSeconds(30);
 
-        private readonly Func<bool> _validateServerCertificate;
         private readonly object _lock = new object();
         private ConnectTransportRequest _request;
         private CancellationTokenSource _run;
         private Link _link;
-
-        /// <param name="validateServerCertificate">Used when the request has no ValidateServerCertificate:
-        /// false accepts any server certificate on a TLS link.</param>
-        public SmuxTransportClient(Func<bool> validateServerCertificate = null)
-        {
-            _validateServerCertificate = validateServerCertificate;
-        }
 
         private class Link
         {
@@ -90,9 +82,8 @@ namespace Veltelio.SmuxClient.Implementation
 
                 if (!string.IsNullOrEmpty(request.Secret))
                 {
-                    var validate = request.ValidateServerCertificate ?? _validateServerCertificate;
                     link.Tls = new TlsCryptClient(request.Host, (sender, certificate, chain, errors) =>
-                        errors == SslPolicyErrors.None || validate?.Invoke() == false);
+                        errors == SslPolicyErrors.None || request.ValidateServerCertificate?.Invoke() == false);
                     link.Context.AddEncryptionLayer(link.Tls);
                 }
 
@@ -126,7 +117,7 @@ namespace Veltelio.SmuxClient.Implementation
                 {
                     Stop(link, tcp);
                     var type = TypeOf(answer.Result.Value);
-                    Log($"Smux server {request.Host}:{request.Port} refused the connect: {answer.Result}", LogLevel.Warning);
+                    Logger.Warning($"Smux server {request.Host}:{request.Port} refused the connect: {answer.Result}");
                     await RaiseDisconnected(request, type, answer.Result.Value);
                     return (false, type, answer.Result.ToString());
                 }
@@ -137,7 +128,7 @@ namespace Veltelio.SmuxClient.Implementation
                     _link = link;
                 }
 
-                Log($"Smux connected to {request.Host}:{request.Port}{(link.Tls != null ? " (TLS)" : "")}", LogLevel.Info);
+                Logger.Info($"Smux connected to {request.Host}:{request.Port}{(link.Tls != null ? " (TLS)" : "")}");
                 _ = Task.Run(() => WatchLink(link, request, reading, cancel));
                 if (request.OnConnected != null)
                 {
@@ -152,7 +143,7 @@ namespace Veltelio.SmuxClient.Implementation
                 Stop(link, tcp);
                 if (!cancel.IsCancellationRequested)
                 {
-                    Log($"Smux connect to {request.Host}:{request.Port} failed: {e.Message}", LogLevel.Warning);
+                    Logger.Warning($"Smux connect to {request.Host}:{request.Port} failed: {e.Message}");
                 }
 
                 return (false, cancel.IsCancellationRequested ? DisconnectType.Graceful : DisconnectType.Transient, e.Message);
@@ -191,12 +182,12 @@ namespace Veltelio.SmuxClient.Implementation
 
                     if (request.MessageReceived != null && !await request.MessageReceived(frame.Message))
                     {
-                        Log("Smux message not handled: " + text, LogLevel.Debug);
+                        Logger.Debug("Smux message not handled: " + text);
                     }
                 }
                 catch (Exception e)
                 {
-                    Log($"Smux message handler failed: {text} Error: {e.Message}", LogLevel.Error);
+                    Logger.Error($"Smux message handler failed: {text} Error: {e.Message}");
                 }
             }
         }
@@ -213,7 +204,7 @@ namespace Veltelio.SmuxClient.Implementation
             Stop(link, null);
             var reason = link.ServerReason ?? DisconnectReason.RemoteClientDisconnected;
             var type = link.ServerReason == null ? DisconnectType.Transient : TypeOf(reason);
-            Log($"Smux link to {request.Host}:{request.Port} lost: {type} {reason}", LogLevel.Warning);
+            Logger.Warning($"Smux link to {request.Host}:{request.Port} lost: {type} {reason}");
             await RaiseDisconnected(request, type, reason);
             if (type == DisconnectType.Transient && !cancel.IsCancellationRequested)
             {
@@ -330,7 +321,7 @@ namespace Veltelio.SmuxClient.Implementation
                 link.Context.Dispose();
             }
 
-            Log($"Smux link to {request.Host}:{request.Port} shut down", LogLevel.Info);
+            Logger.Info($"Smux link to {request.Host}:{request.Port} shut down");
             if (report)
             {
                 await RaiseDisconnected(request, DisconnectType.Graceful, DisconnectReason.YouToldMeTo);
@@ -338,24 +329,5 @@ namespace Veltelio.SmuxClient.Implementation
         }
 
         public event ConnectedHandler OnConnected;
-
-        private static void Log(string message, LogLevel level)
-        {
-            switch (level)
-            {
-                case LogLevel.Debug:
-                    Logger.Debug(message);
-                    break;
-                case LogLevel.Info:
-                    Logger.Info(message);
-                    break;
-                case LogLevel.Warning:
-                    Logger.Warning(message);
-                    break;
-                default:
-                    Logger.Error(message);
-                    break;
-            }
-        }
     }
 }

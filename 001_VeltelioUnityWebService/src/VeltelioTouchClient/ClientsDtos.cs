@@ -24,34 +24,17 @@ namespace Veltelio.UnityWebService.Client
         public IDictionary<string, string> Properties { get; set; }
     }
 
-    public class CreateTraceTelemetryRequest
-    {
-        [Newtonsoft.Json.JsonProperty("Message", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public string Message { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("Properties", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public IDictionary<string, string> Properties { get; set; }
-    }
-
     public class ReportStatusRequest
     {
         [Newtonsoft.Json.JsonProperty("Status", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public string Status { get; set; }
     }
 
-    public class RaiseEventRequest
+    /// <summary>
+    /// The event to raise: the same fields as an active event (AlarmEntryDto).
+    /// </summary>
+    public class RaiseEventRequest : AlarmEntryDto
     {
-        [Newtonsoft.Json.JsonProperty("EventType", Required = Newtonsoft.Json.Required.DisallowNull)]
-        public AlarmTypeCodes EventType { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("EventState", Required = Newtonsoft.Json.Required.DisallowNull)]
-        public AlarmStateCodes EventState { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("ZoneId", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public System.Guid? ZoneId { get; set; }
-
-        [Newtonsoft.Json.JsonProperty("DeviceId", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public System.Guid? DeviceId { get; set; }
     }
 
     /// <summary>
@@ -80,6 +63,7 @@ namespace Veltelio.UnityWebService.Client
     }
 
     // Answers and requests of IClientsClient that nothing reads into yet.
+    public class CreateTraceTelemetryRequest { }
     public class CreatePageViewTelemetryRequest { }
     public class CreateDependencyTelemetryRequest { }
     public class UpdateSiteSelection { }
