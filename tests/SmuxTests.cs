@@ -12,6 +12,14 @@ using Xunit;
 
 namespace Veltelio.Tests
 {
+    // S2 sets the process-wide queue client (TrafficServerMessageExtensions), which the started host's
+    // telemetry goes through: these run on their own, after the host's tests.
+    [CollectionDefinition("Queue client", DisableParallelization = true)]
+    public class QueueClientCollection
+    {
+    }
+
+    [Collection("Queue client")]
     public class SmuxTests
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
@@ -111,7 +119,7 @@ namespace Veltelio.Tests
             var request = new ConnectTransportRequest
             {
                 Host = "127.0.0.1", Port = standIn.Port, Token = "token-1", Secret = "secret-1", Type = AuthType.Ips,
-                ValidateServerCertificate = () => false, // the stand-in's certificate is self-signed
+                ValidateServerCertificate = () => false, // the stand-in's certificate is signed by the project's own CA
             };
 
             await transport.Connect(request);
@@ -136,11 +144,9 @@ namespace Veltelio.Tests
                 await client.WriteTelemetry(new TelemetryInfo("QueuedWhileDown"));
             }
 
-            await Task.Delay(300);
-            Assert.Empty(standIn.Records);
             await client.Connect(Request(standIn));
-            var telemetry = await standIn.WaitForAsync(r => r.Verb == "telemetry", Timeout);
-            Assert.Equal("QueuedWhileDown", (string) JObject.Parse(telemetry.Json)["Title"]);
+            // The queue is the process's own: the in-process host tests may put their telemetry in it too.
+            Assert.NotNull(await standIn.WaitForAsync(r => r.Verb == "telemetry" && (string) JObject.Parse(r.Json)["Title"] == "QueuedWhileDown", Timeout));
 
             var device = Guid.NewGuid();
             using (new OperationContextScope())

@@ -679,7 +679,7 @@ namespace Veltelio.Utils.Crypto
                     if (!_sslStream.IsAuthenticated) return false;
 
                     _writer.OnAuthComplete();
-                    AsyncHelper.RunBackgroundTask(async () =>
+                    AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
                     {
                         // Its own operation context: the caller's scope ends before this loop does, and StopAsync needs one.
                         using var osc = new Veltelio.Utils.CommonStd.OperationContext.OperationContextScope();
