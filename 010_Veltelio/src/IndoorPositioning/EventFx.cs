@@ -28,6 +28,7 @@ namespace Veltelio.IndoorPositioning
                     => (PatientSignalOf(mountedDevice), AlarmStateCodes.On),
                 DeviceAction.ButtonCancelPress or DeviceAction.Cancel => (PatientSignalOf(mountedDevice), AlarmStateCodes.Reset),
                 DeviceAction.Tamper => (AlarmTypeCodes.SabotageTriggered, AlarmStateCodes.On),
+                DeviceAction.PronePosition => (AlarmTypeCodes.PronePositionAlarm, AlarmStateCodes.On),
                 _ => null
             };
 

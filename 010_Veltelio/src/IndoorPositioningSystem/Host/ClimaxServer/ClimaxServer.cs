@@ -324,7 +324,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                            case "1":
                               climaxPacket.RfDeviceAction = climaxPacket.RfDeviceStatus.Value.HasFlag(RfStatus.Bit3)
                                  ? DeviceAction.Slient
-                                 : DeviceAction.Fall;
+                                 : DeviceAction.PronePosition;
                               break;
                            case "2":
                               climaxPacket.RfDeviceAction = DeviceAction.Report;

@@ -34,7 +34,5 @@ public enum DeviceAction
 
     PronePosition,
 
-    Slient,
-
-    Fall
+    Slient
 }
