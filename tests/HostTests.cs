@@ -38,6 +38,12 @@ namespace Veltelio.Tests
             { "INTERVAL", "0" },
             { "TIME_FRAME", "2" },
             { "PRESENCE_TIME", "2" },
+            // The receivers' broadcast and the controllers' discovery stay on this machine; the
+            // backend and the console get addresses of their own.
+            { "CLIMAX_BROADCAST_ADDRESS", "127.0.0.1" },
+            { "DISCOVERY_GROUP", "127.0.0.1" },
+            { "BELRETOR_HOSTNAME", $"127.0.{Random.Shared.Next(2, 255)}.{Random.Shared.Next(1, 255)}" },
+            { "TELNET_PORT", "0" },
         };
 
         /// <summary>
@@ -128,6 +134,7 @@ namespace Veltelio.Tests
         }
     }
 
+    [Collection("Host")] // the started hosts share the receivers' fixed ports with the fixture's host
     public class HostStartTests
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);

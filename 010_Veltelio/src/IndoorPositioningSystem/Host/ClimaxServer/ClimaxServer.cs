@@ -495,10 +495,11 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
                {
                   var receiveEndpoint = new IPEndPoint(ip, UdpListenPort);
-                  var listener = new UdpClient(receiveEndpoint);
+                  UdpClient? listener = null;
 
                   try
                   {
+                     listener = new UdpClient(receiveEndpoint);
                      while (true)
                      {
                         var result = await listener.ReceiveAsync();
@@ -514,7 +515,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                   }
                   finally
                   {
-                     listener.Close();
+                     listener?.Close();
                   }
                });
 
