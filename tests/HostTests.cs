@@ -39,9 +39,12 @@ namespace Veltelio.Tests
             { "INTERVAL", "0" },
             { "TIME_FRAME", "2" },
             { "PRESENCE_TIME", "2" },
-            // The receivers' discovery broadcast and the controllers' announcements stay on this machine.
+            // The receivers' broadcast and the controllers' discovery stay on this machine; the
+            // backend and the console get addresses of their own.
             { "CLIMAX_BROADCAST_ADDRESS", ClimaxSetup.ReceiverAddress },
             { "DISCOVERY_GROUP", "127.0.0.1" },
+            { "BELRETOR_HOSTNAME", $"127.0.{Random.Shared.Next(2, 255)}.{Random.Shared.Next(1, 255)}" },
+            { "TELNET_PORT", "0" },
         };
 
         /// <summary>
