@@ -492,7 +492,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 
             foreach (var ip in ipList)
             {
-               AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
+               AsyncHelper.RunBackgroundTask(async () =>
                {
                   var receiveEndpoint = new IPEndPoint(ip, UdpListenPort);
                   UdpClient? listener = null;
