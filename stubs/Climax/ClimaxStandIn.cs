@@ -274,7 +274,7 @@ namespace Stubs
             string Arg(string name, string fallback) =>
                 args.SkipWhile(a => a != name).Skip(1).FirstOrDefault() ?? fallback;
 
-            var packets = File.ReadAllLines(Arg("--packets", "stubs/climax-packets.txt"))
+            var packets = File.ReadAllLines(Arg("--packets", Path.Combine(AppContext.BaseDirectory, "climax-packets.txt")))
                 .Where(l => l.Trim().Length > 0 && !l.StartsWith("#")).ToList();
             var interval = TimeSpan.FromMilliseconds(int.Parse(Arg("--interval", "1000")));
             await using var device = new ClimaxStandIn
