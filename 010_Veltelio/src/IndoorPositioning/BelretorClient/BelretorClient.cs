@@ -134,7 +134,6 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             {
                 // Each event is an operation of its own, as the receivers' reports are: the engine's
                 // background reports need an operation id.
-                using var operation = new DisposableOperationId();
                 try
                 {
                     using (new DisposableOperationId())
