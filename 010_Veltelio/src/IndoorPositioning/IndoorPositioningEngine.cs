@@ -186,7 +186,7 @@ namespace Veltelio.IndoorPositioning
                 return;
             }
 
-            AsyncHelperRun(() => Program.TrafficServerClient.WriteDeviceStateChangesAsync(beacon.Guid, e.TimeUtc, batteryLevel: e.BatteryPercentage));
+            Veltelio.Utils.CommonStd.Tasks.AsyncHelper.RunBackgroundTaskPreserveScope(() => Program.TrafficServerClient.WriteDeviceStateChangesAsync(beacon.Guid, e.TimeUtc, batteryLevel: e.BatteryPercentage));
         }
 
         public async Task<ProbableZonePosition> GetPositionAsync(CalculationUpdate debugReport, Tracker tracker)
@@ -494,11 +494,6 @@ namespace Veltelio.IndoorPositioning
         public TemporarySettings GetTemporarySettings()
         {
             return _temporarySettings;
-        }
-
-        private static void AsyncHelperRun(Func<Task> task)
-        {
-            Veltelio.Utils.CommonStd.Tasks.AsyncHelper.RunBackgroundTaskPreserveScope(task);
         }
     }
 }
