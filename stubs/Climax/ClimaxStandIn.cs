@@ -39,18 +39,19 @@ namespace Stubs
 
         public IPAddress Address { get; set; } = IPAddress.Parse("127.0.0.2");
         public string Mac { get; set; } = "0011AABBCCDD";
-        public string User { get; set; } = "admin";
-        public string Password { get; set; } = "<CLIMAX_PASSWORD>";
-        public string HwVersion { get; set; } = "PWSR-2";
-        public string SwVersion { get; set; } = "1.0.7";
-        public int DiscoveryPort { get; set; } = 55030;
+        // The receiver's sign-in (the same placeholder as in the host's ClimaxDeviceAdmin), versions and discovery port.
+        private const string User = "admin";
+        private const string Password = "<CLIMAX_PASSWORD>";
+        private const string HwVersion = "PWSR-2";
+        private const string SwVersion = "1.0.7";
+        private const int DiscoveryPort = 55030;
         public int HttpPort { get; set; } = 80;
         public string LogPath { get; set; }
 
         /// <summary>Where reports go (set by SNIFU) and where the TCP link goes (set by srp.htm).</summary>
         public IPEndPoint ReportTo { get; set; }
         public IPEndPoint RegisterTo { get; set; }
-        public bool Sniffing { get; private set; }
+        private bool Sniffing { get; set; }
         public event Action Configured;
 
         public string MacWithColons => string.Join(":", Enumerable.Range(0, 6).Select(i => Mac.Substring(i * 2, 2)));
