@@ -30,7 +30,7 @@ namespace Veltelio.Tests
         /// Announces the controller at 127.0.0.1 (as a controller does, again and again) until discovery
         /// has it with this build, then waits for the host's controller link.
         /// </summary>
-        public static async Task LinkControllerAsync(InProcessHostFixture host, int priority, string build)
+        internal static async Task LinkControllerAsync(InProcessHostFixture host, int priority, string build)
         {
             var until = DateTime.UtcNow.AddSeconds(10);
             while (!(ControllerDiscovery.Controllers.TryGetValue("127.0.0.1", out var found) && found.Version == build) && DateTime.UtcNow < until)
