@@ -11,7 +11,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 	/// </summary>
 	public static class TelnetListener
 	{
-		public static TcpListener Start(IPAddress address, int port)
+		public static void Start(IPAddress address, int port)
 		{
 			var listener = new TcpListener(address, port);
 			listener.Start();
@@ -24,7 +24,6 @@ namespace Veltelio.IndoorPositioning.Telnet
 					_ = Task.Run(() => ServeAsync(tcp));
 				}
 			});
-			return listener;
 		}
 
 		private static async Task ServeAsync(TcpClient tcp)
