@@ -25,7 +25,7 @@ namespace Stubs
         /// The announcement "sxcast 1 discovery &lt;name&gt; &lt;count&gt; &lt;base64 JSON&gt;" with CtrlIP, SxcastPriority
         /// and SpuxBuild in the JSON, scrambled for the nonce byte that leads the datagram.
         /// </summary>
-        public static byte[] Announcement(string controllerIp, int priority, string build, int count, byte nonce)
+        private static byte[] Announcement(string controllerIp, int priority, string build, int count, byte nonce)
         {
             var json = JsonConvert.SerializeObject(new { CtrlIP = controllerIp, SxcastPriority = priority, SpuxBuild = build });
             var text = $"sxcast 1 discovery controller-standin {count} {Convert.ToBase64String(Encoding.ASCII.GetBytes(json))}\n";

@@ -54,7 +54,7 @@ namespace Stubs
         private bool Sniffing { get; set; }
         public event Action Configured;
 
-        public string MacWithColons => string.Join(":", Enumerable.Range(0, 6).Select(i => Mac.Substring(i * 2, 2)));
+        private string MacWithColons => string.Join(":", Enumerable.Range(0, 6).Select(i => Mac.Substring(i * 2, 2)));
 
         public IReadOnlyList<string> Records
         {
@@ -137,7 +137,7 @@ namespace Stubs
             return null;
         }
 
-        public static byte[] Encode(byte[] data)
+        private static byte[] Encode(byte[] data)
         {
             // The discovery encoding is its own inverse: ~b ^ key both ways.
             return data.Select((b, i) => (byte)(~b ^ BroadcastKey[i % 64])).ToArray();
