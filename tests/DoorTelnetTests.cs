@@ -57,15 +57,16 @@ namespace Veltelio.Tests
                     new DoorControlConfig { IsEnabled = true, SignalThreshold = DoorThreshold }));
 
             door.BackendAddress = StartBackend(door);
-            door.TelnetPort = FreePort();
             var settings = HostSetup.Settings(door._unity);
             settings["BELRETOR_HOSTNAME"] = door.BackendAddress.ToString();
             settings["BELRETOR_KEY"] = Key;
             settings["TELNET_PASSWORD"] = Password;
             settings["DOORCONTROL_THRESHOLD_MODIFICATION_1039"] = TrackerOffset.ToString();
-            settings[Program.TelnetPortKey] = door.TelnetPort.ToString();
             door.Host = new HostProcess(dir, settings);
             Assert.True(await door.Host.WaitForLineAsync(l => l.Contains("Telnet console listening"), Wait), door.Host.Output);
+            // The console listens on a free port (TELNET_PORT 0) and logs it: "... listening on 0.0.0.0:<port>".
+            var listening = door.Host.Output.Split('\n').First(l => l.Contains("Telnet console listening"));
+            door.TelnetPort = int.Parse(listening.Substring(listening.LastIndexOf(':') + 1));
             return door;
         }
 
@@ -98,15 +99,6 @@ namespace Veltelio.Tests
         }
 
         public static ulong Id(string mac) => Convert.ToUInt64(mac, 16);
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         /// <summary>
         /// Polls a condition (on the stand-in backend's store, which its sessions change meanwhile,
