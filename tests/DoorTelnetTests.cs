@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -35,6 +36,7 @@ namespace Veltelio.Tests
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
 
         private UnityStandIn _unity;
+        private string _dir;
 
         public SmuxStandIn Smux { get; private set; }
 
@@ -49,7 +51,7 @@ namespace Veltelio.Tests
             // needs a provider; without one the first cleanup, a minute in, ends the process.
             OperationContext.Init(new AsyncLocalOperationContextProvider("DoorTelnetTests"));
             var door = new DoorHost();
-            var dir = HostSetup.NewDirectory();
+            var dir = door._dir = HostSetup.NewDirectory();
             door.Smux = new SmuxStandIn(HostSetup.TokenId);
             door.Smux.Start();
             door._unity = await UnityStandIn.StartAsync(HostSetup.WriteStore(dir, door.Smux.Port, store =>
@@ -131,6 +133,7 @@ namespace Veltelio.Tests
             Host?.Dispose();
             Backend?.Dispose();
             await _unity.DisposeAsync();
+            Directory.Delete(_dir, true);
             Smux.Dispose();
         }
     }

@@ -204,6 +204,7 @@ namespace Veltelio.Tests
         public UnityStandIn Unity { get; private set; }
         public SmuxStandIn Controller { get; private set; }
         public ClimaxStandIn Receiver { get; private set; }
+        private readonly string _dir = HostSetup.NewDirectory();
 
         public async Task InitializeAsync()
         {
@@ -213,7 +214,7 @@ namespace Veltelio.Tests
             Controller.Start();
             Receiver = new ClimaxStandIn { Address = IPAddress.Parse(ClimaxSetup.ReceiverAddress), Mac = ClimaxSetup.ReceiverMac };
             await Receiver.StartAsync();
-            Unity = await UnityStandIn.StartAsync(HostSetup.WriteStore(HostSetup.NewDirectory(), Smux.Port, ClimaxSetup.AddController));
+            Unity = await UnityStandIn.StartAsync(HostSetup.WriteStore(_dir, Smux.Port, ClimaxSetup.AddController));
             var settings = HostSetup.Settings(Unity);
             settings["CONTROLLER_PORT"] = Controller.Port.ToString();
             Assert.True(await Program.StartAsync(settings));
@@ -223,6 +224,7 @@ namespace Veltelio.Tests
         {
             await Program.TrafficServerClient.Shutdown();
             await Unity.DisposeAsync();
+            Directory.Delete(_dir, true);
             await Receiver.DisposeAsync();
             Controller.Dispose();
             Smux.Dispose();
