@@ -330,5 +330,25 @@ namespace Veltelio.Tests
             Assert.InRange(position.X.Value, 5, 5.8);
             Assert.Equal(HostSetup.Room102, position.Zone?.Id);
         }
+
+        [Fact]
+        public void H8_WithTheHeatFolderPresentTheTrackerIsPlacedAndAHeatMapWritten()
+        {
+            var tracker = new Tracker(new DeviceEntry { DeviceId = Guid.NewGuid(), Serial = "HEATTEST", Name = "Heat map test" });
+            var readings = new ReadingList(new[] { new Reading(Program.Ips.AllBeacons[HostSetup.BeaconRoom101], -55, DateTime.UtcNow) });
+            Directory.CreateDirectory("Data/Heat");
+            try
+            {
+                // An engine looks for the folder at its first position, so a new one sees it.
+                var position = new IndoorPositioning.IndoorPositioning().TryGetPositionUsingProbabilityDistribution(tracker, readings, null);
+
+                Assert.Equal(HostSetup.Room101, position?.Zone?.Id);
+                Assert.Single(Directory.GetFiles("Data/Heat", "*.png"));
+            }
+            finally
+            {
+                Directory.Delete("Data/Heat", true);
+            }
+        }
     }
 }
