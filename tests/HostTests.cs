@@ -284,6 +284,25 @@ namespace Veltelio.Tests
             await Signal(HostSetup.BeaconRoom102, -56);
             Assert.Equal(HostSetup.Room102, tracker.Zone.Value?.Id);
             Assert.NotNull(await ZoneReported(tracker, HostSetup.Room102));
+
+            // LINEAR_FILTER_FACTOR (0.9 by default) smooths the signal per beacon: 0.9 × -50 + 0.1 × -80 (a
+            // reading heard first is taken as it is); a factor near 0 follows the new signal.
+            var settings = Program.Configuration.Settings;
+            var factor = settings.LinearFilterFactor;
+            double Signal101() => Program.Ips.Readings.GetReadingsPerBeacon(tracker).Single(r => r.Beacon.Id == HostSetup.BeaconRoom101).SignalStrength;
+            try
+            {
+                await Signal(HostSetup.BeaconRoom101, -50);
+                await Signal(HostSetup.BeaconRoom101, -80);
+                Assert.Equal(-53, Signal101());
+                settings.LinearFilterFactor = 0.001;
+                await Signal(HostSetup.BeaconRoom101, -50);
+                Assert.Equal(-50, Signal101());
+            }
+            finally
+            {
+                settings.LinearFilterFactor = factor;
+            }
         }
 
         [Fact]
