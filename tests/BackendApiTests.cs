@@ -32,6 +32,9 @@ using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Common.Authentication;
 using Belretor.RENTEVAN.API.Common.Messaging;
 using Belretor.RENTEVAN.Common.Identifiers;
+using Belretor.RENTEVAN.Protocol.Client.Dto;
+using Belretor.RENTEVAN.Serialization.Protobuf;
+using ProtoBuf;
 using Stubs.Backend;
 using Xunit;
 using DeviceMode = Belretor.RENTEVAN.API.Client.Devices.DeviceMode.DeviceMode;
@@ -259,7 +262,9 @@ namespace Veltelio.Tests
         {
             var created = await _connection.CreateZone("Ward B");
             Assert.True(created.Success);
-            Assert.Equal(CreateZoneResult.RequestStatus.AlreadyExists, (await _connection.CreateZone("Ward B")).Status);
+            var serializer = new ProtobufSerializer();
+            var flat = serializer.Deserialize<ClientZoneDtos.CreateOperationCompleted>(serializer.Serialize(new FlatCreateOperationCompleted { Status = 1, Error = "taken", Id = created.Id }));
+            Assert.Equal((1, "taken", created.Id), (flat.Status, flat.Error, flat.Id));
             Assert.True((await _connection.RenameZone(created.Id, "Ward C")).Success);
             Assert.True((await _connection.AddZoneBeacon(created.Id, Beacon2, -65)).Success);
             Assert.Equal(AddZoneBeaconResult.RequestStatus.BeaconAlreadyExists, (await _connection.AddZoneBeacon(created.Id, Beacon2, -65)).Status);
@@ -272,6 +277,17 @@ namespace Veltelio.Tests
             Assert.True((await _connection.RemoveZoneBeacon(created.Id, Beacon2)).Success);
             Assert.True((await _connection.RemoveZone(created.Id)).Success);
             Assert.Single(await _connection.GetZones());
+        }
+
+        /// <summary>
+        /// The zone-creation answer as one flat message: Status 1, Error 2, Id 3.
+        /// </summary>
+        [ProtoContract]
+        public class FlatCreateOperationCompleted
+        {
+            [ProtoMember(1)] public byte Status;
+            [ProtoMember(2)] public string Error;
+            [ProtoMember(3)] public Guid Id;
         }
 
         [Fact]

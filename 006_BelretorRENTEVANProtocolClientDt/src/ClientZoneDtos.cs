@@ -123,8 +123,8 @@ namespace Belretor.RENTEVAN.Protocol.Client.Dto
       CommonDtos.RequestCompleted
     {
       /// <summary>
-      /// RequestCompleted carries Status and Error and declares this type as its sub-type, so all
-      /// three reach the client.
+      /// Numbered 3 so it does not clash with the members declared on RequestCompleted, which share
+      /// this message's field numbers.
       /// </summary>
       [ProtoMember(3)] public readonly Guid Id;
 

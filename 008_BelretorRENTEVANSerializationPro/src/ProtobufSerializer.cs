@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Belretor.RENTEVAN.Common.Serialization;
+using Belretor.RENTEVAN.Protocol.Client.Dto;
 using Belretor.RENTEVAN.Protocol.Core.Dto;
 using ProtoBuf;
 using ProtoBuf.Meta;
@@ -9,6 +10,13 @@ namespace Belretor.RENTEVAN.Serialization.Protobuf
 {
     public class ProtobufSerializer : ISerializer<byte[]>
     {
+        static ProtobufSerializer()
+        {
+            // CreateOperationCompleted is one flat message (Status 1, Error 2, Id 3); protobuf-net
+            // drops the members it inherits from RequestCompleted unless its own contract names them.
+            RuntimeTypeModel.Default[typeof(ClientZoneDtos.CreateOperationCompleted)].Add(1, "Status").Add(2, "Error");
+        }
+
         public byte[] Serialize<T>(T item)
         {
             using (MemoryStream stream = new MemoryStream())

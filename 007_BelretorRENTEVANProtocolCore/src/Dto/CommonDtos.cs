@@ -8,7 +8,6 @@ namespace Belretor.RENTEVAN.Protocol.Core.Dto
         /// Completion result: a status byte whose meaning is not given here, plus an error text.
         /// </summary>
         [ProtoContract]
-        [ProtoInclude(100, typeof(Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.CreateOperationCompleted))]
         public class RequestCompleted
         {
             [ProtoMember(1)]
