@@ -49,7 +49,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.Utils
 
         /// <summary>
         /// Each level is mapped one step up: Debug goes to Log, Info to LogWarning, Warning to
-        /// LogError, Error and Fatal to LogError.
+        /// LogError. Error goes to LogError too, and any other level throws.
         /// </summary>
         public void WriteEntry(LogWriterLevel level, string message, string details, Exception exception, string component)
         {
@@ -67,7 +67,6 @@ namespace Veltelio.IndoorPositioningSystem.Host.Utils
                 case LogWriterLevel.Warning:
                     LogError(errorText, IpsLogLevel.Trace);
                     break;
-                case LogWriterLevel.Fatal:
                 case LogWriterLevel.Error:
                     LogError(errorText, IpsLogLevel.Trace);
                     break;
