@@ -135,7 +135,8 @@ namespace Stubs
                     return;
                 }
 
-                var peer = new Peer(this, tcp);
+                Peer peer = null;
+                peer = new Peer(tcp, frame => OnFrame(peer, frame));
                 _peers[peer] = true;
                 _ = Task.Run(async () =>
                 {
@@ -178,8 +179,7 @@ namespace Stubs
                 {
                     if (reason != null)
                     {
-                        peer.Send(new SmuxMessage {Message = SmuxTransportClient.DisconnectVerb + " " + reason},
-                            SmuxTcpConstants.MessageBeginError);
+                        peer.Refuse(new SmuxMessage {Message = SmuxTransportClient.DisconnectVerb + " " + reason});
                     }
 
                     peer.Dispose();
@@ -245,8 +245,7 @@ namespace Stubs
                 }
 
                 var reason = connect == null ? DisconnectReason.Other : DisconnectReason.TokenInvalid;
-                peer.Send(new SmuxMessage {OperationId = message.OperationId, Message = SmuxTransportClient.DisconnectVerb + " " + reason},
-                    SmuxTcpConstants.MessageBeginError);
+                peer.Refuse(new SmuxMessage {OperationId = message.OperationId, Message = SmuxTransportClient.DisconnectVerb + " " + reason});
                 peer.Dispose();
             }
         }
@@ -296,18 +295,22 @@ namespace Stubs
         {
             private bool _first = true;
 
-            public Peer(SmuxStandIn owner, TcpClient client) : base(client, null)
+            public Peer(TcpClient client, Func<SmuxFrame, Task> onFrame) : base(client, onFrame)
             {
                 Name = client.Client.RemoteEndPoint?.ToString();
-                _owner = owner;
             }
 
-            private readonly SmuxStandIn _owner;
             public string Name { get; }
             public bool Tls { get; private set; }
             public bool Accepted { get; set; }
 
-            protected override Task OnFrameAsync(SmuxFrame frame) => _owner.OnFrame(this, frame);
+            /// <summary>Sends the message framed as a refusal (MessageBeginError).</summary>
+            public void Refuse(SmuxMessage message)
+            {
+                var frame = SmuxFrame.Encode(message);
+                frame[0] = SmuxTcpConstants.MessageBeginError;
+                SendReference(frame);
+            }
 
             protected override async Task OnReceiveDataAsync(byte[] buffer, int offset, int count)
             {

@@ -18,7 +18,7 @@ namespace Veltelio.SmuxClient.Implementation
     {
         public SmuxMessage Message { get; set; }
 
-        public static byte[] Encode(SmuxMessage message, byte begin = SmuxTcpConstants.MessageBeginDefault)
+        public static byte[] Encode(SmuxMessage message)
         {
             var operationId = (message.OperationId ?? "").PadRight(SmuxTcpConstants.OperationIdSize);
             if (operationId.Length > SmuxTcpConstants.OperationIdSize)
@@ -30,7 +30,7 @@ namespace Veltelio.SmuxClient.Implementation
             var body = new List<byte>(Encoding.ASCII.GetBytes(timestamp + operationId));
             body.AddRange(Encoding.UTF8.GetBytes(message.Message ?? ""));
 
-            var frame = new List<byte>(body.Count + 8) {begin, SmuxTcpConstants.MessageHeaderBegin};
+            var frame = new List<byte>(body.Count + 8) {SmuxTcpConstants.MessageBeginDefault, SmuxTcpConstants.MessageHeaderBegin};
             foreach (var b in body)
             {
                 if (b < SmuxTcpConstants.ChannelEscapeOffset)

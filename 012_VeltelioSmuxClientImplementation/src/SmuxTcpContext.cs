@@ -23,15 +23,13 @@ namespace Veltelio.SmuxClient.Implementation
         {
             foreach (var frame in _reader.Add(buffer, offset, count))
             {
-                await OnFrameAsync(frame);
+                await _onFrame(frame);
             }
         }
 
-        protected virtual Task OnFrameAsync(SmuxFrame frame) => _onFrame(frame);
-
-        public void Send(SmuxMessage message, byte begin = SmuxTcpConstants.MessageBeginDefault)
+        public void Send(SmuxMessage message)
         {
-            SendReference(SmuxFrame.Encode(message, begin));
+            SendReference(SmuxFrame.Encode(message));
         }
     }
 }
