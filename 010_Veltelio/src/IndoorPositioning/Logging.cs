@@ -6,7 +6,7 @@ namespace Veltelio.IndoorPositioning
     /// <summary>
     /// The host's log: each line goes to the console with its time and kind, when its level is
     /// within Level (the LOG_LEVEL setting). Callers take Log, LogWarning and LogError as
-    /// Veltelio.Log delegates, so a test or tool can swap them.
+    /// Veltelio.Log delegates.
     /// </summary>
     public static class Logging
     {
@@ -14,9 +14,9 @@ namespace Veltelio.IndoorPositioning
 
         public static IpsLogLevel Level { get; set; } = IpsLogLevel.Normal;
 
-        public static Veltelio.Log Log = (message, logLevel) => Write("INFO ", message, logLevel);
-        public static Veltelio.Log LogWarning = (message, logLevel) => Write("WARN ", message, logLevel);
-        public static Veltelio.Log LogError = (message, logLevel) => Write("ERROR", message, logLevel);
+        public static readonly Veltelio.Log Log = (message, logLevel) => Write("INFO ", message, logLevel);
+        public static readonly Veltelio.Log LogWarning = (message, logLevel) => Write("WARN ", message, logLevel);
+        public static readonly Veltelio.Log LogError = (message, logLevel) => Write("ERROR", message, logLevel);
 
         private static void Write(string kind, string message, IpsLogLevel logLevel)
         {
