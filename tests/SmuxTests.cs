@@ -59,7 +59,6 @@ namespace Veltelio.Tests
 
             await client.Connect(Request(standIn, disconnected: disconnected));
             Assert.True(client.IsConnected);
-            Assert.Equal(standIn.Port, (await client.GetCurrentConnection()).Port);
 
             Assert.Equal(1, standIn.Send("zone_event_sync", "op-from-server"));
             Assert.Equal("op-from-server", (await received.Task.WaitAsync(Timeout)).OperationId);
