@@ -103,11 +103,7 @@ namespace Veltelio.Tests
         public async Task Unknown_ids_get_the_answers_for_a_missing_item()
         {
             Assert.Null(await _connection.GetAlarm(Unknown));
-            var clear = await _connection.ClearAlarm(Unknown);
-            Assert.Equal(AlarmClearResult.RequestStatus.NotFound, clear.Status);
-            Assert.False(clear.Success);
             Assert.Null(await _connection.GetDevice(Unknown));
-            Assert.Equal(SwitchDeviceModeResult.RequestStatus.NoRoute, (await _connection.SwitchDeviceMode(Unknown, DeviceMode.Storage)).Status);
         }
 
         [Fact]

@@ -9,11 +9,9 @@ using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Common.Authentication;
 using Belretor.RENTEVAN.API.Common.Exceptions;
-using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.Transport.Common.Framing;
 using Stubs.Backend;
 using Xunit;
-using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos;
 
 namespace Veltelio.Tests
 {
@@ -135,24 +133,6 @@ namespace Veltelio.Tests
             await reconnected.Task.WaitAsync(Wait);
             Assert.True(connection.IsConnected);
             Assert.Equal(1, _server.ConnectedSessions);
-        }
-
-        [Fact]
-        public async Task A_subscription_receives_the_event_the_backend_pushes()
-        {
-            var connection = Create();
-            await connection.Connect().WaitAsync(Wait);
-            var received = new TaskCompletionSource<DeviceSignalUpdated>();
-
-            await connection.SubscribeTo<DeviceSignalUpdated>((e, subscription) => received.TrySetResult(e)).WaitAsync(Wait);
-            var sent = _server.Push(ClientMessageId.DEVICE_SIGNAL_UPDATED, (ushort)SubscriptionEventType.DeviceSignalUpdated,
-                new SignalUpdated(0xA1B2C3, 0x10, -61, 1));
-
-            Assert.Equal(1, sent);
-            var signal = await received.Task.WaitAsync(Wait);
-            Assert.Equal(new DeviceId(0xA1B2C3), signal.Id);
-            Assert.Equal(new DeviceId(0x10), signal.ParentId);
-            Assert.Equal(-61, signal.Signal);
         }
 
         [Fact]

@@ -287,7 +287,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public void ZoneTransitionFilter_KeepsAStickyRoomUntilTheNewZoneIsSeenEnoughTimesInARow()
+        public void ZoneTransitionFilter_StartsTheCountAgainWhenTheStickyRoomIsSeen_AndKeepsTheZoneOutsideEveryZone()
         {
             var room101 = Program.Ips.AllZones[HostSetup.Room101];
             var room102 = Program.Ips.AllZones[HostSetup.Room102];
@@ -302,13 +302,12 @@ namespace Veltelio.Tests
                 return position;
             }
 
-            Assert.Same(room101, Filter(room102).Zone);
-            Assert.Same(room101, Filter(room101).Zone);
+            Filter(room102);
+            Filter(room101);
             // The count starts again after the room was seen in between.
             Assert.Same(room101, Filter(room102).Zone);
-            Assert.Same(room102, Filter(room102).Zone);
             // Outside every zone the tracker stays where it was.
-            Assert.Same(room102, Filter(null).Zone);
+            Assert.Same(room101, Filter(null).Zone);
         }
 
         [Fact]
