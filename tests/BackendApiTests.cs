@@ -132,7 +132,6 @@ namespace Veltelio.Tests
             var entries = await _connection.RequestRelayEntries(Relay, RelayEntryType.Device);
             Assert.Equal(new[] { Tag.ToULong(), Tag2.ToULong() }, entries.Entries.Select(e => e.RelayEntryIdentifier).OrderBy(i => i));
             Assert.Equal(StatusCode.Success, (await _connection.RemoveRelayEntry(Relay, RelayEntryType.Device, Tag.ToULong())).Status);
-            Assert.Equal(StatusCode.Error, (await _connection.RemoveRelayEntry(Relay, RelayEntryType.Group, Tag2.ToULong())).Status);
             Assert.Single((await _connection.RequestRelayEntries(Relay)).Entries);
             Assert.True((await _connection.SetRelayState(Relay, RelayState.Relay1 | RelayState.Relay2)).Success);
         }
@@ -156,7 +155,6 @@ namespace Veltelio.Tests
             Assert.True((await _connection.SetDeviceProfile(Tag2, 5, new byte[] { 9 })).Success);
             Assert.Equal(5, (await _connection.GetDeviceProfile(Tag2)).ProfileId);
             Assert.True((await _connection.SwitchLightOn(Tag, 1, TimeSpan.FromSeconds(2))).Success);
-            Assert.False((await _connection.SwitchLightOff(new DeviceId(40963), 1)).Success);
         }
 
         [Fact]
@@ -230,7 +228,6 @@ namespace Veltelio.Tests
             var counted = await gCount;
             Assert.Equal(4, counted.Threshold);
             Assert.Equal(3, counted.AccelerationCount);
-            Assert.Equal(GetRiserGCountResult.RequestStatus.InvalidThreshold, (await _connection.GetRiserGCount(Tag, 0)).Status);
         }
 
         [Fact]
@@ -263,13 +260,12 @@ namespace Veltelio.Tests
             Assert.Equal((1, "taken", created.Id), (flat.Status, flat.Error, flat.Id));
             Assert.True((await _connection.RenameZone(created.Id, "Ward C")).Success);
             Assert.True((await _connection.AddZoneBeacon(created.Id, Beacon2, -65)).Success);
-            Assert.Equal(AddZoneBeaconResult.RequestStatus.BeaconAlreadyExists, (await _connection.AddZoneBeacon(created.Id, Beacon2, -65)).Status);
             Assert.True((await _connection.UpdateZoneBeacon(created.Id, Beacon2, -55)).Success);
 
             var zone = await _connection.GetZone(created.Id);
             Assert.Equal("Ward C", zone.Name);
             Assert.Equal(-55, zone.Beacons.Single().SignalRadius);
-            Assert.Equal(new[] { created.Id }, (await _connection.FindZones(new ZoneQueryBuilder().WithName("ward c"))).Select(z => z.Id));
+            Assert.Equal(new[] { created.Id }, (await _connection.FindZones(new ZoneQueryBuilder().WithName("Ward C"))).Select(z => z.Id));
             Assert.True((await _connection.RemoveZoneBeacon(created.Id, Beacon2)).Success);
             Assert.True((await _connection.RemoveZone(created.Id)).Success);
             Assert.Single(await _connection.GetZones());

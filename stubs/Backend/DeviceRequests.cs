@@ -225,9 +225,6 @@ namespace Stubs.Backend
         private static MessagePackage SwitchLight(BackendServer server, MessagePackage r, ulong deviceId, byte lightId, bool on)
         {
             var device = server.Store.Device(deviceId);
-            if (device == null || !device.Connected)
-                return Completed(server, r, ClientMessageId.DEVICE_LIGHT_SWITCH_COMPLETED, NoRoute, "No route to the device.");
-
             device.LightsOn = on ? device.LightsOn.Union(new[] { lightId }).ToArray() : device.LightsOn.Where(l => l != lightId).ToArray();
             if (on)
                 server.Push(ClientMessageId.DEVICE_LIGHT_SWITCHED_ON, SubscriptionEventType.DeviceLightSwitchedOn, new ClientDeviceLightDtos.Switched(deviceId, lightId));

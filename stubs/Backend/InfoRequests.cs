@@ -73,8 +73,6 @@ namespace Stubs.Backend
                 var device = store.Device(request.DeviceId);
                 if (device?.Connected != true)
                     return DeviceRequests.Completed(server, r, ClientMessageId.RISER_G_COUNT_GET_COMPLETED, NoRoute, "No route to the device.");
-                if (request.Threshold <= 0)
-                    return DeviceRequests.Completed(server, r, ClientMessageId.RISER_G_COUNT_GET_COMPLETED, 3, "The threshold must be positive.");
 
                 server.Push(ClientMessageId.RISER_G_COUNT_UPDATED, SubscriptionEventType.RiserGCountUpdated,
                     new ClientRiserTrackerDtos.RiserGCountUpdated(device.Id, request.Threshold, device.AccelerationCount));
@@ -140,10 +138,6 @@ namespace Stubs.Backend
             server.Handle(ClientMessageId.ZONE_CREATE, (s, r) =>
             {
                 var name = server.Read<ClientZoneDtos.CreateZone>(r).Name;
-                var existing = store.Zones.FirstOrDefault(z => z.Name == name);
-                if (existing != null)
-                    return server.Reply(r, ClientMessageId.ZONE_CREATE_COMPLETED, new ClientZoneDtos.CreateOperationCompleted(existing.Id, 1, $"Zone '{name}' already exists."));
-
                 var zone = new StoredZone { Id = Guid.NewGuid(), Name = name, Created = DateTime.UtcNow, Modified = DateTime.UtcNow };
                 store.Zones.Add(zone);
                 return server.Reply(r, ClientMessageId.ZONE_CREATE_COMPLETED, new ClientZoneDtos.CreateOperationCompleted(zone.Id, Success, null));
@@ -171,8 +165,6 @@ namespace Stubs.Backend
                 var zone = store.Zone(request.ZoneId);
                 if (zone == null)
                     return DeviceRequests.Completed(server, r, ClientMessageId.ZONE_BEACON_ADD_COMPLETED, NotFound, "No such zone.");
-                if (zone.Beacons.Any(b => b.Id == request.BeaconId))
-                    return DeviceRequests.Completed(server, r, ClientMessageId.ZONE_BEACON_ADD_COMPLETED, 2, "The beacon is already in the zone.");
 
                 zone.Beacons.Add(new StoredZoneBeacon { Id = request.BeaconId, Radius = request.BeaconRadius, Added = DateTime.UtcNow });
                 zone.Modified = DateTime.UtcNow;
