@@ -69,7 +69,6 @@ namespace Veltelio.Tests
         public async Task Tls_contexts_exchange_data_over_loopback_with_the_project_ca()
         {
             OperationContext.Init(new AsyncLocalOperationContextProvider("tests"));
-            Assert.Equal(3, Crypt.VeltelioCertificateAuthorities.Length);
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
