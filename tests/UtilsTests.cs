@@ -38,6 +38,7 @@ using Precision = Veltelio.Utils.CommonStd.ClrExtensions.MilitaryTime.Precision;
 
 namespace Veltelio.Tests
 {
+    [Collection("Queue client")] // sets the process-wide Logger and OperationContext, which the in-process host uses
     public class UtilsTests
     {
         private static readonly Recorder Record = new Recorder();
