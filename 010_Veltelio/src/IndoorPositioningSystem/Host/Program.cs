@@ -163,6 +163,7 @@ namespace Veltelio.IndoorPositioning
                 LogWarning($"No traffic server from the API: {ex.Message}");
             }
 
+            await Veltelio.IndoorPositioningSystem.Host.SmuxClient.TrafficServerMessageListener.AddListeners(TrafficServerClient);
             await ConnectTrafficServerAsync(project.ProjectId);
 
             Exception rehashError = null;
