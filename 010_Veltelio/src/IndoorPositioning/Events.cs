@@ -37,6 +37,17 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
+        /// Ends the session with this id; false when there was none.
+        /// </summary>
+        public static bool Remove(Guid sessionId)
+        {
+            lock (Sessions)
+            {
+                return Sessions.RemoveAll(s => s.SessionId == sessionId) > 0;
+            }
+        }
+
+        /// <summary>
         /// The live sessions that follow this device for this kind of update; dead sessions are dropped.
         /// </summary>
         public static SessionCollection For(Guid deviceId, StreamingTarget.ListenType type)

@@ -19,7 +19,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
             });
         }
 
-        private static string JsonBase64Encode(object o)
+        internal static string JsonBase64Encode(object o)
         {
             var json = JsonConvert.SerializeObject(o);
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));

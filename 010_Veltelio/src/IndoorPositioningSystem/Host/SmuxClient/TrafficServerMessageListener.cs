@@ -14,7 +14,8 @@ using static Veltelio.IndoorPositioning.Logging;
 namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
 {
     /// <summary>
-    /// What the traffic server sends the host: an event state set elsewhere. Each message is "verb &lt;base64 JSON&gt;".
+    /// What the traffic server sends the host: an event state set elsewhere and web
+    /// streaming sessions. Each message is "verb &lt;base64 JSON&gt;".
     /// </summary>
     public static class TrafficServerMessageListener
     {
@@ -22,6 +23,10 @@ namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
         {
             await client.AddMessageListener(new Regex("^zone_event ", RegexOptions.IgnoreCase),
                 TrafficServerSetsEventState);
+            await client.AddMessageListener(new Regex("^start_streaming_request ", RegexOptions.IgnoreCase),
+                WebWantsToStartStreaming);
+            await client.AddMessageListener(new Regex("^stop_streaming_request ", RegexOptions.IgnoreCase),
+                WebWantsToStopStreaming);
         }
 
         /// <summary>
@@ -30,6 +35,15 @@ namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
         private static T Payload<T>(SmuxMessage arg, T shape = default) =>
             JsonConvert.DeserializeAnonymousType(Encoding.UTF8.GetString(Convert.FromBase64String(arg.Message.SplitNoEmpty(' ').ElementAtOrDefault(1))), shape);
 
+        /// <summary>
+        /// Answers on the same message, so the operation id is kept.
+        /// </summary>
+        private static async Task Answer(SmuxMessage arg, string verb, object response)
+        {
+            arg.Message = verb + " " + IpsSmuxMessageExtensions.JsonBase64Encode(response);
+            await Program.TrafficServerClient.SendMessage(arg);
+        }
+
         private static Task TrafficServerSetsEventState(SmuxMessage arg)
         {
             using (new DisposableOperationId(arg.OperationId))
@@ -37,6 +51,28 @@ namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
                 var zoneEvent = Payload(arg, new { GuidType = GuidType.Invalid, Guid = Guid.Empty, EventType = AlarmTypeCodes.Unknown, EventState = default(AlarmStateCodes) });
                 Program.EventHandler.RegisterEventFromTrafficServer(zoneEvent.GuidType, zoneEvent.Guid, zoneEvent.EventType, zoneEvent.EventState);
                 return Task.CompletedTask;
+            }
+        }
+
+        private static async Task WebWantsToStartStreaming(SmuxMessage arg)
+        {
+            using (new DisposableOperationId(arg.OperationId))
+            {
+                var request = Payload<StartStreamingRequest>(arg);
+                StreamingSubscriptions.Add(new WebStreamSession(request.SessionId, request.Duration, request.Targets));
+                Log($"Streaming session {request.SessionId} started for {request.Duration}: {string.Join(", ", request.Targets.Select(t => t.DeviceId))}");
+                await Answer(arg, "start_streaming_response", new StartStreamingResponse { Ok = true });
+            }
+        }
+
+        private static async Task WebWantsToStopStreaming(SmuxMessage arg)
+        {
+            using (new DisposableOperationId(arg.OperationId))
+            {
+                var request = Payload<StopStreamingRequest>(arg);
+                var stopped = StreamingSubscriptions.Remove(request.SessionId);
+                Log($"Streaming session {request.SessionId} stopped: {stopped}");
+                await Answer(arg, "stop_streaming_response", new StopStreamingResponse { Ok = stopped });
             }
         }
     }
