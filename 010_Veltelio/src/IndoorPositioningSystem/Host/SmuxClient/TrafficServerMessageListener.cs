@@ -14,8 +14,8 @@ using static Veltelio.IndoorPositioning.Logging;
 namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
 {
     /// <summary>
-    /// What the traffic server sends the host: an event state set elsewhere and web
-    /// streaming sessions. Each message is "verb &lt;base64 JSON&gt;".
+    /// What the traffic server sends the host: an event state set elsewhere, web streaming sessions
+    /// and a modified project. Each message is "verb &lt;base64 JSON&gt;".
     /// </summary>
     public static class TrafficServerMessageListener
     {
@@ -27,6 +27,8 @@ namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
                 WebWantsToStartStreaming);
             await client.AddMessageListener(new Regex("^stop_streaming_request ", RegexOptions.IgnoreCase),
                 WebWantsToStopStreaming);
+            await client.AddMessageListener(new Regex("^notify_update_property ", RegexOptions.IgnoreCase),
+                ProjectWasModified);
         }
 
         /// <summary>
@@ -73,6 +75,16 @@ namespace Veltelio.IndoorPositioningSystem.Host.SmuxClient
                 var stopped = StreamingSubscriptions.Remove(request.SessionId);
                 Log($"Streaming session {request.SessionId} stopped: {stopped}");
                 await Answer(arg, "stop_streaming_response", new StopStreamingResponse { Ok = stopped });
+            }
+        }
+
+        private static async Task ProjectWasModified(SmuxMessage arg)
+        {
+            using (new DisposableOperationId(arg.OperationId))
+            {
+                var modified = Payload<NotifyUpdateProperty>(arg);
+                Log($"Traffic server: project modified (Create {modified.Create}, Delete {modified.Delete}, Data {modified.Data}, AttachedUsers {modified.AttachedUsers})");
+                await ProjectData.Global.RehashAsync(new ProjectModifiedEventArgs(ProjectData.Global.ProjectModifiedTimestamp));
             }
         }
     }
