@@ -264,7 +264,7 @@ namespace Veltelio.Tests
                 return false;
             var change = JObject.Parse(r.Json);
             return change.Value<string>("DeviceId") == tracker.UnityDeviceId.ToString()
-                   && change["Placement"]?.Value<string>("ZoneId") == zoneId.ToString();
+                   && (change["Placement"] as JObject)?.Value<string>("ZoneId") == zoneId.ToString();
         }, TimeSpan.FromSeconds(10));
 
         [Fact]
