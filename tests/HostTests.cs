@@ -249,7 +249,7 @@ namespace Veltelio.Tests
         /// <summary>
         /// A signal into the engine as the receivers' handler gives it, in an operation of its own.
         /// </summary>
-        private static async Task Signal(string beacon, int signal)
+        internal static async Task Signal(string beacon, int signal)
         {
             using (new DisposableOperationId())
             {
