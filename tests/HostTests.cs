@@ -249,7 +249,7 @@ namespace Veltelio.Tests
         /// <summary>
         /// A signal into the engine as the receivers' handler gives it, in an operation of its own.
         /// </summary>
-        private static async Task Signal(string beacon, int signal)
+        internal static async Task Signal(string beacon, int signal)
         {
             using (new DisposableOperationId())
             {
@@ -264,7 +264,7 @@ namespace Veltelio.Tests
                 return false;
             var change = JObject.Parse(r.Json);
             return change.Value<string>("DeviceId") == tracker.UnityDeviceId.ToString()
-                   && change["Placement"]?.Value<string>("ZoneId") == zoneId.ToString();
+                   && (change["Placement"] as JObject)?.Value<string>("ZoneId") == zoneId.ToString();
         }, TimeSpan.FromSeconds(10));
 
         [Fact]
