@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -73,27 +73,25 @@ namespace Veltelio.Tests
         public async Task AnEventOnAGuidTypeWithoutEventStatesIsIgnoredAndLogged()
         {
             var user = Guid.NewGuid();
-            var warnings = new ConcurrentQueue<string>();
-            var logWarning = Logging.LogWarning;
-            Logging.LogWarning = (message, level) =>
-            {
-                warnings.Enqueue(message);
-                logWarning(message, level);
-            };
+            var console = Console.Out;
+            var log = new StringWriter();
+            var synchronized = TextWriter.Synchronized(log);
+            string Logged() { lock (synchronized) return log.ToString(); } // the writer's methods lock it too
+            Console.SetOut(synchronized);
             try
             {
                 await ControllerTests.LinkControllerAsync(_host, 10, "5.4.1");
                 _host.Smux.Send(ZoneEvent(GuidType.User, user, AlarmStateCodes.On));
                 var until = DateTime.UtcNow + ClimaxSetup.Wait;
-                while (!warnings.Any(w => w.Contains($"from the traffic server on a User ({user}) ignored")) && DateTime.UtcNow < until)
+                while (!Logged().Contains($"from the traffic server on a User ({user}) ignored") && DateTime.UtcNow < until)
                     await Task.Delay(50);
             }
             finally
             {
-                Logging.LogWarning = logWarning;
+                Console.SetOut(console);
             }
 
-            Assert.Contains(warnings, w => w.Contains($"from the traffic server on a User ({user}) ignored"));
+            Assert.Contains($"WARN  Event PatientSignal On from the traffic server on a User ({user}) ignored", Logged());
             await Task.Delay(500);
             Assert.DoesNotContain(_host.Controller.Records, r => r.Decoded.Contains(user.ToString()));
         }
