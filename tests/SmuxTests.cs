@@ -153,13 +153,15 @@ namespace Veltelio.Tests
             {
                 await client.WriteDeviceStateChangesAsync(device, DateTime.UtcNow, batteryLevel: 80, signalStrength: -60, firmwareVersion: "1.2");
                 await client.WriteDeviceStateChangesAsync(device, DateTime.UtcNow, batteryLevel: 70, signalStrength: -60, firmwareVersion: "1.2");
+                // Compared with the last known state (battery 70), not with the first report.
+                await client.WriteDeviceStateChangesAsync(device, DateTime.UtcNow, batteryLevel: 70, signalStrength: -50, firmwareVersion: "1.2");
             }
 
-            await standIn.WaitForAsync(r => r.Verb == "device_state_changed" && r.Json.Contains("70"), Timeout);
+            await standIn.WaitForAsync(r => r.Verb == "device_state_changed" && r.Json.Contains("-50"), Timeout);
             var states = standIn.Records.Where(r => r.Verb == "device_state_changed").Select(r => JObject.Parse(r.Json)).ToList();
-            Assert.Equal(new int?[] {80, 70}, states.Select(s => (int?) s["BatteryLevel"]));
-            Assert.Equal(new int?[] {-60, null}, states.Select(s => (int?) s["SignalStrength"]));
-            Assert.Equal(new[] {"1.2", null}, states.Select(s => (string) s["FirmwareVersion"]));
+            Assert.Equal(new int?[] {80, 70, null}, states.Select(s => (int?) s["BatteryLevel"]));
+            Assert.Equal(new int?[] {-60, null, -50}, states.Select(s => (int?) s["SignalStrength"]));
+            Assert.Equal(new[] {"1.2", null, null}, states.Select(s => (string) s["FirmwareVersion"]));
             await client.Shutdown();
         }
     }

@@ -156,9 +156,15 @@ namespace Veltelio.SmuxClient.Implementation.Extensions
                 Message = "device_state_changed " + Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(deviceStateChanged))),
             });
 
-            // TryAdd never replaces an existing entry, so later comparisons always use the
-            // device's first report.
-            LastReportedMessages.TryAdd(deviceId, deviceStateChanged);
+            // The device's last known state: the earlier values with this report's fields laid over them.
+            LastReportedMessages[deviceId] = new DeviceStateChanged
+            {
+                BatteryLevel = deviceStateChanged.BatteryLevel ?? lastMessageCached.BatteryLevel,
+                SignalStrength = deviceStateChanged.SignalStrength ?? lastMessageCached.SignalStrength,
+                Placement = deviceStateChanged.Placement ?? lastMessageCached.Placement,
+                LocalIp = deviceStateChanged.LocalIp ?? lastMessageCached.LocalIp,
+                FirmwareVersion = deviceStateChanged.FirmwareVersion ?? lastMessageCached.FirmwareVersion
+            };
         }
 
         /// <summary>
