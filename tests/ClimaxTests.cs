@@ -74,11 +74,17 @@ namespace Veltelio.Tests
             await ControllerTests.LinkControllerAsync(_host, 10, "5.4.1");
             await using var device = ClimaxSetup.Device("127.0.0.4", "0011AABBCC04");
 
+            var sent = DateTime.UtcNow;
             Assert.True(await device.SendReportAsync(ClimaxSetup.Report(ClimaxSetup.PullCord, 0, 1, 8), ClimaxSetup.Wait));
+            // Presses and cancels sent together reach the controller in the order they came (the last a cancel).
+            for (var i = 0; i < 3; i++)
+                Assert.True(await device.SendReportAsync(ClimaxSetup.Report(ClimaxSetup.PullCord, 0, i % 2 == 0 ? 5 : 1, 8), ClimaxSetup.Wait));
 
-            bool PatientSignalOn(JObject e) => e.Value<string>("Guid") == ClimaxSetup.PullCordId.ToString()
-                && e.Value<int>("EventType") == (int)AlarmTypeCodes.PatientSignal && e.Value<int>("EventState") == (int)AlarmStateCodes.On;
-            Assert.NotNull(await _host.Controller.WaitForAsync(r => r.Verb == "zone_event" && PatientSignalOn(ClimaxSetup.Json(r)), ClimaxSetup.Wait));
+            bool PatientSignal(SmuxRecord r) => r.TimeUtc >= sent && r.Verb == "zone_event" && ClimaxSetup.Json(r).Value<string>("Guid") == ClimaxSetup.PullCordId.ToString()
+                && ClimaxSetup.Json(r).Value<int>("EventType") == (int)AlarmTypeCodes.PatientSignal;
+            await _host.Controller.WaitForAsync(_ => _host.Controller.Records.Count(PatientSignal) >= 4, ClimaxSetup.Wait);
+            Assert.Equal(new[] {AlarmStateCodes.On, AlarmStateCodes.Reset, AlarmStateCodes.On, AlarmStateCodes.Reset},
+                _host.Controller.Records.Where(PatientSignal).Select(r => (AlarmStateCodes)ClimaxSetup.Json(r).Value<int>("EventState")));
             Assert.NotNull(await _host.Smux.WaitForAsync(r => HostSetup.IsTelemetry(r, "IpsEvent")
                 && ClimaxSetup.Json(r)["Properties"].Value<string>("Guid") == ClimaxSetup.PullCordId.ToString()
                 && ClimaxSetup.Json(r)["Properties"].Value<string>("EventType") == nameof(AlarmTypeCodes.PatientSignal), ClimaxSetup.Wait));

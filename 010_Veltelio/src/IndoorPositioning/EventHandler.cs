@@ -41,9 +41,33 @@ namespace Veltelio.IndoorPositioning
             events[(id, eventType)] = new EventStateAndSource { State = eventState, Source = source, SourceDeviceId = sourceDeviceId, TimeUtc = ServerTime.UtcNow };
         }
 
+        /// <summary>
+        /// The last report of each device or zone, which the next one of it waits for.
+        /// </summary>
+        private static readonly Dictionary<Guid, Task> Reporting = new Dictionary<Guid, Task>();
+
         private static void Report(string id, string name, AlarmStateCodes eventState, GuidType guidType, Guid guid, AlarmTypeCodes eventType, ReportAlarmData data, Program.ReportTarget target)
         {
-            AsyncHelper.RunBackgroundTaskPreserveScope(() => Program.ReportAlarmToWorld(id, name, eventState, guidType, guid, eventType, data, target));
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Task previous;
+            lock (Reporting)
+            {
+                previous = Reporting.GetValueOrDefault(guid, Task.CompletedTask);
+                Reporting[guid] = done.Task;
+            }
+
+            AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
+            {
+                try
+                {
+                    await previous;
+                    await Program.ReportAlarmToWorld(id, name, eventState, guidType, guid, eventType, data, target);
+                }
+                finally
+                {
+                    done.SetResult(true);
+                }
+            });
         }
 
         private void RegisterFromDevice(string id, string name, Guid deviceId, Guid? deviceZoneId, AlarmTypeCodes eventType, AlarmStateCodes eventState, string source)
