@@ -71,12 +71,13 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task U3_Zones_children_carry_cube_maps_and_presence_is_put()
+        public async Task U3_Zones_children_carry_cube_maps_and_presence_and_assistance_are_put()
         {
             var zones = new ZonesClient(_f.Unity.BaseUrl, _f.Factory, new ApplicationAuthentication("application-key"));
 
             var children = (await zones.GetZoneChildrenAsync(UnityStandInFixture.ProjectZoneId)).Children;
             await zones.UpdateZonePresenceAsync(UnityStandInFixture.Room101, new UpdateZonePresenceRequest { DeviceId = UnityStandInFixture.TrackerId, IsPresent = true });
+            await zones.UpdateZoneAssistanceAsync(UnityStandInFixture.Room101, new UpdateZoneAssistanceRequest());
 
             Assert.Equal(5, children.Count);
             var room = children.Single(z => z.ZoneId == UnityStandInFixture.Room101);
