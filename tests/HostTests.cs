@@ -190,6 +190,8 @@ namespace Veltelio.Tests
 
             Assert.Equal(1, await host.WaitForExitAsync(Wait));
             Assert.Contains("IPS user has 2 projects associated with it", host.Output);
+            Assert.Contains(unity.Records, r => r.Path == "/clients/self/logentries"
+                && r.BodyAs<CreateLogEntryRequest>().Message.StartsWith("IPS user has 2 projects associated with it"));
             Directory.Delete(dir, true);
         }
     }

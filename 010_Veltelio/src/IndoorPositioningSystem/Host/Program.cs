@@ -21,7 +21,6 @@ using Veltelio.UnityWebService.Client;
 using Veltelio.UnityWebService.Client.Utils;
 using Veltelio.Utils.CommonStd.Logging;
 using Veltelio.Utils.CommonStd.OperationContext;
-using Veltelio.Utils.CommonStd.Tasks;
 using static Veltelio.IndoorPositioning.Logging;
 
 namespace Veltelio.IndoorPositioning
@@ -340,29 +339,26 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
-        /// Writes an entry in the host's log at the Unity API, in the background; a failure is only logged.
+        /// Writes an entry in the host's log at the Unity API (in the background unless awaited); a failure is only logged.
         /// </summary>
-        public static void LogToApi(ApiLogLevel level, string title, string details)
+        public static async Task LogToApi(ApiLogLevel level, string title, string details)
         {
             if (ApiClientsClient == null)
                 return;
 
-            AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
+            try
             {
-                try
+                await ApiClientsClient.CreateLogEntryAsync("self", new CreateLogEntryRequest
                 {
-                    await ApiClientsClient.CreateLogEntryAsync("self", new CreateLogEntryRequest
-                    {
-                        Level = level.ToString(),
-                        Message = title,
-                        Details = details
-                    });
-                }
-                catch (Exception ex)
-                {
-                    LogWarning($"Could not log \"{title}\" to the API: {ex.Message}");
-                }
-            });
+                    Level = level.ToString(),
+                    Message = title,
+                    Details = details
+                }).ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                LogWarning($"Could not log \"{title}\" to the API: {ex.Message}");
+            }
         }
     }
 }

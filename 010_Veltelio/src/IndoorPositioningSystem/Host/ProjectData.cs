@@ -118,7 +118,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
             {
                 LogError("IPS user has 0 projects associated with it");
                 Debugger.Break();
-                Program.LogToApi(ApiLogLevel.Error, "IPS user has 0 projects associated with it", "");
+                AsyncHelper.RunSyncPreserveContext(() => Program.LogToApi(ApiLogLevel.Error, "IPS user has 0 projects associated with it", ""));
                 Log("This program will now terminate");
                 Environment.Exit(1);
             }
@@ -127,7 +127,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
             {
                 LogError($"IPS user has {projects.Count} projects associated with it. Ensure that only a single project is associated with it.");
                 Debugger.Break();
-                Program.LogToApi(ApiLogLevel.Error, $"IPS user has {projects.Count} projects associated with it. Ensure that only a single project is associated with it.", "");
+                AsyncHelper.RunSyncPreserveContext(() => Program.LogToApi(ApiLogLevel.Error, $"IPS user has {projects.Count} projects associated with it. Ensure that only a single project is associated with it.", ""));
                 Log("This program will now terminate");
                 Environment.Exit(1);
             }
