@@ -114,6 +114,9 @@ namespace Veltelio.Tests
             return false;
         }
 
+        /// <summary>Sends SIGTERM, as a service manager stops the host.</summary>
+        public void Terminate() => Process.Start("kill", $"-TERM {_process.Id}")!.WaitForExit();
+
         public async Task<int?> WaitForExitAsync(TimeSpan timeout)
         {
             var exited = _process.WaitForExitAsync();
@@ -155,6 +158,10 @@ namespace Veltelio.Tests
                 {
                     Assert.True(await host.WaitForLineAsync(l => l.Contains("Started: project Sunset Care Home") && l.Contains("5 zones, 1 trackers, 3 beacons"), Wait), host.Output);
                     Assert.NotNull(await smux.WaitForAsync(r => HostSetup.IsTelemetry(r, "RehashingProject"), Wait));
+
+                    host.Terminate();
+                    Assert.Equal(0, await host.WaitForExitAsync(Wait));
+                    Assert.Contains("Stopping", host.Output);
                 }
             }
             finally

@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -90,7 +91,11 @@ namespace Veltelio.IndoorPositioning
                 e.Cancel = true;
                 stop.Cancel();
             };
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => stop.Cancel();
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, e =>
+            {
+                e.Cancel = true;
+                stop.Cancel();
+            });
 
             if (!await StartAsync(settings))
                 return 1;
