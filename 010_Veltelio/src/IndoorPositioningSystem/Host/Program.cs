@@ -344,26 +344,29 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
-        /// Writes an entry in the host's log at the Unity API (in the background unless awaited); a failure is only logged.
+        /// Writes an entry in the host's log at the Unity API, in the background; a failure is only logged.
         /// </summary>
-        public static async Task LogToApi(ApiLogLevel level, string title, string details)
+        public static Task LogToApi(ApiLogLevel level, string title, string details)
         {
             if (ApiClientsClient == null)
-                return;
+                return Task.CompletedTask;
 
-            try
+            return Task.Run(async () =>
             {
-                await ApiClientsClient.CreateLogEntryAsync("self", new CreateLogEntryRequest
+                try
                 {
-                    Level = level.ToString(),
-                    Message = title,
-                    Details = details
-                }).ConfigureAwait(false);
-            }
-            catch (Exception ex)
-            {
-                LogWarning($"Could not log \"{title}\" to the API: {ex.Message}");
-            }
+                    await ApiClientsClient.CreateLogEntryAsync("self", new CreateLogEntryRequest
+                    {
+                        Level = level.ToString(),
+                        Message = title,
+                        Details = details
+                    });
+                }
+                catch (Exception ex)
+                {
+                    LogWarning($"Could not log \"{title}\" to the API: {ex.Message}");
+                }
+            });
         }
     }
 }
