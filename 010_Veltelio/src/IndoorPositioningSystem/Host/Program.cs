@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -21,7 +22,6 @@ using Veltelio.UnityWebService.Client;
 using Veltelio.UnityWebService.Client.Utils;
 using Veltelio.Utils.CommonStd.Logging;
 using Veltelio.Utils.CommonStd.OperationContext;
-using Veltelio.Utils.CommonStd.Tasks;
 using static Veltelio.IndoorPositioning.Logging;
 
 namespace Veltelio.IndoorPositioning
@@ -91,7 +91,11 @@ namespace Veltelio.IndoorPositioning
                 e.Cancel = true;
                 stop.Cancel();
             };
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => stop.Cancel();
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, e =>
+            {
+                e.Cancel = true;
+                stop.Cancel();
+            });
 
             if (!await StartAsync(settings))
                 return 1;
@@ -343,12 +347,12 @@ namespace Veltelio.IndoorPositioning
         /// <summary>
         /// Writes an entry in the host's log at the Unity API, in the background; a failure is only logged.
         /// </summary>
-        public static void LogToApi(ApiLogLevel level, string title, string details)
+        public static Task LogToApi(ApiLogLevel level, string title, string details)
         {
             if (ApiClientsClient == null)
-                return;
+                return Task.CompletedTask;
 
-            AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
+            return Task.Run(async () =>
             {
                 try
                 {
