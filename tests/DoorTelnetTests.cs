@@ -293,6 +293,9 @@ namespace Veltelio.Tests
             Assert.Contains("Antenna is set to External", await console.CommandAsync($"GET_BEACON_ANTENNA {HostSetup.BeaconRoom102}"));
             Assert.Contains("NAME: Tracker Anna", await console.CommandAsync($"REPORT {HostSetup.Tracker}"));
             Assert.Contains($"\"IPSDeviceId\": \"{HostSetup.Tracker}\"", await console.CommandAsync("GETDEVICESINFO"));
+            var info = await console.CommandAsync($"GETDEVICEINFO {HostSetup.Tracker}"); // no properties yet
+            Assert.Contains("Properties:", info);
+            Assert.DoesNotContain("ERROR", info);
             Assert.Contains("Result: Success", await console.CommandAsync($"SETDEVICEPROPERTY 0120 AQID {HostSetup.Tracker}"));
             Assert.Contains("Value: 'AQID'", await console.CommandAsync($"READDEVICEPROPERTY 0120 {HostSetup.Tracker}"));
             Assert.Contains("ERROR: ReadDeviceProperty failed", await console.CommandAsync($"READDEVICEPROPERTY 0999 {HostSetup.Tracker}"));

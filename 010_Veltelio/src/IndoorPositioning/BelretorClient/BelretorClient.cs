@@ -322,7 +322,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             return new GetDevicePropertiesResponse
             {
                 Success = result.Success,
-                Properties = result.Properties?.Select(p => new DeviceProperty { Property = PropertyText(p.Property), Value = p.Value }).ToArray()
+                Properties = (result.Properties ?? Array.Empty<Api.Devices.DeviceProperty.DeviceProperty>()).Select(p => new DeviceProperty { Property = PropertyText(p.Property), Value = p.Value }).ToArray()
             };
         }
 
