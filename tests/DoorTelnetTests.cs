@@ -214,7 +214,9 @@ namespace Veltelio.Tests
         public async Task H10_TheLinkConnectsWithTheKey_ComesBackAfterTheBackendWasGone_AndBackendSignalsAndButtonsReachTheEngine()
         {
             await using var door = await DoorHost.StartAsync();
-            Assert.True(await DoorHost.UntilAsync(() => door.Backend.ConnectedSessions == 1), door.Host.Output);
+            // Its first door sync is done too: a call in flight when the link drops holds the
+            // command queue until the request timeout (120 s).
+            Assert.True(await DoorHost.UntilAsync(() => door.Backend.ConnectedSessions == 1 && HasDoorEntry(door.Backend.Store)), door.Host.Output);
             using var console = await ConsoleSession.OpenAsync(door.TelnetPort);
             await console.LoginAsync(DoorHost.Password);
             Assert.True(await DoorHost.UntilAsync(async () => (await console.CommandAsync("HEALTH")).Contains("BelreTor:healthy")), door.Host.Output);
@@ -237,6 +239,17 @@ namespace Veltelio.Tests
             DeviceRequests.ReportButton(door.Backend, DoorHost.Id(HostSetup.Tracker), 1);
             Assert.NotNull(await door.Smux.WaitForAsync(r => HostSetup.IsTelemetry(r, "IpsEvent")
                 && r.Json.Contains("\"EventType\":\"PatientSignal\"") && r.Json.Contains("\"EventState\":\"On\""), DoorHost.Wait));
+
+            // The backend drops the link, which comes back by itself: HEALTH tells of this drop, and
+            // the alarm the backend holds by now is read again (the engine takes the press once more).
+            var health = await console.CommandAsync("HEALTH");
+            int Pressed() => door.Host.Output.Split('\n').Count(l => l.Contains($"({HostSetup.Tracker}): EmergencyPressed"));
+            var pressed = Pressed();
+            DeviceRequests.RaiseAlarm(door.Backend, DoorHost.Id(HostSetup.Tracker));
+            door.Backend.DropConnections();
+            Assert.True(await DoorHost.UntilAsync(async () => await console.CommandAsync("HEALTH") is var now
+                && now.Contains("BelreTor link lost at") && now != health), door.Host.Output);
+            Assert.True(await DoorHost.UntilAsync(() => Pressed() > pressed), door.Host.Output);
         }
 
         [Fact]

@@ -72,6 +72,29 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             await wrapper.RunAsync("Subscribe to Belretor events", async c =>
             {
                 c.Closed += (_, _) => LastDeath = ServerTime.UtcNow;
+                // The connection reconnects by itself after a drop: the drop is logged and kept for
+                // HEALTH, and the alarms the backend holds are read again once the link is back.
+                c.Disconnected += (_, e) =>
+                {
+                    LastDeath = ServerTime.UtcNow;
+                    Logging.LogWarning($"Lost the link to Belretor {Program.Configuration.Settings.BelretorHostname}: {e.CloseResult}");
+                };
+                c.Connected += async (_, _) =>
+                {
+                    Logging.Log($"Reconnected to Belretor {Program.Configuration.Settings.BelretorHostname}");
+                    // The event comes on a thread of the connection's, outside any operation.
+                    try
+                    {
+                        using (new DisposableOperationId())
+                        {
+                            await RequestExistingAlarms();
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Logging.LogError($"RequestExistingAlarms after the reconnect failed: {e.Message}");
+                    }
+                };
                 await c.SubscribeTo<DeviceSignalUpdated>((e, _) => ToEngine("DeviceSignalUpdated", ips =>
                     ips.OnDeviceSignalUpdate(new IndoorPositioning.DeviceSignalUpdate
                     {

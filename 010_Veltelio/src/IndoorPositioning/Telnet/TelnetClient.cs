@@ -153,6 +153,10 @@ namespace Veltelio.IndoorPositioning.Telnet
 			_client.WriteLine(
 				"BelreTor:" + belreTorStatus + " Controller:" +
 				controllerStatus);
+			if (Program.BelretorClient.LastDeath != default)
+			{
+				_client.WriteLine($"BelreTor link lost at {Program.BelretorClient.LastDeath:yyyy-MM-dd HH:mm:ss.fff}");
+			}
 		}
 
 		async Task PrintNetworkTreeAsync(List<NetworkNodeFull> forest, bool printLockStatus)
