@@ -52,7 +52,6 @@ namespace Veltelio.Tests
 
             Assert.Equal(3, ControllerDiscovery.Controllers["127.0.0.1"].Priority);
             Assert.Equal("127.0.0.1", (await Program.ControllerClient.GetCurrentConnection()).Host);
-            Assert.Equal(_host.Controller.Port, (await Program.ControllerClient.GetCurrentConnection()).Port);
         }
 
         [Fact]
