@@ -48,7 +48,7 @@ namespace Stubs
         /// <summary>
         /// controller [--group 127.0.0.1] [--port 19656] [--ip 127.0.0.1] [--priority 10] [--build 5.4.1] [--every 5000]
         ///            [--smux-port 7076]
-        /// Plays the controller: its Smux server (the smux stand-in on --smux-port, log controller-standin.log) takes the
+        /// Plays the controller: its Smux server (the smux stand-in on --ip:--smux-port, log controller-standin.log) takes the
         /// host's link, and it is announced at --ip to the discovery group on this machine every --every ms. Each stdin
         /// line goes to the host: zone_event_sync, or zone_event_request {"ZoneId":...,"SequenceNumberForAck":"7"}.
         /// </summary>
@@ -65,8 +65,10 @@ namespace Stubs
 
             OperationContext.Init(new AsyncLocalOperationContextProvider("controller-standin"));
             using var smux = new SmuxStandIn(logPath: "controller-standin.log", console: Console.Out);
-            smux.Start(int.Parse(Arg("--smux-port", "7076")));
-            Console.WriteLine($"controller: Smux on 127.0.0.1:{smux.Port}; type zone_event_sync or zone_event_request {{json}}");
+            if (!IPAddress.IsLoopback(IPAddress.Parse(ip)))
+                throw new InvalidOperationException($"The stand-in only plays a controller on this machine, not {ip}");
+            smux.Start(int.Parse(Arg("--smux-port", "7076")), IPAddress.Parse(ip));
+            Console.WriteLine($"controller: Smux on {ip}:{smux.Port}; type zone_event_sync or zone_event_request {{json}}");
 
             _ = Task.Run(async () =>
             {

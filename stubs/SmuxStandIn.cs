@@ -112,10 +112,10 @@ namespace Stubs
             }
         }
 
-        /// <summary>Listens on 127.0.0.1; port 0 takes a free port (see Port).</summary>
-        public void Start(int port = 0)
+        /// <summary>Listens on 127.0.0.1 (or another loopback address); port 0 takes a free port (see Port).</summary>
+        public void Start(int port = 0, IPAddress address = null)
         {
-            _listener = new TcpListener(IPAddress.Loopback, port);
+            _listener = new TcpListener(address ?? IPAddress.Loopback, port);
             _listener.Start();
             Port = ((IPEndPoint) _listener.LocalEndpoint).Port;
             _ = Task.Run(AcceptLoop);

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Stubs;
 using Veltelio.IndoorPositioningSystem.Host;
 using Veltelio.IndoorPositioningSystem.Host.SmuxClient;
+using Veltelio.SmuxClient.Contracts;
 using Veltelio.UnityWebService.Client;
 using Xunit;
 using Program = Veltelio.IndoorPositioning.Program;
@@ -45,13 +46,47 @@ namespace Veltelio.Tests
                 await Task.Delay(100);
         }
 
+        /// <summary>
+        /// Two controllers announced: the host links to the lower priority number (a second stand-in on
+        /// 127.0.0.3), and to the other (the fixture's, 127.0.0.1) once that one stops answering. The
+        /// controller that went away is tried again first, ControllerRetry (30 s) after its last try.
+        /// </summary>
         [Fact]
-        public async Task H5_TheAnnouncementSetsTheControllerTheHostLinksTo()
+        public async Task H5_TheHostLinksToTheBestAnnouncedController_AndToTheNextWhenItStopsAnswering()
         {
-            await LinkControllerAsync(_host, 3, "5.4.2-h5");
+            const string bestIp = "127.0.0.3";
+            async Task<bool> LinkedToAsync(string ip, TimeSpan wait)
+            {
+                var until = DateTime.UtcNow + wait;
+                while (!(Program.ControllerClient.IsConnected && (await Program.ControllerClient.GetCurrentConnection())?.Host == ip) && DateTime.UtcNow < until)
+                    await Task.Delay(100);
+                return DateTime.UtcNow < until;
+            }
 
-            Assert.Equal(3, ControllerDiscovery.Controllers["127.0.0.1"].Priority);
-            Assert.Equal("127.0.0.1", (await Program.ControllerClient.GetCurrentConnection()).Host);
+            using var best = new SmuxStandIn(HostSetup.TokenId);
+            best.Start(_host.Controller.Port, IPAddress.Parse(bestIp));
+            try
+            {
+                await LinkControllerAsync(_host, 10, "5.4.1");
+                var until = DateTime.UtcNow.AddSeconds(10);
+                while (!ControllerDiscovery.Controllers.ContainsKey(bestIp) && DateTime.UtcNow < until)
+                {
+                    await ControllerStandIn.AnnounceAsync(new IPEndPoint(IPAddress.Loopback, 19656), bestIp, 5, "5.4.2-h5");
+                    await Task.Delay(200);
+                }
+
+                // The fixture's controller ends the link (a reason the transport does not retry): the
+                // host chooses again among the two it knows.
+                _host.Controller.CloseClients(DisconnectReason.YouToldMeTo);
+                Assert.True(await LinkedToAsync(bestIp, TimeSpan.FromSeconds(15)));
+
+                best.Stop();
+                Assert.True(await LinkedToAsync("127.0.0.1", TimeSpan.FromSeconds(45)));
+            }
+            finally
+            {
+                ControllerDiscovery.Controllers.TryRemove(bestIp, out _);
+            }
         }
 
         [Fact]

@@ -48,13 +48,14 @@ namespace Veltelio.IndoorPositioning
         }
 
         /// <summary>
-        /// Connects the controller client to the known controller with the lowest priority number (the
-        /// local fallback has the highest), the least tried first. While the transport retries one
-        /// controller, another is tried only after ControllerRetry.
+        /// Connects the controller client to the known controller with the fewest tries since its last
+        /// link, then the lowest priority number (the local fallback has the highest): one that cannot be
+        /// reached gives way to the next. While the transport retries one controller, it is tried again
+        /// only after ControllerRetry.
         /// </summary>
         private static async Task ConnectControllerAsync(Guid projectId)
         {
-            var best = ControllerDiscovery.Controllers.OrderBy(c => c.Value.Priority).ThenBy(c => c.Value.ConnectionAttempts)
+            var best = ControllerDiscovery.Controllers.OrderBy(c => c.Value.ConnectionAttempts).ThenBy(c => c.Value.Priority)
                 .Select(c => c.Key).FirstOrDefault();
             if (best == null || (best == _controllerTried.Host && DateTime.UtcNow - _controllerTried.Utc < ControllerRetry))
                 return;
@@ -73,6 +74,8 @@ namespace Veltelio.IndoorPositioning
                 OnConnected = () =>
                 {
                     Log($"Connected to controller {best}:{Configuration.Settings.ControllerPort}");
+                    if (ControllerDiscovery.Controllers.TryGetValue(best, out var linked))
+                        linked.ConnectionAttempts = 0;
                     return Task.CompletedTask;
                 },
                 OnDisconnected = (type, reason) =>
