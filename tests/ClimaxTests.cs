@@ -111,6 +111,14 @@ namespace Veltelio.Tests
             Assert.NotNull(await receiver.WaitForRecordAsync($"TCP MAC:{ClimaxSetup.ReceiverMac} -> OK", ClimaxSetup.Wait));
             Assert.NotNull(await receiver.WaitForRecordAsync($"TCP <- SNIFU:PROG,1111,{ClimaxSetup.ReceiverMac}@{Program.MyIp}:53076", ClimaxSetup.Wait));
             Assert.NotNull(await receiver.WaitForRecordAsync("TCP <- SNIFF:PROG,1111,1", ClimaxSetup.Wait));
+
+            // A panel report from the receiver's address under another MAC: the host configures the
+            // receiver again, and the sniffer settings go over the link it registered anew.
+            var configured = receiver.Records.Count;
+            await using var replaced = ClimaxSetup.Device(ClimaxSetup.ReceiverAddress, "0011AABBCC99");
+            Assert.True(await replaced.SendReportAsync("AABBCCF003,0F,00,03,5,12:00:00.000,14-12-2026", ClimaxSetup.Wait));
+            Assert.True(await DoorHost.UntilAsync(() => receiver.Records.Skip(configured).Any(r => r.StartsWith("TCP <- SNIFF:PROG,1111,1"))),
+                string.Join("\n", receiver.Records.Skip(configured)));
         }
 
         [Fact]

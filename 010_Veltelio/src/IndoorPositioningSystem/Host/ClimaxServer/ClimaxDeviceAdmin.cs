@@ -359,7 +359,8 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 				{
 					await ConfigurePwsrDevice((deviceInfo.Ip!, mac));
 				}
-				await SendSnifferSetting((deviceInfo.TcpClient, deviceInfo.Ip!, mac));
+				// The receiver registers again after srp.htm: the settings go over the link it holds now.
+				await SendSnifferSetting((GetDeviceInfo(mac)?.TcpClient, deviceInfo.Ip!, mac));
 			}
 			catch (Exception ex)
 			{
