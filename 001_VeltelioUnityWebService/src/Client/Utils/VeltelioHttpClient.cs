@@ -11,6 +11,7 @@ namespace Veltelio.UnityWebService.Client.Utils
 
 		private readonly HttpClient _httpClient;
 		private readonly RequestSender? _requestSender;
+		private readonly bool _ownsHttpClient;
 
 		/// <summary>
 		/// With no HttpClient passed, this instance creates one and disposes it in Dispose.
@@ -18,6 +19,7 @@ namespace Veltelio.UnityWebService.Client.Utils
 		public VeltelioHttpClient(IAuthenticationProvider? authentication = null, Func<string?>? getOperationId = null, HttpClient? httpClient = null, RequestSender? sender = null)
 		{
 			_httpClient = httpClient ?? new HttpClient();
+			_ownsHttpClient = httpClient == null;
 			GetOperationId = getOperationId;
 			_requestSender = sender;
 
@@ -47,6 +49,8 @@ namespace Veltelio.UnityWebService.Client.Utils
 
 		public void Dispose()
 		{
+			if (!_ownsHttpClient)
+				return;
 			// Cancelling first makes in-flight requests end as cancelled rather than racing
 			// disposal.
 			_httpClient?.CancelPendingRequests();
