@@ -289,7 +289,7 @@ namespace Belretor.RENTEVAN.API.Core.OutgoingRequests
 
             // For example, with MaxRequestRetries 3, the fourth timeout fails the request. The
             // first three are re-sent.
-            if (_settings.MaxRequestRetries > 0 && envelope.RetryCount >= _settings.MaxRequestRetries)
+            if (_settings.MaxRequestRetries >= 0 && envelope.RetryCount >= _settings.MaxRequestRetries)
             {
                 _logger.Error($"Request '{envelope.Operation.Id}' operation [{envelope}] timed out after '{envelope.RetryCount}' retries.");
                 envelope.Operation.Fail(new RequestRetryLimitException(envelope.ToString(), envelope.RetryCount));
