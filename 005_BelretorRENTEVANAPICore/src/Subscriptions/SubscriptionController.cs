@@ -316,6 +316,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
 
             foreach (var operation in dropOperations) {
                 RemoveActiveOperation(operation.Id);
+                RemoveSubscription(operation.Subscription.Id);
             }
 
             // Oldest operations are re-queued first, so their original order is kept.
@@ -343,14 +344,14 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions {
         }
 
         /// <summary>
-        /// MaxRequestRetries of zero means no limit here. CheckTimeouts handles zero before calling
-        /// this, so the zero case only reaches here from a server Retry result.
+        /// MaxRequestRetries of zero means no retry here either. CheckTimeouts handles zero before
+        /// calling this, so the zero case only reaches here from a server Retry result.
         /// </summary>
         private void RetrySubscriptionOperation(SubscriptionOperation operation) {
             RemoveActiveOperation(operation.Id);
             // With a limit of 3, the fourth attempt (RetryCount 3) drops the subscription and
             // removes it.
-            if (_settings.MaxRequestRetries > 0 && operation.RetryCount >= _settings.MaxRequestRetries) {
+            if (_settings.MaxRequestRetries >= 0 && operation.RetryCount >= _settings.MaxRequestRetries) {
                 operation.Subscription.Drop(SubscriptionDropReason.SubscribingError, new RequestRetryLimitException(operation.ToString(), operation.RetryCount));
                 RemoveSubscription(operation.Subscription.Id);
                 _logger.Error($"Subscription '{operation.Subscription.Id}' operation [{operation}] timed out after '{operation.RetryCount}' retries.");
