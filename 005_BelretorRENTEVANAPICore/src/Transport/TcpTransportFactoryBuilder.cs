@@ -65,9 +65,9 @@ namespace Belretor.RENTEVAN.API.Core.Transport
 
     public TcpTransportFactory Build()
     {
-      // Pool sizes are checked against two per connection: with the default 10 connections, up to
-      // 20 send/receive pooled objects and 20 buffers are accepted.
-      if (_maxConnections * 2 < _sendReceivePoolSize)
+      // Pool sizes are checked against two per connection: with the default 10 connections,
+      // at least 20 send/receive pooled objects and up to 20 buffers are accepted.
+      if (_sendReceivePoolSize < _maxConnections * 2)
       {
         throw new InvalidOperationException("SendReceivePoolSize should be at least as big as MaxConnections * 2");
       }
