@@ -47,9 +47,10 @@ namespace Belretor.RENTEVAN.Protocol.Client.Dto
         }
 
         /// <summary>
-        /// This class has no ProtoContract attribute, unlike the other messages in this file, so
-        /// its ProtoMember numbers are not applied unless a contract is supplied elsewhere.
+        /// This class carries a ProtoContract attribute, like the other messages in this file, so
+        /// its ProtoMember numbers are applied.
         /// </summary>
+        [ProtoContract]
         public class DevicePrioritySet
         {
             [ProtoMember(1)]
@@ -68,8 +69,9 @@ namespace Belretor.RENTEVAN.Protocol.Client.Dto
         }
 
         /// <summary>
-        /// Also has no ProtoContract attribute, so the same applies to its field numbers.
+        /// Also has a ProtoContract attribute, so the same applies to its field numbers.
         /// </summary>
+        [ProtoContract]
         public class DevicePrioritySetFailed
         {
             [ProtoMember(1)]
