@@ -111,14 +111,16 @@ namespace Belretor.RENTEVAN.Transport.Tcp
                     }
                     // The handshake requires a client certificate and only allows TLS 1.2, and the
                     // accept thread blocks until it finishes or the timeout elapses.
-                    if (Task.WaitAny(new Task[] { (stream as SslStream).AuthenticateAsServerAsync(
+                    var authenticateTask = (stream as SslStream).AuthenticateAsServerAsync(
                         _certificate,
                         true,
                         SslProtocols.Tls12,
-                        false) }, AuthenticateAsServerTimeout) == -1)
+                        false);
+                    if (Task.WaitAny(new Task[] { authenticateTask }, AuthenticateAsServerTimeout) == -1
+                        || authenticateTask.Status != TaskStatus.RanToCompletion)
                     {
                         // Disposing the stream also closes the client's socket, so a timed-out
-                        // handshake drops the client.
+                        // or failed handshake drops the client.
                         stream.Dispose();
                         throw new ApplicationException("Server TLS authentication failed");
                     }
