@@ -26,6 +26,8 @@ namespace Belretor.RENTEVAN.Transport.Tcp
         /// BeginWrite is ever outstanding.
         /// </summary>
         private int _isSending;
+        private int _queuedCount;
+        private volatile bool _isClosed;
         private readonly MpmcQueue<ArraySegment<byte>> _sendQueue;
         private readonly byte[] _receiveBuffer;
         private Action<ITransportConnection, ArraySegment<byte>> _receiveCallback;
@@ -63,14 +65,19 @@ namespace Belretor.RENTEVAN.Transport.Tcp
         }
 
         /// <summary>
-        /// When the queue is full, the caller spins until a slot frees up. A connection that has
-        /// stopped writing can block the caller indefinitely.
+        /// When the queue is full, the caller spins until a slot frees up. Once the connection has
+        /// closed, a message that finds the queue full is dropped.
         /// </summary>
         public void Send(ArraySegment<byte> message)
         {
             var spinWait = new SpinWait();
-            while (!_sendQueue.TryEnqueue(message)) spinWait.SpinOnce();
+            while (!_sendQueue.TryEnqueue(message))
+            {
+                if (_isClosed) return;
+                spinWait.SpinOnce();
+            }
 
+            Interlocked.Increment(ref _queuedCount);
             TrySend();
         }
 
@@ -102,11 +109,12 @@ namespace Belretor.RENTEVAN.Transport.Tcp
 
             try
             {
-                if (Interlocked.CompareExchange(ref _isSending, 1, 0) == 0)
+                while (Interlocked.CompareExchange(ref _isSending, 1, 0) == 0)
                 {
                     var dequeued = _sendQueue.TryDequeue(ref dequeueResult);
                     if (dequeued)
                     {
+                        Interlocked.Decrement(ref _queuedCount);
                         var transportFrame = _framer.Frame(dequeueResult);
                         _stream.BeginWrite(
                             transportFrame.Array,
@@ -114,12 +122,14 @@ namespace Belretor.RENTEVAN.Transport.Tcp
                             transportFrame.Count,
                             OnEndWrite,
                             null);
+                        return;
                     }
                     else
                     {
                         // The flag is released when the queue is empty. A message enqueued just
-                        // before this release waits for the next Send.
+                        // before this release is picked up by claiming the flag again.
                         Interlocked.Exchange(ref _isSending, 0);
+                        if (Volatile.Read(ref _queuedCount) <= 0) return;
                     }
                 }
             }
@@ -138,8 +148,7 @@ namespace Belretor.RENTEVAN.Transport.Tcp
         }
 
         /// <summary>
-        /// Only ObjectDisposedException is caught here, so the flag stays set after a failed write
-        /// and no further sends start.
+        /// A failed write closes the connection, and the flag stays set so no further sends start.
         /// </summary>
         private void OnEndWrite(IAsyncResult ar)
         {
@@ -147,7 +156,17 @@ namespace Belretor.RENTEVAN.Transport.Tcp
             {
                 _stream.EndWrite(ar);
             }
+            catch (SocketException e)
+            {
+                HandleClose(e.SocketErrorCode, e);
+                return;
+            }
             catch (ObjectDisposedException e)
+            {
+                HandleClose(SocketError.SocketError, e);
+                return;
+            }
+            catch (Exception e)
             {
                 HandleClose(SocketError.SocketError, e);
                 return;
@@ -219,6 +238,7 @@ namespace Belretor.RENTEVAN.Transport.Tcp
         /// </summary>
         private void HandleClose(SocketError error, Exception ex = null)
         {
+            _isClosed = true;
             ConnectionClosed?.Invoke(this, error, ex);
         }
     }
