@@ -42,9 +42,10 @@ namespace Belretor.RENTEVAN.Transport.Tcp
         /// </summary>
         public void ConnectTo(Guid connectionId, IPEndPoint endPoint, ConnectionSecurityType securityType, Action<ITransportConnection> onConnected, Action<SocketError, Exception> onConnectionFailed)
         {
+            TcpClient tcpClient = null;
             try
             {
-                var tcpClient = new TcpClient();
+                tcpClient = new TcpClient();
                 tcpClient.Connect(endPoint);
 
                 Stream stream;
@@ -71,15 +72,18 @@ namespace Belretor.RENTEVAN.Transport.Tcp
                 }
 
                 var connection = new TcpConnection(connectionId, endPoint, _tcpSettings, stream);
+                tcpClient = null;
                 onConnected(connection);
             }
             catch (AuthenticationException e)
             {
+                tcpClient?.Close();
                 onConnectionFailed(SocketError.AccessDenied, e);
             }
             catch(Exception e)
             {
                 // Connection refusal and every other failure end up here as a generic SocketError.
+                tcpClient?.Close();
                 onConnectionFailed(SocketError.SocketError, e);
             }
         }
