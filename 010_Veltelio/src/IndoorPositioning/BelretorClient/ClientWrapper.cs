@@ -27,6 +27,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
         private readonly Func<ClientWrapper, Task> _onConnected;
 
         private IBackendConnection _connection;
+        private volatile bool _disposed;
         public DateTime? Initialized { get; set; }
 
         private readonly DoubleAsyncTask _runTasks = new DoubleAsyncTask();
@@ -45,7 +46,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
 
         public void Connect()
         {
-            // The loop never exits; once the connection is up, each pass only checks it, then
+            // The loop runs until the wrapper is disposed; once the connection is up, each pass only checks it, then
             // sleeps one second.
             AsyncHelper.RunBackgroundTask(
                 async () =>
@@ -142,14 +143,14 @@ namespace Veltelio.IndoorPositioning.BelretorClient
                         {
                             // A connection that never became connected is disposed here so it does
                             // not leak.
-                            if (_connection == null)
+                            if (_connection == null || _disposed)
                             {
                                 DisconnectInternal(connection);
                             }
 
                             await Task.Delay(TimeSpan.FromSeconds(1));
                         }
-                    } while (true);
+                    } while (!_disposed);
                 });
         }
 
@@ -175,6 +176,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
 
         public void Dispose()
         {
+            _disposed = true;
             Disconnect();
         }
 
