@@ -53,7 +53,14 @@ namespace Veltelio.IndoorPositioning.Core
 
                 // The offset is cached as a tick count in text so a later failed fetch can fall
                 // back to it.
-                await File.WriteAllBytesAsync(CacheFile, System.Text.Encoding.UTF8.GetBytes($"{_offset.Value.Ticks}"));
+                try
+                {
+                    await File.WriteAllBytesAsync(CacheFile, System.Text.Encoding.UTF8.GetBytes($"{_offset.Value.Ticks}"));
+                }
+                catch (Exception writeEx)
+                {
+                    Logging.LogError($"Failed to write server offset to file: {writeEx.Message}");
+                }
             }
             catch (Exception ex)
             {
