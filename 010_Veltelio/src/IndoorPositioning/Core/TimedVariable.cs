@@ -31,6 +31,7 @@ namespace Veltelio.IndoorPositioning.Core
         private CancellationTokenSource _cancelSetValue;
         private CancellationTokenSource _cancelResetValue;
         private T _pendingValue;
+        private bool _hasPendingValue;
         private DateTime _deleteTime;
         private DateTime _setDefaultTime;
         private DateTime? _valueSetTimeUtc;
@@ -103,7 +104,7 @@ namespace Veltelio.IndoorPositioning.Core
                     _deleteTime = DateTime.UtcNow + _timeIn + _timeOut;
 
                     //If we are currently waiting for another new value to be set..
-                    if (!_runningThing.IsCompleted)
+                    if (!_runningThing.IsCompleted && _hasPendingValue)
                     {
                         //..and if the value we are trying to set is the same as the pending one, there is nothing to do
                         if (_pendingValue is null ? value is null : _pendingValue.Equals(value))
@@ -123,6 +124,7 @@ namespace Veltelio.IndoorPositioning.Core
                     }
 
                     _pendingValue = value;
+                    _hasPendingValue = true;
                     
                     CancellationTokenSource cancelSetValue = new();
                     var cancelResetValue = new CancellationTokenSource();
@@ -153,6 +155,7 @@ namespace Veltelio.IndoorPositioning.Core
                             if (!isReset)
                             {
                                 _pendingValue = default;
+                                _hasPendingValue = false;
                                 // A successful set replaces the reset loop of the previous value,
                                 // so only the newest reset is scheduled.
                                 _cancelResetValue?.Cancel();
