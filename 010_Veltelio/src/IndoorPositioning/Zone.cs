@@ -9,7 +9,7 @@ namespace Veltelio.IndoorPositioning
 	{
 		/// <summary>
 		/// Built with the private constructor, so Map is null and Name is null; reading AvgZ on it
-		/// throws.
+		/// returns null.
 		/// </summary>
 		public static readonly Zone FakeZone = new Zone();
 
@@ -76,7 +76,7 @@ namespace Veltelio.IndoorPositioning
 			{
 				// Caches only a successful result; a zone with no cubes returns null and
 				// recomputes on every call.
-				if (_avgZ == null && Map.Any())
+				if (_avgZ == null && Map != null && Map.Any())
 				{
 					float minVal = Single.MaxValue;
 					float maxVal = Single.MinValue;
