@@ -45,6 +45,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 			var discoveryCancellation = new CancellationTokenSource(TimeSpan.FromSeconds(30));
 
 			client.Send(climaxMessage, climaxMessage.Length, requestData);
+			discoveryCancellation.Token.Register(() => client.Close());
 			AsyncHelper.RunBackgroundTask(() => ReceiveBroadcastAnswers(client, discoveryCancellation));
 		}
 
@@ -531,8 +532,8 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 		{
 			using (Devices.GetReadLock())
 			{
-				return Devices.Value.Where(x => x.Value.Ip == ip).Select(x => x.Key)
-					.SingleOrDefault();
+				return Devices.Value.Where(x => x.Value.Ip == ip).OrderByDescending(x => x.Value.Active).Select(x => x.Key)
+					.FirstOrDefault();
 			}
 		}
 
@@ -579,7 +580,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 		{
 			using (Devices.GetWriteLock())
 			{
-				var device = Devices.Value.Where(x => x.Value.Ip == ip).Select(x => x.Value).SingleOrDefault();
+				var device = Devices.Value.Where(x => x.Value.Ip == ip).OrderByDescending(x => x.Value.Active).Select(x => x.Value).FirstOrDefault();
 				if (device != null)
 				{
 					device.UdpConnectedUtc = ServerTime.UtcNow;
