@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Stubs;
@@ -98,6 +101,12 @@ namespace Veltelio.Tests
             await using var device = ClimaxSetup.Device("127.0.0.3", "0011AABBCC03");
 
             Assert.Equal("OK", await device.RegisterAsync());
+
+            // A registration that comes in one segment with the line before it is answered too.
+            using var tcp = new TcpClient(new IPEndPoint(IPAddress.Parse("127.0.0.3"), 0));
+            await tcp.ConnectAsync(ClimaxSetup.Registration);
+            await tcp.GetStream().WriteAsync(Encoding.ASCII.GetBytes("<OK>\r\nMAC:0011AABBCC03\r\n"));
+            Assert.Equal("OK", await new StreamReader(tcp.GetStream(), Encoding.ASCII).ReadLineAsync().WaitAsync(ClimaxSetup.Wait));
         }
 
         [Fact]

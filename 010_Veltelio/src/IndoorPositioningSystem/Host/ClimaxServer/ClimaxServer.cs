@@ -587,17 +587,20 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                   var nextLineToProcessFound = true;
                   while (nextLineToProcessFound)
                   {
-                     var bytesRead = await _clientNetworkStream.ReadAsync(request, 0, request.Length);
-                     if (!_clientNetworkStream.CanRead || bytesRead == 0)
+                     if (requestBuilder.IndexOf("\r\n", StringComparison.InvariantCulture) < 0)
                      {
-                        nextLineInBuffer = false;
-                        nextLineToProcessFound = false;
+                        var bytesRead = await _clientNetworkStream.ReadAsync(request, 0, request.Length);
+                        if (!_clientNetworkStream.CanRead || bytesRead == 0)
+                        {
+                           nextLineInBuffer = false;
+                           nextLineToProcessFound = false;
+                        }
+
+                        requestBuilder += Encoding.ASCII.GetString(request, 0, bytesRead);
                      }
 
-                     requestBuilder += Encoding.ASCII.GetString(request, 0, bytesRead);
-
                      var requestBuilderIndexOfDoubleChar = requestBuilder.IndexOf("\r\n", StringComparison.InvariantCulture);
-                     if (requestBuilderIndexOfDoubleChar > 0)
+                     if (requestBuilderIndexOfDoubleChar >= 0)
                      {
                         lastLine = requestBuilder.Substring(0, requestBuilderIndexOfDoubleChar);
                         requestBuilder = requestBuilder.Remove(0, requestBuilderIndexOfDoubleChar + 2);
