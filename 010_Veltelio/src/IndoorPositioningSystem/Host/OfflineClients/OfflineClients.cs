@@ -81,7 +81,8 @@ namespace Veltelio.IndoorPositioningSystem.Host.OfflineClients
                     // original exception without setting either.
                     var result = JsonConvert.DeserializeObject<T>(File.ReadAllText(fileName));
                     _outOfSync = true;
-                    _backOff = DateTime.UtcNow;
+                    if (_backOff == null || _backOff < DateTime.UtcNow - TimeSpan.FromSeconds(100))
+                        _backOff = DateTime.UtcNow;
                     LogWarning.Invoke($"Unity API call returned an exception ({ex.Message}), and we use locally cached response, until fixed. OfflineCallId:{offlineCallId}", IpsLogLevel.Info);
                     return result;
                 }
