@@ -29,29 +29,31 @@ namespace Veltelio.SmuxClient.Implementation
 
         private async Task IncomingMessageListener(SmuxMessage message)
         {
-            // The read lock is held for the whole dispatch, including every awaited handler, so
-            // listeners added meanwhile wait for it to be released.
+            // The read lock is held only while the matching listeners are copied, so handlers run
+            // without it and listeners added meanwhile do not wait for the dispatch.
+            List<MessageListenerContainer> listeners;
             using (_incomingListeners.GetReadLock())
             {
-                // Every matching listener runs, not just the first. They run one after another in
-                // registration order.
-                foreach (var listener in _incomingListeners.Value.Where(x => x.MessageRegex.IsMatch(message.Message)))
+                listeners = _incomingListeners.Value.Where(x => x.MessageRegex.IsMatch(message.Message)).ToList();
+            }
+            // Every matching listener runs, not just the first. They run one after another in
+            // registration order.
+            foreach (var listener in listeners)
+            {
+                try
                 {
-                    try
-                    {
-                        // Each handler is awaited before the next starts, so a slow handler delays
-                        // the rest for the same message.
-                        await listener.MessageHandler.Invoke(message);
-                    }
-                    catch (Exception e)
-                    {
-                        // A failing handler is only logged. The remaining handlers still run, and
-                        // the exception never reaches the transport.
-                        Logger.Error($"Fails handling message:" +
-                                     $" {message.Message} Handler: {listener.MessageRegex} Error: {e.Message} OperationId: {message.OperationId} StackTrace: {e.StackTrace}");
-                    }
-
+                    // Each handler is awaited before the next starts, so a slow handler delays
+                    // the rest for the same message.
+                    await listener.MessageHandler.Invoke(message);
                 }
+                catch (Exception e)
+                {
+                    // A failing handler is only logged. The remaining handlers still run, and
+                    // the exception never reaches the transport.
+                    Logger.Error($"Fails handling message:" +
+                                 $" {message.Message} Handler: {listener.MessageRegex} Error: {e.Message} OperationId: {message.OperationId} StackTrace: {e.StackTrace}");
+                }
+
             }
         }
 
