@@ -4,8 +4,8 @@ using System.Threading.Tasks;
 
 namespace Veltelio.Utils.CommonStd.Caching;
 /// <summary>
-/// Process-wide local cache. Every key is prefixed with the component name and the current tenant's
-/// hash code, so tenants and components do not see each other's entries.
+/// Process-wide local cache. Every key is prefixed with the length-delimited component name and
+/// current tenant id, so tenants and components do not see each other's entries.
 /// </summary>
 public static class Caching
 {
@@ -35,9 +35,9 @@ public static class Caching
     /// <returns>Return the cached information or null</returns>
     public static object Get(string key)
     {
-        // For component "Orders", tenant hash 12345 and key "u7", the stored key is
-        // "Orders12345u7".
-        return _cacheProvider.Get(_componentName + Veltelio.Utils.CommonStd.OperationContext.OperationContext.TenantId.GetHashCode().ToString() + key);
+        // For component "Orders", tenant "t1" and key "u7", the stored key is
+        // "6:Orders2:t1u7".
+        return _cacheProvider.Get(BuildKey(key));
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ public static class Caching
     /// <remarks>Use <code>TimeSpan.MaxValue</code> for never expires</remarks>
     public static void Set(string key, object value, TimeSpan expireDuration)
     {
-        _cacheProvider.Set(_componentName + Veltelio.Utils.CommonStd.OperationContext.OperationContext.TenantId.GetHashCode().ToString() + key, value, expireDuration);
+        _cacheProvider.Set(BuildKey(key), value, expireDuration);
     }
 
     /// <summary>
@@ -133,7 +133,7 @@ public static class Caching
     /// <param name="key">The key of the cached item</param>
     public static void Remove(string key)
     {
-        _cacheProvider.Remove(_componentName + Veltelio.Utils.CommonStd.OperationContext.OperationContext.TenantId.GetHashCode().ToString() + key);
+        _cacheProvider.Remove(BuildKey(key));
     }
 
     /// <summary>
@@ -143,6 +143,13 @@ public static class Caching
     {
         // Reset acts on the whole provider, not just the current tenant or component.
         _cacheProvider.Reset();
+    }
+
+    private static string BuildKey(string key)
+    {
+        var component = _componentName ?? string.Empty;
+        var tenant = Veltelio.Utils.CommonStd.OperationContext.OperationContext.TenantId.ToString();
+        return component.Length + ":" + component + tenant.Length + ":" + tenant + key;
     }
 
     private static ICacheProvider _cacheProvider;
