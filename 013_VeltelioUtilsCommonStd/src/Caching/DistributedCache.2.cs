@@ -8,7 +8,7 @@ namespace Veltelio.Utils.CommonStd.Caching;
 /// Strongly typed and distributed caching with key as string.
 /// </summary>
 /// <typeparam name="TCacheType">The type of the cache entry</typeparam>
-public class DistributedCache<TCacheType> : Caching<string, TCacheType>
+public class DistributedCache<TCacheType> : DistributedCache<string, TCacheType>
     where TCacheType : class
 {
     /// <summary>
@@ -49,8 +49,8 @@ public class DistributedCache<TKey, TCacheType>
 {
     private readonly TimeSpan _defaultDuration;
     /// <summary>
-    /// Although named distributed, every operation goes through the static Caching class. Entries
-    /// therefore land in its provider with its component and tenant prefix.
+    /// Every operation goes through the static DistributedCache class. Entries therefore land in
+    /// its provider with its tenant prefix.
     /// </summary>
     private readonly string _defaultPrefix;
 
@@ -99,8 +99,7 @@ public class DistributedCache<TKey, TCacheType>
     /// <returns>Return the cached information or null</returns>
     public TCacheType Get(TKey key)
     {
-        // The cast throws if the same full key holds a value of another type.
-        return Caching.Get<TCacheType>(MakeKey(key));
+        return DistributedCache.Get<TCacheType>(MakeKey(key));
     }
 
     /// <summary>
@@ -110,7 +109,7 @@ public class DistributedCache<TKey, TCacheType>
     /// <param name="value">The value of the cached item</param>
     public void Set(TKey key, TCacheType value)
     {
-        Caching.Set(MakeKey(key), value, _defaultDuration);
+        DistributedCache.Set(MakeKey(key), value, _defaultDuration);
     }
 
     /// <summary>
@@ -121,7 +120,7 @@ public class DistributedCache<TKey, TCacheType>
     /// <param name="duration">The expiration duration for the cached item</param>
     public void Set(TKey key, TCacheType value, TimeSpan duration)
     {
-        Caching.Set(MakeKey(key), value, duration);
+        DistributedCache.Set(MakeKey(key), value, duration);
     }
 
     /// <summary>
@@ -132,9 +131,9 @@ public class DistributedCache<TKey, TCacheType>
     /// <returns>Returns the cached value</returns>
     public TCacheType GetOrSet(TKey key, Func<TCacheType> setDelegate)
     {
-        // The null-handling rules of the static Caching.GetOrSet apply, including passing a null
-        // result to Set.
-        return Caching.GetOrSet(MakeKey(key), _defaultDuration, setDelegate);
+        // The null-handling rules of the static DistributedCache.GetOrSet apply: a null result is
+        // not stored.
+        return DistributedCache.GetOrSet(MakeKey(key), _defaultDuration, setDelegate);
     }
 
     /// <summary>
@@ -146,7 +145,7 @@ public class DistributedCache<TKey, TCacheType>
     /// <returns>Returns the cached value</returns>
     public TCacheType GetOrSet(TKey key, TimeSpan expireDuration, Func<TCacheType> setDelegate)
     {
-        return Caching.GetOrSet(MakeKey(key), expireDuration, setDelegate);
+        return DistributedCache.GetOrSet(MakeKey(key), expireDuration, setDelegate);
     }
 
     /// <summary>
@@ -157,7 +156,7 @@ public class DistributedCache<TKey, TCacheType>
     /// <returns>Returns the cached value</returns>
     public async Task<TCacheType> GetOrSetAsync(TKey key, Func<Task<TCacheType>> setDelegate)
     {
-        return await Caching.GetOrSetAsync(MakeKey(key), _defaultDuration, setDelegate);
+        return await DistributedCache.GetOrSetAsync(MakeKey(key), _defaultDuration, setDelegate);
     }
 
     /// <summary>
@@ -169,7 +168,7 @@ public class DistributedCache<TKey, TCacheType>
     /// <returns>Returns the cached value</returns>
     public async Task<TCacheType> GetOrSetAsync(TKey key, TimeSpan expireDuration, Func<Task<TCacheType>> setDelegate)
     {
-        return await Caching.GetOrSetAsync(MakeKey(key), expireDuration, setDelegate);
+        return await DistributedCache.GetOrSetAsync(MakeKey(key), expireDuration, setDelegate);
     }
 
     /// <summary>
@@ -178,7 +177,7 @@ public class DistributedCache<TKey, TCacheType>
     /// <param name="key">The key of the cached entry to remove</param>
     public void Remove(TKey key)
     {
-        Caching.Remove(MakeKey(key));
+        DistributedCache.Remove(MakeKey(key));
     }
 
     /// <summary>
