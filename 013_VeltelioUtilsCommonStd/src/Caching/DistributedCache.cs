@@ -6,7 +6,7 @@ using Veltelio.Utils.CommonStd.Logging;
 namespace Veltelio.Utils.CommonStd.Caching;
 
 /// <summary>
-/// Shared cache keyed only by the tenant hash prefix. No component name is added, so components of
+/// Shared cache keyed only by the tenant prefix. No component name is added, so components of
 /// the same tenant share keys.
 /// </summary>
 public static class DistributedCache
@@ -52,8 +52,8 @@ public static class DistributedCache
     /// <param name="expireDuration">Duration for which the entry is persisted</param>
     public static void Set(string key, object value, TimeSpan expireDuration)
     {
-        // For tenant hash 12345 and key "job", the key is "12345job".
-        _cacheProvider.Set(key: $"{OperationContext.OperationContext.TenantId.GetHashCode().ToString()}{key}", value, expireDuration);
+        // For tenant "abc" and key "job", the key is "3:abc:job".
+        _cacheProvider.Set(key: TenantKey(key), value, expireDuration);
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ public static class DistributedCache
     /// <returns>Value found in distributed cache, returns default(T) if none found</returns>
     public static T Get<T>(string key) where T : class
     {
-        return _cacheProvider.Get<T>($"{OperationContext.OperationContext.TenantId.GetHashCode().ToString()}{key}");
+        return _cacheProvider.Get<T>(TenantKey(key));
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ public static class DistributedCache
     /// <returns>Value found in distributed cache, returns default(T) if none found</returns>
     public static T? GetNullable<T>(string key) where T : struct
     {
-        return _cacheProvider.GetNullable<T>($"{OperationContext.OperationContext.TenantId.GetHashCode().ToString()}{key}");
+        return _cacheProvider.GetNullable<T>(TenantKey(key));
     }
 
     /// <summary>
@@ -128,7 +128,13 @@ public static class DistributedCache
     /// <param name="key">Key of the entry to remove</param>
     public static void Remove(string key)
     {
-        _cacheProvider.Remove($"{OperationContext.OperationContext.TenantId.GetHashCode().ToString()}{key}");
+        _cacheProvider.Remove(TenantKey(key));
+    }
+
+    private static string TenantKey(string key)
+    {
+        var tenant = $"{OperationContext.OperationContext.TenantId}";
+        return $"{tenant.Length}:{tenant}:{key}";
     }
 
     private static IDistributedCacheProvider _cacheProvider;
