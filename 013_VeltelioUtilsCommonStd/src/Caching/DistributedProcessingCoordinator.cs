@@ -1,3 +1,5 @@
+using System.Text;
+using HashDepot;
 using Veltelio.Utils.CommonStd.Logging;
 using Veltelio.Utils.CommonStd.OperationContext;
 
@@ -43,7 +45,7 @@ public static class DistributedProcessingCoordinator
         {
             // For tenant hash 12345, component hash 678 and key "sync", the key is
             // "12345_678_sync". A null component name throws here once a coordinator is set.
-            return _distributedProcessingCoordinator.CanProcess($"{OperationContext.OperationContext.TenantId.GetHashCode()}_{_componentName.GetHashCode()}_{key}");
+            return _distributedProcessingCoordinator.CanProcess($"{OperationContext.OperationContext.TenantId.GetHashCode()}_{Fnv1a.Hash32(Encoding.UTF8.GetBytes(_componentName))}_{key}");
         }
 
         // With no coordinator every instance returns true, so work may run on several instances.
