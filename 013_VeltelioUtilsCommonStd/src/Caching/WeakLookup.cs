@@ -210,7 +210,7 @@ namespace Veltelio.Utils.CommonStd.Caching
                 // Falls back to the weak reference once the strong one has timed out; a hit there
                 // keeps it alive again.
                 if (result is null)
-                    result = _valueReference.TargetOrNull();
+                    result = _value = _valueReference.TargetOrNull();
                 value = result;
 
                 // Update timeout
