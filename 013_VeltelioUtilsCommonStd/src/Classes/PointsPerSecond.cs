@@ -37,7 +37,10 @@ namespace Veltelio.Utils.CommonStd.Classes
         {
             // The getter applies the decay before the new points are added, and the setter then
             // restarts the decay clock.
-            Points += points;
+            lock (this)
+            {
+                Points += points;
+            }
         }
     }
 }
