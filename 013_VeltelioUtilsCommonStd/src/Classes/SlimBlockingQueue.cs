@@ -244,6 +244,8 @@ namespace Veltelio.Utils.CommonStd.Classes
                 ct.ThrowIfCancellationRequested();
                 if (_queue.Count > 0)
                     return _queue.Dequeue();
+                if (_complete)
+                    throw new TaskCanceledException();
                 // The continuation runs asynchronously, so AddAsync completing the result under
                 // the semaphore does not run the taker's code inline while the lock is held.
                 source = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
