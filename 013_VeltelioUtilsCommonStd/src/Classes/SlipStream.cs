@@ -34,7 +34,9 @@ public class SlipStream : SimpleNoSeekStream<SlipStream>
 
                 // The await happens outside the lock. RunContinuationsAsynchronously keeps the
                 // reader's continuation off the writer's thread while the writer holds the lock.
-                await _readWaitTask.Task;
+                var waitTask = _readWaitTask;
+                using (cancel.Register(() => waitTask.TrySetCanceled()))
+                    await waitTask.Task;
                 _readWaitTask = null;
             }
         }
