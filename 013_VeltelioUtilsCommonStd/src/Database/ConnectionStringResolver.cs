@@ -142,10 +142,20 @@ namespace Veltelio.Utils.CommonStd.Database
         ProviderConnectionString = providerConnectionString,
         DataSource = dataSource,
         InitialCatalog = initialCatalog,
-        IntegratedSecurity = integratedSecurity != null && Boolean.Parse(integratedSecurity),
+        IntegratedSecurity = integratedSecurity != null && ParseIntegratedSecurity(integratedSecurity),
         UserId = userId,
         Password = pwd
       };
+    }
+
+    private static bool ParseIntegratedSecurity(string value)
+    {
+      string v = value.Trim();
+      if (v.Equals("sspi", StringComparison.OrdinalIgnoreCase) || v.Equals("yes", StringComparison.OrdinalIgnoreCase))
+        return true;
+      if (v.Equals("no", StringComparison.OrdinalIgnoreCase))
+        return false;
+      return Boolean.Parse(v);
     }
 
     private static readonly object Locker = new object();
