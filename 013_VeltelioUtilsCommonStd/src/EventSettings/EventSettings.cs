@@ -76,10 +76,10 @@ namespace Veltelio.Utils.CommonStd.EventSettings
     public static DateTime? TryGetEarliestChange(IEnumerable<ActiveTimer> intervals, DateTime now)
     {
       // Sorted by start only, so an end that is listed before a later start may be skipped.
-      // Returns default(DateTime) when nothing lies ahead, since FirstOrDefault on a value type
-      // never gives null.
+      // Returns null when nothing lies ahead, since the candidates are nullable and
+      // FirstOrDefault then gives null.
       return GetSchedule(intervals, now)
-        .SelectMany(i => new[] {i.From, i.To})
+        .SelectMany(i => new DateTime?[] {i.From, i.To})
         .FirstOrDefault(d => d >= now);
     }
 
