@@ -30,8 +30,10 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Classes
       await _ss.WaitAsync(ct);
       try
       {
-        // Pending waiters are not released here; only a later add or cancellation ends them.
+        // Pending waiters are released here with null, since no later add can end them.
         _complete = true;
+        while (_waiters.Count > 0)
+          _waiters.Dequeue().TrySetResult(null);
       }
       finally { _ss.Release(); }
     }
@@ -91,6 +93,8 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Classes
 
         if (_queue.Count > 0)
           return _queue.Dequeue();
+        if (_complete)
+          return null;
 
         // Runs continuations asynchronously so that completing it inside AddAsync does not run the
         // taker's code while the semaphore is held.
