@@ -61,7 +61,9 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Comparison
                         {
                             // Only for object values: converts y's value to the runtime type of
                             // x's, so a boxed long and a boxed int of equal value compare equal. A
-                            // null value in x throws here.
+                            // null value in x is never equal to a non-null one.
+                            if (kvp.Value == null)
+                                return false;
                             TValue newItem = (TValue) Convert.ChangeType(other, kvp.Value.GetType());
                             if (!ValueComparer.Equals(kvp.Value, newItem))
                                 return false;
@@ -71,6 +73,10 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Comparison
                             return false;
                         }
                         catch (OverflowException)
+                        {
+                            return false;
+                        }
+                        catch (FormatException)
                         {
                             return false;
                         }
