@@ -7,10 +7,14 @@ namespace Veltelio.Utils.CommonStd {
     [AttributeUsage(AttributeTargets.All)]
     public sealed class JsonContentAttribute : ValidationAttribute {
         /// <summary>
-        /// A null or non-string value is deserialized from null; only a thrown exception counts as
-        /// invalid.
+        /// A null value counts as valid; a non-string value is deserialized from null; only a thrown
+        /// exception counts as invalid.
         /// </summary>
         protected override ValidationResult IsValid(object value, ValidationContext validationContext) {
+            if (value == null) {
+                return ValidationResult.Success;
+            }
+
             try {
                 JsonConvert.DeserializeObject(value as string, DocumentType);
             } catch (Exception) {
