@@ -548,9 +548,9 @@ namespace Veltelio.Utils.CommonStd.Strings
 		public static string EscapeForCsv(this string str, char separator)
 		{
 			// Embedded quotes are escaped with a backslash, and the value is wrapped in quotes
-			// only when it contains the separator.
+			// only when it contains the separator or a line break.
 			var r = str.Replace("\"", "\\\"");
-			return r.OrdContains(separator.ToString()) ? "\"" + r + "\"" : r;
+			return r.IndexOfAny(new[] { separator, '\r', '\n' }) >= 0 ? "\"" + r + "\"" : r;
 		}
 
 		/// <summary>
