@@ -194,9 +194,12 @@ namespace Veltelio.Utils.CommonStd.Tasks
 								}
 								catch (Exception ex)
 								{
-									// A failed run is logged and its waiters are not completed, so
-									// PokeAndWait callers in that batch keep waiting.
+									// A failed run is logged and its waiters are faulted with the
+									// exception, so PokeAndWait callers in that batch are released.
 									Logger.Exception(ex, ex.Message);
+
+									foreach (var waiter in waiters)
+										waiter.TrySetException(ex);
 								}
 								finally
 								{
