@@ -42,7 +42,7 @@ using DeviceMode = Belretor.RENTEVAN.API.Client.Devices.DeviceMode.DeviceMode;
 namespace Veltelio.Tests
 {
     /// <summary>
-    /// Jobs B1-B12: the 003 ConnectionExtensions calls against the stand-in backend loaded with
+    /// The ConnectionExtensions calls against the stand-in backend loaded with
     /// stubs/backend-store.json; each covers a request, its answer and one event of its group.
     /// </summary>
     public class BackendApiTests : IDisposable
@@ -84,7 +84,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B1_alarms_are_read_found_cleared_and_counted()
+        public async Task Alarms_are_read_found_cleared_and_counted()
         {
             var cleared = await Next<AlarmCleared>();
 
@@ -107,7 +107,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B2_beacons_are_read_found_and_their_devices_disconnected()
+        public async Task Beacons_are_read_found_and_their_devices_disconnected()
         {
             var disconnected = await Next<DevicesDisconnected>();
 
@@ -121,7 +121,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B3_relay_entries_are_added_listed_removed_and_the_state_set()
+        public async Task Relay_entries_are_added_listed_removed_and_the_state_set()
         {
             var added = await Next<RelayEntryAdded>();
 
@@ -137,7 +137,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B4_devices_are_read_found_and_switched()
+        public async Task Devices_are_read_found_and_switched()
         {
             var modeUpdated = await Next<DeviceModeUpdated>();
 
@@ -158,7 +158,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B5_device_properties_are_read_written_and_reported()
+        public async Task Device_properties_are_read_written_and_reported()
         {
             var property = new Identifier(new byte[] { 0x01, 0x02 });
             var updated = await Next<DevicePropertyUpdated>();
@@ -175,7 +175,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B6_antenna_lock_and_scan_window_are_set_and_read()
+        public async Task Antenna_lock_and_scan_window_are_set_and_read()
         {
             var lockUpdated = await Next<LockUpdated>();
             var scanWindowUpdated = await Next<ScanWindowUpdated>();
@@ -192,7 +192,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B7_messages_are_sent_delivered_and_found()
+        public async Task Messages_are_sent_delivered_and_found()
         {
             var delivered = await Next<MessageDelivered>();
 
@@ -206,7 +206,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B8_the_network_tree_joins_gateways_beacons_and_devices()
+        public async Task The_network_tree_joins_gateways_beacons_and_devices()
         {
             var nodes = await _connection.GetNetworkNodes();
 
@@ -219,7 +219,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B9_riser_mode_and_g_count()
+        public async Task Riser_mode_and_g_count()
         {
             var gCount = await Next<RiserGCountUpdated>();
 
@@ -231,7 +231,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B10_sensor_readings_and_gpio()
+        public async Task Sensor_readings_and_gpio()
         {
             var temperature = await Next<TemperatureReadingUpdated>();
 
@@ -251,7 +251,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B11_zones_are_created_renamed_filled_found_and_removed()
+        public async Task Zones_are_created_renamed_filled_found_and_removed()
         {
             var created = await _connection.CreateZone("Ward B");
             Assert.True(created.Success);
@@ -283,7 +283,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task B12_gateway_api_version_and_gateway_events()
+        public async Task Gateway_api_version_and_gateway_events()
         {
             var gatewayDown = await Next<GatewayDisconnected>();
 

@@ -16,7 +16,7 @@ using Xunit;
 namespace Veltelio.Tests
 {
     /// <summary>
-    /// Job B0: BackendConnection.Create against the stand-in backend on a free loopback port.
+    /// BackendConnection.Create against the stand-in backend on a free loopback port.
     /// </summary>
     public class BackendConnectionTests : IDisposable
     {

@@ -72,7 +72,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H2_AReportIsAcked_AButtonPressRaisesTheAlarmAtTheControllerAndInTelemetry_AMalformedOneIsDropped()
+        public async Task AReportIsAcked_AButtonPressRaisesTheAlarmAtTheControllerAndInTelemetry_AMalformedOneIsDropped()
         {
             await ControllerTests.LinkControllerAsync(_host, 10, "5.4.1");
             await using var device = ClimaxSetup.Device("127.0.0.4", "0011AABBCC04");
@@ -96,7 +96,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H3_MacRegistrationIsAnsweredOk()
+        public async Task MacRegistrationIsAnsweredOk()
         {
             await using var device = ClimaxSetup.Device("127.0.0.3", "0011AABBCC03");
 
@@ -110,7 +110,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H4_TheAdminFindsTheReceiverAndPointsItAtThisHost()
+        public async Task TheAdminFindsTheReceiverAndPointsItAtThisHost()
         {
             await ClimaxSetup.AdminHasRunAsync(_host);
             // The search's answer comes in after the run has looked for receivers to configure, so the
@@ -137,7 +137,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H7_ControllerStateAndDeviceStateChangesReachTheTrafficServer()
+        public async Task ControllerStateAndDeviceStateChangesReachTheTrafficServer()
         {
             await ClimaxSetup.AdminHasRunAsync(_host);
             await using var controller = ClimaxSetup.Device("127.0.0.5", ClimaxSetup.OtherControllerMac);

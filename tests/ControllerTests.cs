@@ -52,7 +52,7 @@ namespace Veltelio.Tests
         /// controller that went away is tried again first, ControllerRetry (30 s) after its last try.
         /// </summary>
         [Fact]
-        public async Task H5_TheHostLinksToTheBestAnnouncedController_AndToTheNextWhenItStopsAnswering()
+        public async Task TheHostLinksToTheBestAnnouncedController_AndToTheNextWhenItStopsAnswering()
         {
             const string bestIp = "127.0.0.3";
             async Task<bool> LinkedToAsync(string ip, TimeSpan wait)
@@ -90,7 +90,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H6_AZoneEventRequestIsAckedWithItsSequence_AndASyncReplaysTheZoneStates()
+        public async Task AZoneEventRequestIsAckedWithItsSequence_AndASyncReplaysTheZoneStates()
         {
             await LinkControllerAsync(_host, 10, "5.4.1");
             var request = new ZoneEventRequest

@@ -211,7 +211,7 @@ namespace Veltelio.Tests
             && e.SignalRadius == DoorHost.DoorThreshold + DoorHost.TrackerOffset && e.OnEnterAction == 0x40 && e.OnLeaveAction == 0);
 
         [Fact]
-        public async Task H10_TheLinkConnectsWithTheKey_ComesBackAfterTheBackendWasGone_AndBackendSignalsAndButtonsReachTheEngine()
+        public async Task TheLinkConnectsWithTheKey_ComesBackAfterTheBackendWasGone_AndBackendSignalsAndButtonsReachTheEngine()
         {
             await using var door = await DoorHost.StartAsync();
             // Its first door sync is done too: a call in flight when the link drops holds the
@@ -253,7 +253,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H9_ADoorOpensForTheTrackerPlacedAtIt_ItsRelayEntryIsWritten_AndAForcedSyncRestoresALostEntry()
+        public async Task ADoorOpensForTheTrackerPlacedAtIt_ItsRelayEntryIsWritten_AndAForcedSyncRestoresALostEntry()
         {
             await using var door = await DoorHost.StartAsync();
             Assert.True(await DoorHost.UntilAsync(() => HasDoorEntry(door.Backend.Store) && door.Backend.Store.RelayEntries.Count == 1), door.Host.Output);
@@ -270,7 +270,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H11_TheConsoleRefusesAWrongPassword_ThenAnswersOneCommandOfEachGroup()
+        public async Task TheConsoleRefusesAWrongPassword_ThenAnswersOneCommandOfEachGroup()
         {
             await using var door = await DoorHost.StartAsync();
             Assert.True(await DoorHost.UntilAsync(() => HasDoorEntry(door.Backend.Store)), door.Host.Output);

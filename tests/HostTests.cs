@@ -144,7 +144,7 @@ namespace Veltelio.Tests
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
 
         [Fact]
-        public async Task H1_StartLoadsTheProject_ReportsTheRehash_AndUsesCachedAnswersWhileUnityIsDown()
+        public async Task StartLoadsTheProject_ReportsTheRehash_AndUsesCachedAnswersWhileUnityIsDown()
         {
             var dir = HostSetup.NewDirectory();
             using var smux = new SmuxStandIn(HostSetup.TokenId);
@@ -181,7 +181,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H1_StartWithTwoProjectsLogsWhyAndExitsWithOne()
+        public async Task StartWithTwoProjectsLogsWhyAndExitsWithOne()
         {
             var dir = HostSetup.NewDirectory();
             var storeFile = HostSetup.WriteStore(dir, 1, store =>
@@ -277,7 +277,7 @@ namespace Veltelio.Tests
         }, TimeSpan.FromSeconds(10));
 
         [Fact]
-        public async Task H8_ReadingsFromTheBeaconsOfAZonePlaceTheTrackerThere_AndTheZoneChangeIsReported()
+        public async Task ReadingsFromTheBeaconsOfAZonePlaceTheTrackerThere_AndTheZoneChangeIsReported()
         {
             var tracker = Program.Ips.Trackers[HostSetup.Tracker];
 
@@ -359,7 +359,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public void H8_WithTheHeatFolderPresentTheTrackerIsPlacedAndAHeatMapWritten()
+        public void WithTheHeatFolderPresentTheTrackerIsPlacedAndAHeatMapWritten()
         {
             var tracker = new Tracker(new DeviceEntry { DeviceId = Guid.NewGuid(), Serial = "HEATTEST", Name = "Heat map test" });
             var readings = new ReadingList(new[] { new Reading(Program.Ips.AllBeacons[HostSetup.BeaconRoom101], -55, DateTime.UtcNow) });

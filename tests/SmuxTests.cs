@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Veltelio.Tests
 {
-    // S2 sets the process-wide queue client (TrafficServerMessageExtensions), which the started host's
+    // The telemetry test sets the process-wide queue client (TrafficServerMessageExtensions), which the started host's
     // telemetry goes through: these run on their own, after the host's tests.
     [CollectionDefinition("Queue client", DisableParallelization = true)]
     public class QueueClientCollection
@@ -46,7 +46,7 @@ namespace Veltelio.Tests
         };
 
         [Fact]
-        public async Task S1_client_receives_by_pattern_sends_and_sees_the_server_close()
+        public async Task Client_receives_by_pattern_sends_and_sees_the_server_close()
         {
             using var standIn = new SmuxStandIn("token-1");
             standIn.Start();
@@ -77,7 +77,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task S1_a_refused_token_is_a_permanent_disconnect()
+        public async Task A_refused_token_is_a_permanent_disconnect()
         {
             using var standIn = new SmuxStandIn("token-1");
             standIn.Start();
@@ -131,7 +131,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task S2_telemetry_queued_while_disconnected_arrives_after_connect_and_state_changes_send_only_changes()
+        public async Task Telemetry_queued_while_disconnected_arrives_after_connect_and_state_changes_send_only_changes()
         {
             using var standIn = new SmuxStandIn();
             standIn.Start();

@@ -34,7 +34,7 @@ namespace Veltelio.Tests
             _host.Smux.WaitForAsync(r => r.TimeUtc >= since && r.Verb == verb && ClimaxSetup.Json(r).Value<bool>("Ok"), ClimaxSetup.Wait);
 
         [Fact]
-        public async Task H7_AnEventReachesTheController_AStreamingSessionGetsTheTrackersSignalsUntilStopped_AndAModifiedProjectIsRehashed()
+        public async Task AnEventReachesTheController_AStreamingSessionGetsTheTrackersSignalsUntilStopped_AndAModifiedProjectIsRehashed()
         {
             await ControllerTests.LinkControllerAsync(_host, 10, "5.4.1");
             var sent = DateTime.UtcNow;

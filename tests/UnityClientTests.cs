@@ -40,7 +40,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task U1_Users_the_signed_in_user_has_its_one_project_with_controllers()
+        public async Task Users_the_signed_in_user_has_its_one_project_with_controllers()
         {
             var users = new UsersClient(_f.Unity.BaseUrl, _f.Factory, _f.Token);
 
@@ -53,7 +53,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task U2_Projects_event_parameters_filtered_devices_and_configuration()
+        public async Task Projects_event_parameters_filtered_devices_and_configuration()
         {
             var projects = new ProjectsClient(_f.Unity.BaseUrl, _f.Factory, new BasicAuthentication("ips-sunset", "ips-password"));
 
@@ -71,7 +71,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task U3_Zones_children_carry_cube_maps_and_presence_and_assistance_are_put()
+        public async Task Zones_children_carry_cube_maps_and_presence_and_assistance_are_put()
         {
             var zones = new ZonesClient(_f.Unity.BaseUrl, _f.Factory, new ApplicationAuthentication("application-key"));
 
@@ -89,7 +89,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task U4_Server_time_version_config_and_traffic_server()
+        public async Task Server_time_version_config_and_traffic_server()
         {
             var server = new ServerClient(_f.Unity.BaseUrl, _f.Factory, new ClientDeviceAuthentication("ips-service"));
 
@@ -108,7 +108,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task U5_Clients_log_telemetry_status_and_a_raised_event_reach_the_server()
+        public async Task Clients_log_telemetry_status_and_a_raised_event_reach_the_server()
         {
             var clients = new ClientsClient(_f.Unity.BaseUrl, _f.Factory, _f.Token);
             clients.UseParentOperationId("parent-op");
@@ -130,7 +130,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task U6_Devices_firmware_information_is_put()
+        public async Task Devices_firmware_information_is_put()
         {
             var devices = new DevicesClient(_f.Unity.BaseUrl, _f.Factory, _f.Token);
 

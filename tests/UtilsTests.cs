@@ -50,7 +50,6 @@ namespace Veltelio.Tests
             Tele.Init(Record);
         }
 
-        // C1
         [Fact]
         public async Task Async_helpers_run_wait_and_keep_the_operation_context()
         {
@@ -102,7 +101,6 @@ namespace Veltelio.Tests
             Assert.Same(before, SynchronizationContext.Current);
         }
 
-        // C2
         [Fact]
         public async Task Queues_pool_and_ring_hand_items_on_in_order()
         {
@@ -187,7 +185,6 @@ namespace Veltelio.Tests
             Assert.Equal(new byte[] { 1, 2, 3 }, buffer.Take(count));
         }
 
-        // C3
         [Fact]
         public async Task Cached_value_is_served_until_it_expires()
         {
@@ -247,7 +244,6 @@ namespace Veltelio.Tests
             Assert.Equal(3, calls);
         }
 
-        // C4
         [Fact]
         public void Strings_are_parsed_normalised_and_validated()
         {
@@ -270,7 +266,6 @@ namespace Veltelio.Tests
             Assert.Equal(new DateTime(1970, 1, 1, 0, 1, 40), "100".ToDateTime(new DateTime(1970, 1, 1)));
         }
 
-        // C5
         [Fact]
         public void Times_are_formatted_converted_and_cached()
         {
@@ -295,7 +290,6 @@ namespace Veltelio.Tests
             Assert.Same(before, CultureInfo.CurrentUICulture);
         }
 
-        // C6
         [Fact]
         public void Operation_context_scopes_nest_and_telemetry_reaches_the_writer()
         {
@@ -338,7 +332,6 @@ namespace Veltelio.Tests
             Assert.Equal(new[] { 3.0, 4.0, 12.0 }, Record.Events.Where(e => e.Name == name).Select(e => e.Metrics["Count"]));
         }
 
-        // C7
         [Fact]
         public void Connection_string_and_tenant_config_are_found_upwards_and_values_kept_per_tenant()
         {
@@ -376,7 +369,6 @@ namespace Veltelio.Tests
             Assert.Equal(2, perTenant.ToList().Count);
         }
 
-        // C8
         [Fact]
         public void Addresses_are_matched_against_networks()
         {
@@ -391,7 +383,6 @@ namespace Veltelio.Tests
             Assert.Equal(new[] { true, false, false, false, false, false, false, false }, IPAddress.Parse("128.0.0.0").ToBitArray().Take(8));
         }
 
-        // C9
         [Fact]
         public async Task Locks_exclude_readers_while_writing_and_toggles_report_changes()
         {
@@ -421,7 +412,6 @@ namespace Veltelio.Tests
             Assert.InRange(keeper.SecondsRemaining, 9, 10);
         }
 
-        // C10
         [Fact]
         public void Values_are_compared_converted_and_named_by_reflection()
         {
@@ -447,7 +437,6 @@ namespace Veltelio.Tests
             Assert.Equal(new[] { Colour.Red, Colour.Blue, Colour.Green }, EnumUtil.GetValues<Colour>());
         }
 
-        // C11
         [Fact]
         public void Business_hours_follow_the_timers_days_and_hours()
         {
@@ -480,7 +469,6 @@ namespace Veltelio.Tests
             Assert.Equal(new[] { early, late }, Settings.GetApplicableIntervals(new[] { early, late }, monday.AddHours(10)));
         }
 
-        // C12
         [Fact]
         public void Stats_and_changes_are_tracked()
         {
