@@ -74,7 +74,7 @@ namespace Belretor.RENTEVAN.Protocol.Core.Protocol
             var flags     = message.Array[FLAGS_OFFSET + message.Offset];
             // Type is little-endian: bytes 0xC8 0x00 give 200 (SUBSCRIBE).
             ushort msgId  = (ushort) (message.Array[TYPE_OFFSET + message.Offset] | (message.Array[TYPE_OFFSET + 1 + message.Offset] << 8));
-            var guidBytes = new byte[16];
+            var guidBytes = new byte[CORRELATION_ID_LENGTH];
             // Copied out because the Guid constructor takes a whole 16-byte array, not an offset
             // into one.
             Buffer.BlockCopy(message.Array, CORRELATION_ID_OFFSET + message.Offset, guidBytes, 0, CORRELATION_ID_LENGTH);
@@ -118,12 +118,12 @@ namespace Belretor.RENTEVAN.Protocol.Core.Protocol
             }
 
             source.Array[source.Offset]     = Version;
-            source.Array[source.Offset + 1] = Flags;
-            source.Array[source.Offset + 2] = (byte) MessageId;
-            source.Array[source.Offset + 2 + 1] = (byte) (MessageId >> 8);
+            source.Array[source.Offset + FLAGS_OFFSET] = Flags;
+            source.Array[source.Offset + TYPE_OFFSET] = (byte) MessageId;
+            source.Array[source.Offset + TYPE_OFFSET + 1] = (byte) (MessageId >> 8);
             // Guid.ToByteArray and new Guid(byte[]) use the same byte order, so the correlation id
             // survives a round trip through FromArraySegment.
-            Buffer.BlockCopy(CorrelationId.ToByteArray(), 0, source.Array, source.Offset + 4, CORRELATION_ID_LENGTH);
+            Buffer.BlockCopy(CorrelationId.ToByteArray(), 0, source.Array, source.Offset + CORRELATION_ID_OFFSET, CORRELATION_ID_LENGTH);
 
             if (Data != null && Data.Length > 0)
             {
