@@ -104,8 +104,8 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
     {
       var dto = new Subscribe(Id, _formatter.EventId);
       var defaultHeader = _serializer.Serialize(dto);
-      var package = new MessagePackage(200,
-        (byte)0, operationId, defaultHeader);
+      var package = new MessagePackage(CoreMessageId.SUBSCRIBE,
+        MessageFlags.NONE, operationId, defaultHeader);
       return package;
     }
 
@@ -113,8 +113,8 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
     {
       var dto = new Unsubscribe(Id);
       var defaultHeader = _serializer.Serialize(dto);
-      var package = new MessagePackage(202,
-        (byte)0, operationId, defaultHeader);
+      var package = new MessagePackage(CoreMessageId.UNSUBSCRIBE,
+        MessageFlags.NONE, operationId, defaultHeader);
       return package;
     }
 
@@ -129,7 +129,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
         }
 
         //Control messages
-        if (package.MessageId == 201)
+        if (package.MessageId == CoreMessageId.SUBSCRIBED)
         {
           if (_status == SubscriptionStatus.Subscribing)
           {
@@ -137,7 +137,7 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
           }
           return SubscriptionOperationResult.Nothing;
         }
-        if (package.MessageId == 203)
+        if (package.MessageId == CoreMessageId.SUBSCRIPTION_DROPPED)
         {
           if (_status == SubscriptionStatus.Unsubscribing)
           {
@@ -159,11 +159,11 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
         //Response messages (error)
         switch (package.MessageId)
         {
-          case 242:
+          case CoreMessageId.ERROR:
             return ProcessBadRequest(package);
-          case 243:
+          case CoreMessageId.NOT_HANDLED:
             return ProcessNotHandled(package);
-          case 247:
+          case CoreMessageId.NOT_AUTHORIZED:
             return ProcessNotAuthorized(package);
           default:
             return ProcessUnexpectedPackage(package);
