@@ -28,9 +28,9 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
     /// </summary>
     internal class ConnectHandler : IPackageHandler
     {
-        private const ushort ConnectMessageId = 244;
-        private const ushort ConnectedMessageId = 245;
-        private const ushort ConnectFailedMessageId = 246;
+        private const ushort ConnectMessageId = CoreMessageId.CONNECT;
+        private const ushort ConnectedMessageId = CoreMessageId.CONNECT_ACCEPTED;
+        private const ushort ConnectFailedMessageId = CoreMessageId.CONNECT_ERROR;
 
         private readonly IConnectionAdapter _connection;
 

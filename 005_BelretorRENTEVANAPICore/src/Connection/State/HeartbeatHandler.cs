@@ -19,8 +19,8 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
     /// </summary>
     internal class HeartbeatHandler : IPackageHandler
     {
-        private const ushort PingRequestMessageId = 240;
-        private const ushort PingMessageId = 241;
+        private const ushort PingRequestMessageId = CoreMessageId.HEARTBEAT_REQUEST;
+        private const ushort PingMessageId = CoreMessageId.HEARTBEAT_RESPONSE;
 
         private readonly IConnectionAdapter _connection;
 
