@@ -45,7 +45,7 @@ namespace Belretor.RENTEVAN.API.Core.OutgoingMessages
                 version: 0,
                 correlationId: correlationId,
                 data: data,
-                flags: 0);
+                flags: Protocol.Core.Protocol.MessageFlags.NONE);
         }
 
         #endregion

@@ -101,7 +101,7 @@ namespace Belretor.RENTEVAN.API.Core.OutgoingRequests
                 version: 0,
                 correlationId: correlationId,
                 data: data,
-                flags: 0);
+                flags: Protocol.Core.Protocol.MessageFlags.NONE);
         }
 
         public TResponse CreateResponseFromPacage(Protocol.Core.Protocol.MessagePackage package, ISerializer<byte[]> serializer)
