@@ -1,7 +1,6 @@
 using System;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using Belretor.RENTEVAN.Transport.Common;
 using Belretor.RENTEVAN.Transport.Tcp;
 
 namespace Belretor.RENTEVAN.API.Core.Transport
@@ -84,8 +83,6 @@ namespace Belretor.RENTEVAN.API.Core.Transport
         throw new InvalidOperationException("BuffersCount should be equal to MaxConnections * 2");
       }
 
-      // BuffersCount and BufferSize are set through a TransportSettings cast, apart from the
-      // object initializer.
       var settings = new TcpSettings
       {
         MaxConnections = _maxConnections,
@@ -93,8 +90,8 @@ namespace Belretor.RENTEVAN.API.Core.Transport
         SendReceivePoolSize = _sendReceivePoolSize,
         SendReceivePoolMaxSize = _maxSendReceivePoolSize
       };
-      ((TransportSettings)settings).BuffersCount = _buffersCount;
-      ((TransportSettings)settings).BufferSize = _bufferSize;
+      settings.BuffersCount = _buffersCount;
+      settings.BufferSize = _bufferSize;
 
       // If WithTlsSettings was never called, null TLS settings reach the connector, not NoTls.
       return new TcpTransportFactory(settings, _tlsSettings);
