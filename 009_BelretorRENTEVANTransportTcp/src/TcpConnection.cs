@@ -111,8 +111,7 @@ namespace Belretor.RENTEVAN.Transport.Tcp
             {
                 while (Interlocked.CompareExchange(ref _isSending, 1, 0) == 0)
                 {
-                    var dequeued = _sendQueue.TryDequeue(ref dequeueResult);
-                    if (dequeued)
+                    if (_sendQueue.TryDequeue(ref dequeueResult))
                     {
                         Interlocked.Decrement(ref _queuedCount);
                         var transportFrame = _framer.Frame(dequeueResult);

@@ -104,18 +104,16 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
     {
       var dto = new Subscribe(Id, _formatter.EventId);
       var defaultHeader = _serializer.Serialize(dto);
-      var package = new MessagePackage(CoreMessageId.SUBSCRIBE,
+      return new MessagePackage(CoreMessageId.SUBSCRIBE,
         MessageFlags.NONE, operationId, defaultHeader);
-      return package;
     }
 
     public MessagePackage CreateUnsubscribePackage(Guid operationId)
     {
       var dto = new Unsubscribe(Id);
       var defaultHeader = _serializer.Serialize(dto);
-      var package = new MessagePackage(CoreMessageId.UNSUBSCRIBE,
+      return new MessagePackage(CoreMessageId.UNSUBSCRIBE,
         MessageFlags.NONE, operationId, defaultHeader);
-      return package;
     }
 
     public SubscriptionOperationResult ProcessIncomingPackage(MessagePackage package)
@@ -333,12 +331,10 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
           Drop(SubscriptionDropReason.UserInitiated);
           break;
         case SubscriptionDropped.SubscriptionDropReason.MessageNotSupported:
-          var ex1 = new APIException($"Event type '{typeof(TEvent).Name}' is not supported as subscription target by the server.");
-          Drop(SubscriptionDropReason.ServerError, ex1);
+          Drop(SubscriptionDropReason.ServerError, new APIException($"Event type '{typeof(TEvent).Name}' is not supported as subscription target by the server."));
           break;
         case SubscriptionDropped.SubscriptionDropReason.SubscriberMaxCountReached:
-          var ex2 = new APIException("Server cannot accept anymore subscriptions.");
-          Drop(SubscriptionDropReason.ServerError, ex2);
+          Drop(SubscriptionDropReason.ServerError, new APIException("Server cannot accept anymore subscriptions."));
           break;
         default:
           // An unrecognised server reason escapes as ArgumentOutOfRangeException, which the

@@ -111,8 +111,7 @@ namespace Belretor.RENTEVAN.API.Core.Transport
       }
       catch (System.Exception ex)
       {
-        var sdkError = new APIException("Failed to create MessagePackage from byte[].", ex);
-        _onError(sdkError);
+        _onError(new APIException("Failed to create MessagePackage from byte[].", ex));
         return;
       }
 

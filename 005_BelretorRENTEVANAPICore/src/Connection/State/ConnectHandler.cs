@@ -313,9 +313,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
                         {
                             var responsePackage = _serializer.Deserialize<ConnectConfirm>(package.Data, out _);
                             
-                            var connected = new ConnectResult(responsePackage.Version);
-                            
-                            Connected(connected);
+                            Connected(new ConnectResult(responsePackage.Version));
                         }
                     } else {
                         _logger.Debug($"IGNORED: Connect response received, but is not our response. Message Type '{package.MessageId}', Correlation Id: [{package.CorrelationId:D}].");
@@ -338,9 +336,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
             _state = State.None;
             
             if (_completion != null) {
-                var exception = new ConnectionFailedException(error);
-
-                _completion.Fail(exception);
+                _completion.Fail(new ConnectionFailedException(error));
             }
         }
 

@@ -108,8 +108,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
             if (_connection.Status == ConnectionStatus.Connected
                 && _isEnabled)
             {
-                var error = $"Connection was terminated.";
-                _commandBus.Send(new ConnectionDisconnect(CloseReason.ConnectionError, error));
+                _commandBus.Send(new ConnectionDisconnect(CloseReason.ConnectionError, "Connection was terminated."));
                 _connection.SetStatus(ConnectionStatus.Reconnecting);
             }
         }
