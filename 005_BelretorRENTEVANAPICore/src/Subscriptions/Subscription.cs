@@ -103,17 +103,17 @@ namespace Belretor.RENTEVAN.API.Core.Subscriptions
     public MessagePackage CreateSubscribePackage(Guid operationId)
     {
       var dto = new Subscribe(Id, _formatter.EventId);
-      var defaultHeader = _serializer.Serialize(dto);
+      var data = _serializer.Serialize(dto);
       return new MessagePackage(CoreMessageId.SUBSCRIBE,
-        MessageFlags.NONE, operationId, defaultHeader);
+        MessageFlags.NONE, operationId, data);
     }
 
     public MessagePackage CreateUnsubscribePackage(Guid operationId)
     {
       var dto = new Unsubscribe(Id);
-      var defaultHeader = _serializer.Serialize(dto);
+      var data = _serializer.Serialize(dto);
       return new MessagePackage(CoreMessageId.UNSUBSCRIBE,
-        MessageFlags.NONE, operationId, defaultHeader);
+        MessageFlags.NONE, operationId, data);
     }
 
     public SubscriptionOperationResult ProcessIncomingPackage(MessagePackage package)
