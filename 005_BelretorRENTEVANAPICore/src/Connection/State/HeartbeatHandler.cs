@@ -20,7 +20,7 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
     internal class HeartbeatHandler : IPackageHandler
     {
         private const ushort PingRequestMessageId = CoreMessageId.HEARTBEAT_REQUEST;
-        private const ushort PingMessageId = CoreMessageId.HEARTBEAT_RESPONSE;
+        private const ushort PongMessageId = CoreMessageId.HEARTBEAT_RESPONSE;
 
         private readonly IConnectionAdapter _connection;
 
@@ -74,12 +74,12 @@ namespace Belretor.RENTEVAN.API.Core.Connection.State
             // since the last check.
             _packageNumber++;
 
-            if (package.MessageId == PingMessageId) {
+            if (package.MessageId == PongMessageId) {
                 if (_isEnabled) {
                     UpdateState(_packageNumber, _timeProvider.Get(), isInterval: true);   
                 }
             } else if (package.MessageId == PingRequestMessageId) {
-                var responsePackage = new MessagePackage(PingMessageId, package.CorrelationId);
+                var responsePackage = new MessagePackage(PongMessageId, package.CorrelationId);
                 
                 _commandBus.Send(new SendPackage(responsePackage));
             }
