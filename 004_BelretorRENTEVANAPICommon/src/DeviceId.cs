@@ -28,7 +28,7 @@ namespace Belretor.RENTEVAN.API.Common {
         /// <summary>
         /// Largest 48-bit value, 2^48 - 1, so any 12-digit hex address fits.
         /// </summary>
-        private const ulong MAX_ADDRESS_LENGTH = 281474976710655; // Hex FFFFFFFFFFFF
+        private const ulong MAX_ADDRESS = 281474976710655; // Hex FFFFFFFFFFFF
 
         private readonly ulong _address; // Hex representation is used upstream, so store it as uint64
 
@@ -147,7 +147,7 @@ namespace Belretor.RENTEVAN.API.Common {
         /// <param name="address">Device address - MAC address parsed as a 64-bit unsigned integer.</param>
         public DeviceId(ulong address) {
             // Rejects values above 48 bits, so both constructors keep the same range.
-            if (address > MAX_ADDRESS_LENGTH) {
+            if (address > MAX_ADDRESS) {
                 throw new ArgumentOutOfRangeException($"{nameof(address)}", "Address is larger than max possible address.");
             }
 
