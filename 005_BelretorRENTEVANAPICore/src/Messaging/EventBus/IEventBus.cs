@@ -18,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Core.Messaging.EventBus
         /// Опубликовать событие
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="command"></param>
-        void Publish<T>(T command) where T : IEvent;
+        /// <param name="event"></param>
+        void Publish<T>(T @event) where T : IEvent;
     }
 }
