@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -19,8 +20,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply; each formatter keeps its own pair.
         /// </summary>
         public AddRelayEntryFormatter() : base(
-            83,
-            84)
+            ClientMessageId.RELAY_ENTRY_ADD,
+            ClientMessageId.RELAY_ENTRY_ADD_RESULT)
         { }
 
         protected override Entry CreateDataObjectFromRequest(AddRelayEntryRequest request)

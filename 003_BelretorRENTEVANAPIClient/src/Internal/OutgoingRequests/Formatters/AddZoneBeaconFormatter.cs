@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		RequestCompleted>
 	{
 		public AddZoneBeaconFormatter()
-			: base(35, 36)
+			: base(ClientMessageId.ZONE_BEACON_ADD, ClientMessageId.ZONE_BEACON_ADD_COMPLETED)
 		{
 		}
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using static Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		CreateOperationCompletedDto>
 	{
 		public CreateZoneFormatter()
-			: base(29, 30)
+			: base(ClientMessageId.ZONE_CREATE, ClientMessageId.ZONE_CREATE_COMPLETED)
 		{
 		}
 

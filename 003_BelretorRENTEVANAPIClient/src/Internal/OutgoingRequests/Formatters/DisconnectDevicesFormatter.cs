@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Disconnect;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		DisconnectDevicesDto, RequestCompleted>
 	{
 		internal DisconnectDevicesFormatter()
-			: base(105, 106)
+			: base(ClientMessageId.BEACON_DISCONNECT_DEVICES, ClientMessageId.BEACON_DISCONNECT_DEVICES_COMPLETED)
 		{
 		}
 

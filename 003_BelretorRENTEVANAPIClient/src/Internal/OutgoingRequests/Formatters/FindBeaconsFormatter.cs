@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Beacons;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
@@ -18,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		FindBeaconsFormatter : OutgoingRequestFormatter<FindBeacons, Beacon[], FindAllDto, FindAllCompletedDto>
 	{
 		public FindBeaconsFormatter()
-			: base(11, 12)
+			: base(ClientMessageId.BEACON_FIND_ALL, ClientMessageId.BEACON_FIND_ALL_COMPLETED)
 		{
 		}
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Devices;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
@@ -18,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		FindDevicesFormatter : OutgoingRequestFormatter<FindDevices, Device[], FindAllDto, FindAllCompletedDto>
 	{
 		public FindDevicesFormatter()
-			: base(5, 6)
+			: base(ClientMessageId.DEVICE_FIND_ALL, ClientMessageId.DEVICE_FIND_ALL_COMPLETED)
 		{
 		}
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Messages;
 using Belretor.RENTEVAN.API.Common;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		FindMessagesFormatter : OutgoingRequestFormatter<FindMessages, Message[], FindAllDto, FindAllCompletedDto>
 	{
 		public FindMessagesFormatter()
-			: base(19, 20)
+			: base(ClientMessageId.MESSAGE_FIND_ALL, ClientMessageId.MESSAGE_FIND_ALL_COMPLETED)
 		{
 		}
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DevicePriority;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		GetDevicePriorityResultDto>
 	{
 		public GetDevicePriorityFormatter()
-			: base(103, 104)
+			: base(ClientMessageId.DEVICE_PRIORITY_GET, ClientMessageId.DEVICE_PRIORITY_GET_COMPLETED)
 		{
 		}
 

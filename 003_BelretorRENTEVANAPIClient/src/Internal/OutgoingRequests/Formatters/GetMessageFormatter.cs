@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Messages;
 using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientMessageDtos;
@@ -17,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// <summary>
         /// The two numbers are passed to the base formatter; they are not interpreted here.
         /// </summary>
-        public GetMessageFormatter() : base(15, 16)
+        public GetMessageFormatter() : base(ClientMessageId.MESSAGE_GET, ClientMessageId.MESSAGE_GET_COMPLETED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Messages;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetMessagesFormatter : OutgoingRequestFormatter<GetMessages, RENTEVAN.API.Client.Messages.Message[], GetAllCompleted>
     {
-        public GetMessagesFormatter() : base(17, 18)
+        public GetMessagesFormatter() : base(ClientMessageId.MESSAGE_GET_ALL, ClientMessageId.MESSAGE_GET_ALL_COMPLETED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.NetworkTree;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetNetworkNodesExtendedFormatter : OutgoingRequestFormatter<GetNetworkNodesExtendedRequest, RENTEVAN.API.Client.NetworkTree.GetNetworkNodesExtendedResponse, Protocol.Client.Dto.ClientNetworkNodesDtos.GetNetworkNodesExtendedResponse>
     {
-        public GetNetworkNodesExtendedFormatter() : base(119, 120)
+        public GetNetworkNodesExtendedFormatter() : base(ClientMessageId.NETWORKTREE_GET_NODES_EXTENDED, ClientMessageId.NETWORKTREE_GET_NODES_COMPLETED_EXTENDED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.NetworkTree;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetNetworkNodesFormatter : OutgoingRequestFormatter<GetNetworkNodes, NetworkNode[], Node[]>
     {
-        public GetNetworkNodesFormatter() : base(47, 48)
+        public GetNetworkNodesFormatter() : base(ClientMessageId.NETWORKTREE_GET_NODES, ClientMessageId.NETWORKTREE_GET_NODES_COMPLETED)
         {   
         }
 

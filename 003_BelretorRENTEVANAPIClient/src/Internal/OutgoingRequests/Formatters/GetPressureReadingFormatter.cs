@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Sensors.Pressure;
 using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetPressureReadingFormatter : OutgoingRequestFormatter<GetPressureReading, RENTEVAN.API.Client.Sensors.Pressure.PressureReading, GetPressure, GetPressureCompleted>
     {
-        public GetPressureReadingFormatter() : base(58, 59)
+        public GetPressureReadingFormatter() : base(ClientMessageId.DEVICE_PRESSURE_READING_GET, ClientMessageId.DEVICE_PRESSURE_READING_GET_COMPLETED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Sensors.Pressure;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetPressureReadingsFormatter : OutgoingRequestFormatter<GetPressureReadings, RENTEVAN.API.Client.Sensors.Pressure.PressureReading[], GetPressureAllCompleted>
     {
-        public GetPressureReadingsFormatter() : base(60, 61)
+        public GetPressureReadingsFormatter() : base(ClientMessageId.DEVICE_PRESSURE_READING_GET_ALL, ClientMessageId.DEVICE_PRESSURE_READING_GET_ALL_COMPLETED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
@@ -21,8 +22,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public GetRelayEntriesFormatter() : base(
-            81,
-            82)
+            ClientMessageId.RELAY_ENTRIES_GET,
+            ClientMessageId.RELAY_ENTRIES_GET_RESULT)
         { }
 
         protected override Request CreateDataObjectFromRequest(GetRelayEntriesRequest request) => 

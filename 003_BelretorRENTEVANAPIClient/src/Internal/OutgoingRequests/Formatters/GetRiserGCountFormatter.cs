@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.RiserTrackers;
 using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientRiserTrackerDtos;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetRiserGCountFormatter : OutgoingRequestFormatter<RENTEVAN.API.Client.RiserTrackers.GetRiserGCount, GetRiserGCountResult, Protocol.Client.Dto.ClientRiserTrackerDtos.GetRiserGCount, RequestCompleted>
     {
-        public GetRiserGCountFormatter() : base(79, 80)
+        public GetRiserGCountFormatter() : base(ClientMessageId.RISER_G_COUNT_GET, ClientMessageId.RISER_G_COUNT_GET_COMPLETED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.ScanWindow;
 using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetScanWindowFormatter : OutgoingRequestFormatter<GetScanWindowRequest, GetScanWindowResponse, GetDeviceFunctionality, GetDeviceFunctionalityResponse>
     {
-        public GetScanWindowFormatter() : base(111, 112)
+        public GetScanWindowFormatter() : base(ClientMessageId.DEVICE_GET_FUNCTIONALITY, ClientMessageId.DEVICE_GET_FUNCTIONALITY_COMPLETED)
         {   
         }
 

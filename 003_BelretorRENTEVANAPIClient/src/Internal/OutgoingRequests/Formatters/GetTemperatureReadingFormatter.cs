@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Sensors.Temperature;
 using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientSensorDtos;
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetTemperatureReadingFormatter : OutgoingRequestFormatter<GetTemperatureReading, RENTEVAN.API.Client.Sensors.Temperature.TemperatureReading, GetTemperature, GetTemperatureCompleted>
     {
-        public GetTemperatureReadingFormatter() : base(62, 63)
+        public GetTemperatureReadingFormatter() : base(ClientMessageId.DEVICE_TEMPERATURE_READING_GET, ClientMessageId.DEVICE_TEMPERATURE_READING_GET_COMPLETED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Sensors.Temperature;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetTemperatureReadingsFormatter : OutgoingRequestFormatter<GetTemperatureReadings, RENTEVAN.API.Client.Sensors.Temperature.TemperatureReading[], GetTemperatureAllCompleted>
     {
-        public GetTemperatureReadingsFormatter() : base(64, 65)
+        public GetTemperatureReadingsFormatter() : base(ClientMessageId.DEVICE_TEMPERATURE_READING_GET_ALL, ClientMessageId.DEVICE_TEMPERATURE_READING_GET_ALL_COMPLETED)
         {   
         }
 

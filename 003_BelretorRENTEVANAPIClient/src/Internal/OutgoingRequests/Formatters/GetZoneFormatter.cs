@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Zones;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetZoneFormatter : OutgoingRequestFormatter<RENTEVAN.API.Client.Zones.GetZone, RENTEVAN.API.Client.Zones.Zone, Protocol.Client.Dto.ClientZoneDtos.GetZone, GetZoneCompleted>
     {
-        public GetZoneFormatter() : base(41, 42)
+        public GetZoneFormatter() : base(ClientMessageId.ZONE_GET, ClientMessageId.ZONE_GET_COMPLETED)
         {   
         }
 

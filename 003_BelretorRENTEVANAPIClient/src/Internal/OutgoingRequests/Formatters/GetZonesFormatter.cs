@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Zones;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class GetZonesFormatter : OutgoingRequestFormatter<GetZones, RENTEVAN.API.Client.Zones.Zone[], GetAllZonesCompleted>
     {
-        public GetZonesFormatter() : base(43, 44)
+        public GetZonesFormatter() : base(ClientMessageId.ZONE_GET_ALL, ClientMessageId.ZONE_GET_ALL_COMPLETED)
         {   
         }
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -17,8 +18,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public RemoveRelayEntryFormatter() : base(
-            85,
-            86)
+            ClientMessageId.RELAY_ENTRY_REMOVE,
+            ClientMessageId.RELAY_ENTRY_REMOVE_RESULT)
         { }
 
         protected override Request CreateDataObjectFromRequest(RemoveRelayEntryRequest request) =>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
@@ -19,8 +20,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public RemoveZoneBeaconFormatter() : base(
-            37,
-            38)
+            ClientMessageId.ZONE_BEACON_REMOVE,
+            ClientMessageId.ZONE_BEACON_REMOVE_COMPLETED)
         { }
 
         /// <summary>

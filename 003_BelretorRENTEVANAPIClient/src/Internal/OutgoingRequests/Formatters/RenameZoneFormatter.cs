@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
@@ -17,8 +18,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public RenameZoneFormatter() : base(
-            33,
-            34)
+            ClientMessageId.ZONE_RENAME,
+            ClientMessageId.ZONE_RENAME_COMPLETED)
         { }
 
         protected override ResultDto CreateDataObjectFromRequest(Request request) => 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.Antenna;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -17,8 +18,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     internal class SelectAntennaFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, RequestDtoResult>
     {
         public SelectAntennaFormatter() : base(
-            75,
-            76)
+            ClientMessageId.DEVICE_SET_FUNCTIONALITY,
+            ClientMessageId.DEVICE_SET_FUNCTIONALITY_COMPLETED)
         { }
 
         protected override RequestDto CreateDataObjectFromRequest(Request request)

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Messages;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -17,8 +18,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public SendMessageFormatter() : base(
-            13,
-            14)
+            ClientMessageId.MESSAGE_SEND,
+            ClientMessageId.MESSAGE_SEND_COMPLETED)
         { }
 
         protected override Request CreateDataObjectFromRequest(SendMessage request) => 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DevicePriority;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -16,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		SetDevicePriorityResultDto>
 	{
 		public SetDevicePriorityFormatter()
-			: base(101, 102)
+			: base(ClientMessageId.DEVICE_PRIORITY_SET, ClientMessageId.DEVICE_PRIORITY_SET_COMPLETED)
 		{
 		}
 

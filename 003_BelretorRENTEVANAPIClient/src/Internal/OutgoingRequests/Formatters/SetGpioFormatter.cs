@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System.Linq;
 using Belretor.RENTEVAN.API.Client.Sensors.Gpio;
 using Belretor.RENTEVAN.API.Common;
@@ -11,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// </summary>
     internal class SetGpioFormatter : OutgoingRequestFormatter<SetGpioRequest, SetGpioResponse, SDto.SetGpio, SDto.SetGpioResult>
     {
-        public SetGpioFormatter() : base(117, 118)
+        public SetGpioFormatter() : base(ClientMessageId.DEVICE_GPIO_SET, ClientMessageId.DEVICE_GPIO_SET_COMPLETED)
         { }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using System;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.Lock;
@@ -14,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     internal class SetLockFormatter : OutgoingRequestFormatter<
         SetLockRequest, RequestResult, RequestDto, RequestDtoResult >
     {
-        public SetLockFormatter() : base(75, 76)
+        public SetLockFormatter() : base(ClientMessageId.DEVICE_SET_FUNCTIONALITY, ClientMessageId.DEVICE_SET_FUNCTIONALITY_COMPLETED)
         { }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Profiles;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
@@ -18,8 +19,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public SetProfileFormatter() : base(
-            52,
-            53)
+            ClientMessageId.DEVICE_PROFILE_SET,
+            ClientMessageId.DEVICE_PROFILE_SET_COMPLETED)
         { }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
@@ -16,8 +17,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public SetRelayStateFormatter() : base(
-            87,
-            88)
+            ClientMessageId.RELAY_SET_STATE,
+            ClientMessageId.RELAY_SET_STATE_RESULT)
         { }
 
         protected override Request CreateDataObjectFromRequest(SetRelayStateRequest request) =>

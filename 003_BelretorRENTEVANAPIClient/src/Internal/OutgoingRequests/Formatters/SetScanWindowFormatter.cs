@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.ScanWindow;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
@@ -20,8 +21,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// tells the device which setting is meant.
         /// </summary>
         public SetScanWindowFormatter() : base(
-            75,
-            76)
+            ClientMessageId.DEVICE_SET_FUNCTIONALITY,
+            ClientMessageId.DEVICE_SET_FUNCTIONALITY_COMPLETED)
         { }
 
         protected override RequestDto CreateDataObjectFromRequest(Request request)

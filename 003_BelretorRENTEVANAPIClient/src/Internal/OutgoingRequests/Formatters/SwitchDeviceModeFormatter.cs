@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceMode;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
@@ -18,8 +19,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public SwitchDeviceModeFormatter() : base(
-            93,
-            94)
+            ClientMessageId.DEVICE_MODE_SWITCH,
+            ClientMessageId.DEVICE_MODE_SWITCH_COMPLETED)
         { }
 
         protected override ResultDto CreateDataObjectFromRequest(Request request) =>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Lights;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
@@ -17,8 +18,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// The reply code 68 is the same one the switch-on formatter uses.
         /// </summary>
         public SwitchLightOffFormatter() : base(
-            67,
-            68)
+            ClientMessageId.DEVICE_LIGHT_SWITCH_OFF,
+            ClientMessageId.DEVICE_LIGHT_SWITCH_COMPLETED)
         { }
 
         protected override ResultDto CreateDataObjectFromRequest(Request request) =>

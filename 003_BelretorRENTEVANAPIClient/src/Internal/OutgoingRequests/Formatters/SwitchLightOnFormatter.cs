@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.Lights;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
@@ -17,8 +18,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// The request code differs from switch-off, but the reply code 68 is the same.
         /// </summary>
         public SwitchLightOnFormatter() : base(
-            66,
-            68)
+            ClientMessageId.DEVICE_LIGHT_SWITCH_ON,
+            ClientMessageId.DEVICE_LIGHT_SWITCH_COMPLETED)
         { }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.RiserTrackers;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
@@ -17,8 +18,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public UpdateRiserModeFormatter() : base(
-            77,
-            78)
+            ClientMessageId.RISER_MODE_UPDATE,
+            ClientMessageId.RISER_MODE_UPDATE_COMPLETED)
         { }
 
         protected override ResultDto CreateDataObjectFromRequest(Request request) =>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Zones;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.Common.Utils;
@@ -18,8 +19,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Message codes for the request and its reply.
         /// </summary>
         public UpdateZoneBeaconFormatter() : base(
-            39,
-            40)
+            ClientMessageId.ZONE_BEACON_UPDATE,
+            ClientMessageId.ZONE_BEACON_UPDATE_COMPLETED)
         { }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Sensors.Acceleration;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         /// <summary>
         /// The two numbers are handed to the base formatter as they are.
         /// </summary>
-        public AccelerationVectorUpdatedFormatter() : base(530, 24)
+        public AccelerationVectorUpdatedFormatter() : base(ClientMessageId.DEVICE_ACCELERATION_VECTOR_UPDATED, (ushort)SubscriptionEventType.DeviceAccelerationVectorUpdated)
         {
         }
 

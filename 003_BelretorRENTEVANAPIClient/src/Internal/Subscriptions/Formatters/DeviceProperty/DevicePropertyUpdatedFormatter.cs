@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceProperty;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.DeviceP
 	internal class DevicePropertyUpdatedFormatter : SubscriptionFormatter<DevicePropertyUpdated, DevicePropertyUpdatedDto>
 	{
 		public DevicePropertyUpdatedFormatter()
-			: base(608, 71)
+			: base(ClientMessageId.DEVICE_PROPERTY_UPDATED, (ushort)SubscriptionEventType.DevicePropertyUpdated)
 		{
 		}
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceProperty;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -13,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.DeviceP
 	internal class ReadDevicePropertyFailedFormatter : SubscriptionFormatter<ReadDevicePropertyFailed, ReadDevicePropertyFailedDto>
 	{
 		public ReadDevicePropertyFailedFormatter()
-			: base(612, 75)
+			: base(ClientMessageId.DEVICE_PROPERTY_READ_FAILED, (ushort)SubscriptionEventType.DevicePropertyReadFailed)
 		{
 		}
 

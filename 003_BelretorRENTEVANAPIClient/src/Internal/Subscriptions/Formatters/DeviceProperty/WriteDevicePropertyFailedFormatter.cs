@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Devices.DeviceProperty;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -15,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.DeviceP
 		WriteDevicePropertyFailedDto>
 	{
 		public WriteDevicePropertyFailedFormatter()
-			: base(607, 73)
+			: base(ClientMessageId.DEVICE_PROPERTY_WRITE_FAILED, (ushort)SubscriptionEventType.DevicePropertyWriteFailed)
 		{
 		}
 

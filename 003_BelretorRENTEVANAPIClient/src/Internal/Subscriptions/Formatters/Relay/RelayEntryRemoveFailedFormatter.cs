@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -12,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
 	internal class RelayEntryRemoveFailedFormatter : SubscriptionFormatter<RelayEntryRemoveFailed, RelayEntryRemoveFailedDto>
 	{
 		public RelayEntryRemoveFailedFormatter()
-			: base(570, 59)
+			: base(ClientMessageId.RELAY_ENTRY_REMOVE_FAILED, (ushort)SubscriptionEventType.RelayEntryRemoveFailed)
 		{
 		}
 

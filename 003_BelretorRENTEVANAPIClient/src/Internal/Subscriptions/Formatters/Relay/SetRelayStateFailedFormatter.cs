@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -12,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
 	internal class SetRelayStateFailedFormatter : SubscriptionFormatter<SetRelayStateFailed, SetRelayStateFailedDto>
 	{
 		public SetRelayStateFailedFormatter()
-			: base(572, 61)
+			: base(ClientMessageId.RELAY_SET_STATE_FAILED, (ushort)SubscriptionEventType.RelaySetStateFailed)
 		{
 		}
 

@@ -1,3 +1,4 @@
+using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Client.Beacons.Relay;
 using Belretor.RENTEVAN.API.Common;
 using Belretor.RENTEVAN.API.Core.Subscriptions;
@@ -12,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
 	internal class SetRelayStateSucceedFormatter : SubscriptionFormatter<SetRelayStateSucceed, SetRelayStateSucceedDto>
 	{
 		public SetRelayStateSucceedFormatter()
-			: base(571, 60)
+			: base(ClientMessageId.RELAY_SET_STATE_SUCCEED, (ushort)SubscriptionEventType.RelaySetStateSucceed)
 		{
 		}
 
