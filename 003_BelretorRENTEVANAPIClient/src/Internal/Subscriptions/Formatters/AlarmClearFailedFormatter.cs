@@ -15,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class AlarmClearFailedFormatter : SubscriptionFormatter<AlarmClearFailed, ClearingFailed>
     {
         public AlarmClearFailedFormatter() 
-            : base((ushort) ClientMessageId.ALARM_CLEARING_FAILED, (ushort) SubscriptionEventType.AlarmClearingFailed)
+            : base(ClientMessageId.ALARM_CLEARING_FAILED, (ushort) SubscriptionEventType.AlarmClearingFailed)
         {
         }
 

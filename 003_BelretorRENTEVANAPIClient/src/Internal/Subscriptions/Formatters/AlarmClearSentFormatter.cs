@@ -20,7 +20,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         /// reaches this formatter.
         /// </summary>
         public AlarmClearSentFormatter() 
-            : base((ushort) ClientMessageId.ALARM_CLEAR_SENT, (ushort) SubscriptionEventType.AlarmClearSent)
+            : base(ClientMessageId.ALARM_CLEAR_SENT, (ushort) SubscriptionEventType.AlarmClearSent)
         {
         }
 

@@ -19,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         /// messages go to the wrong formatter.
         /// </summary>
         public AlarmClearedFormatter() 
-            : base((ushort) ClientMessageId.ALARM_CLEARED, (ushort) SubscriptionEventType.AlarmCleared)
+            : base(ClientMessageId.ALARM_CLEARED, (ushort) SubscriptionEventType.AlarmCleared)
         {
         }
 

@@ -13,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class AlarmCounterUpdatedFormatter : SubscriptionFormatter<AlarmCounterUpdated, Updated>
     {
         public AlarmCounterUpdatedFormatter() 
-            : base((ushort) ClientMessageId.ALARM_COUNTER_UPDATED, (ushort) SubscriptionEventType.AlarmCounterUpdated)
+            : base(ClientMessageId.ALARM_COUNTER_UPDATED, (ushort) SubscriptionEventType.AlarmCounterUpdated)
         {
         }
 

@@ -15,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class AlarmRaisedFormatter : SubscriptionFormatter<AlarmRaised, Raised>
     {
         public AlarmRaisedFormatter() 
-            : base((ushort) ClientMessageId.ALARM_RAISED, (ushort) SubscriptionEventType.AlarmRaised)
+            : base(ClientMessageId.ALARM_RAISED, (ushort) SubscriptionEventType.AlarmRaised)
         {
         }
 

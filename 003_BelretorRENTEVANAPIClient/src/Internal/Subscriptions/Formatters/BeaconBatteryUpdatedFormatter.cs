@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class BeaconBatteryUpdatedFormatter : SubscriptionFormatter<BeaconBatteryUpdated, BatteryUpdated>
     {
         public BeaconBatteryUpdatedFormatter() 
-            : base((ushort) ClientMessageId.BEACON_BATTERY_UPDATED, (ushort) SubscriptionEventType.BeaconBatteryUpdated)
+            : base(ClientMessageId.BEACON_BATTERY_UPDATED, (ushort) SubscriptionEventType.BeaconBatteryUpdated)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class BeaconConnectedFormatter : SubscriptionFormatter<BeaconConnected, Connected>
     {
         public BeaconConnectedFormatter()
-            : base((ushort) ClientMessageId.BEACON_CONNECTED, (ushort) SubscriptionEventType.BeaconConnected)
+            : base(ClientMessageId.BEACON_CONNECTED, (ushort) SubscriptionEventType.BeaconConnected)
         {
         }
 

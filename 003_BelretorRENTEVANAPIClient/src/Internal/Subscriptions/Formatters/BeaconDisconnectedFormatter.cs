@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class BeaconDisconnectedFormatter : SubscriptionFormatter<BeaconDisconnected, Disconnected>
     {
         public BeaconDisconnectedFormatter() 
-            : base((ushort) ClientMessageId.BEACON_DISCONNECTED, (ushort) SubscriptionEventType.BeaconDisconnected)
+            : base(ClientMessageId.BEACON_DISCONNECTED, (ushort) SubscriptionEventType.BeaconDisconnected)
         {
         }
 

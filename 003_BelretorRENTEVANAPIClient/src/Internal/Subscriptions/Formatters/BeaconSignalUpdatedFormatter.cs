@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class BeaconSignalUpdatedFormatter : SubscriptionFormatter<BeaconSignalUpdated, SignalUpdated>
     {
         public BeaconSignalUpdatedFormatter() 
-            : base((ushort) ClientMessageId.BEACON_SIGNAL_UPDATED, (ushort) SubscriptionEventType.BeaconSignalUpdated)
+            : base(ClientMessageId.BEACON_SIGNAL_UPDATED, (ushort) SubscriptionEventType.BeaconSignalUpdated)
         {
         }
 

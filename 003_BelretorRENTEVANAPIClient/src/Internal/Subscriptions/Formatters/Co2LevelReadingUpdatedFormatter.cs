@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<Co2LevelReadingUpdated, Co2LevelUpdated>
     {
         public  Co2LevelReadingUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_CO2_LEVEL_READING_UPDATED, (ushort)SubscriptionEventType.DeviceCo2LevelReadingUpdated)
+            : base(ClientMessageId.DEVICE_CO2_LEVEL_READING_UPDATED, (ushort)SubscriptionEventType.DeviceCo2LevelReadingUpdated)
         {
         }
 

@@ -13,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceBatteryUpdatedFormatter : SubscriptionFormatter<DeviceBatteryUpdated, BatteryUpdated>
     {
         public DeviceBatteryUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_BATTERY_UPDATED, (ushort) SubscriptionEventType.DeviceBatteryUpdated)
+            : base(ClientMessageId.DEVICE_BATTERY_UPDATED, (ushort) SubscriptionEventType.DeviceBatteryUpdated)
         {
         }
 

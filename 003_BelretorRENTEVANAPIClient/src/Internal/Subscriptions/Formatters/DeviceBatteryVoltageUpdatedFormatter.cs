@@ -15,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceBatteryVoltageUpdatedFormatter : SubscriptionFormatter<DeviceBatteryVoltageUpdated, BatteryVoltageUpdated>
     {
         public DeviceBatteryVoltageUpdatedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_BATTERY_VOLTAGE_UPDATED, (ushort)SubscriptionEventType.DeviceBatteryVoltageUpdated)
+            : base(ClientMessageId.DEVICE_BATTERY_VOLTAGE_UPDATED, (ushort)SubscriptionEventType.DeviceBatteryVoltageUpdated)
         {
         }
 

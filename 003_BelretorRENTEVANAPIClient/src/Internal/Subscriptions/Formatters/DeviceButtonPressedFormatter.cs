@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceButtonPressedFormatter: SubscriptionFormatter<DeviceButtonPressed, Pressed>
     {
         public DeviceButtonPressedFormatter()
-            : base((ushort) ClientMessageId.DEVICE_BUTTON_PRESSED, (ushort) SubscriptionEventType.DeviceButtonPressed)
+            : base(ClientMessageId.DEVICE_BUTTON_PRESSED, (ushort) SubscriptionEventType.DeviceButtonPressed)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceConnectedFormatter : SubscriptionFormatter<DeviceConnected, Connected>
     {
         public DeviceConnectedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_CONNECTED, (ushort) SubscriptionEventType.DeviceConnected)
+            : base(ClientMessageId.DEVICE_CONNECTED, (ushort) SubscriptionEventType.DeviceConnected)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceDisconnectedFormatter : SubscriptionFormatter<DeviceDisconnected, Disconnected>
     {
         public DeviceDisconnectedFormatter()
-            : base((ushort) ClientMessageId.DEVICE_DISCONNECTED, (ushort) SubscriptionEventType.DeviceDisconnected)
+            : base(ClientMessageId.DEVICE_DISCONNECTED, (ushort) SubscriptionEventType.DeviceDisconnected)
         {
         }
 

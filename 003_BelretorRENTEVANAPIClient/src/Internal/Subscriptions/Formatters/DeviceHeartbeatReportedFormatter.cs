@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DeviceHeartbeatReported, HeartbeatReported>
     {
         public  DeviceHeartbeatReportedFormatter()
-            : base((ushort) ClientMessageId.DEVICE_HEARTBEAT_REPORTED, (ushort)SubscriptionEventType.DeviceHeartbeatReported)
+            : base(ClientMessageId.DEVICE_HEARTBEAT_REPORTED, (ushort)SubscriptionEventType.DeviceHeartbeatReported)
         {
         }
 

@@ -18,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DeviceModeUpdateFailed, DtoDeviceModeUpdateFailed>
     {
         public DeviceModeUpdateFailedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_MODE_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceModeUpdateFailed)
+            : base(ClientMessageId.DEVICE_MODE_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceModeUpdateFailed)
         {
         }
 

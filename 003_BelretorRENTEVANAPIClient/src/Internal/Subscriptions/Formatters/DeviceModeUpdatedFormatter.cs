@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceModeUpdatedFormatter : SubscriptionFormatter<DeviceModeUpdated, DtoDeviceModeUpdated>
     {
         public DeviceModeUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_MODE_UPDATED, (ushort) SubscriptionEventType.DeviceModeUpdated)
+            : base(ClientMessageId.DEVICE_MODE_UPDATED, (ushort) SubscriptionEventType.DeviceModeUpdated)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DevicePrioritySetFailed, DtoDevicePrioritySetFailed>
     {
         public DevicePrioritySetFailedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_PRIORITY_ON_FAILED, (ushort)SubscriptionEventType.DevicePrioritySetFailed)
+            : base(ClientMessageId.DEVICE_PRIORITY_ON_FAILED, (ushort)SubscriptionEventType.DevicePrioritySetFailed)
         {
         }
 

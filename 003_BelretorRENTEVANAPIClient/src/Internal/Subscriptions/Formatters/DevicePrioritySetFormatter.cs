@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DevicePrioritySetFormatter : SubscriptionFormatter<DevicePrioritySet, DtoDevicePrioritySet>
     {
         public DevicePrioritySetFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_PRIORITY_ON_SUCCEED, (ushort)SubscriptionEventType.DevicePrioritySet)
+            : base(ClientMessageId.DEVICE_PRIORITY_ON_SUCCEED, (ushort)SubscriptionEventType.DevicePrioritySet)
         {
         }
 

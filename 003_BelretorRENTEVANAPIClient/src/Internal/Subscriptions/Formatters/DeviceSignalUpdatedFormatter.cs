@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceSignalUpdatedFormatter : SubscriptionFormatter<DeviceSignalUpdated, SignalUpdated>
     {
         public DeviceSignalUpdatedFormatter()
-            : base((ushort) ClientMessageId.DEVICE_SIGNAL_UPDATED, (ushort) SubscriptionEventType.DeviceSignalUpdated)
+            : base(ClientMessageId.DEVICE_SIGNAL_UPDATED, (ushort) SubscriptionEventType.DeviceSignalUpdated)
         {
         }
 

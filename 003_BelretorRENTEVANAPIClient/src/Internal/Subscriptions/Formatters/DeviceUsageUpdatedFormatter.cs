@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class DeviceUsageUpdatedFormatter : SubscriptionFormatter<DeviceUsageUpdated, Updated>
     {
         public DeviceUsageUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_USAGE_UPDATED, (ushort) SubscriptionEventType.DeviceUsageUpdated)
+            : base(ClientMessageId.DEVICE_USAGE_UPDATED, (ushort) SubscriptionEventType.DeviceUsageUpdated)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DevicesDisconnected, Protocol.Client.Dto.ClientBeaconDtos.DevicesDisconnected>
     {
         public  DevicesDisconnectedFormatter()
-            : base((ushort) ClientMessageId.BEACON_DEVICES_DISCONNECTED, (ushort) SubscriptionEventType.DevicesDisconnected)
+            : base(ClientMessageId.BEACON_DEVICES_DISCONNECTED, (ushort) SubscriptionEventType.DevicesDisconnected)
         {
         }
 

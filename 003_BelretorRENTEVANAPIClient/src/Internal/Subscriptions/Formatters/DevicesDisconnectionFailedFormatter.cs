@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<DevicesDisconnectionFailed, Protocol.Client.Dto.ClientBeaconDtos.DevicesDisconnectionFailed>
     {
         public DevicesDisconnectionFailedFormatter()
-            : base((ushort) ClientMessageId.BEACON_DEVICES_DISCONNECTION_FAILED,
+            : base(ClientMessageId.BEACON_DEVICES_DISCONNECTION_FAILED,
                 (ushort) SubscriptionEventType.DevicesDisconnectionFailed)
         {
         }

@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class GatewayConnectedFormatter : SubscriptionFormatter<GatewayConnected, Connected>
     {
         public GatewayConnectedFormatter() 
-            : base((ushort) ClientMessageId.GATEWAY_CONNECTED, (ushort) SubscriptionEventType.GatewayConnected)
+            : base(ClientMessageId.GATEWAY_CONNECTED, (ushort) SubscriptionEventType.GatewayConnected)
         {
         }
 

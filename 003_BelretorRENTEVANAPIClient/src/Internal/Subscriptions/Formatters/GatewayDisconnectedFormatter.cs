@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class GatewayDisconnectedFormatter : SubscriptionFormatter<GatewayDisconnected, Disconnected>
     {
         public GatewayDisconnectedFormatter() 
-            : base((ushort) ClientMessageId.GATEWAY_DISCONNECTED, (ushort) SubscriptionEventType.GatewayDisconnected)
+            : base(ClientMessageId.GATEWAY_DISCONNECTED, (ushort) SubscriptionEventType.GatewayDisconnected)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<GnssReadingUpdated, GnssUpdated>
     {
         public GnssReadingUpdatedFormatter()
-            : base((ushort) ClientMessageId.DEVICE_GNSS_READING_UPDATED, (ushort) SubscriptionEventType.DeviceGnssReadingUpdated)
+            : base(ClientMessageId.DEVICE_GNSS_READING_UPDATED, (ushort) SubscriptionEventType.DeviceGnssReadingUpdated)
         {
         }
 

@@ -18,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<GpioConfigUpdated, Protocol.Client.Dto.ClientDeviceGpioDtos.GpioConfigUpdated>
     {
         public GpioConfigUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_GPIO_CONFIG_UPDATED, (ushort)SubscriptionEventType.DeviceGpioConfigUpdated)
+            : base(ClientMessageId.DEVICE_GPIO_CONFIG_UPDATED, (ushort)SubscriptionEventType.DeviceGpioConfigUpdated)
         {
         }
 

@@ -19,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<GpioLevelUpdated, Protocol.Client.Dto.ClientDeviceGpioDtos.GpioLevelUpdated>
     {
         public GpioLevelUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_GPIO_LEVEL_UPDATED, (ushort)SubscriptionEventType.DeviceGpioLevelUpdated)
+            : base(ClientMessageId.DEVICE_GPIO_LEVEL_UPDATED, (ushort)SubscriptionEventType.DeviceGpioLevelUpdated)
         {
         }
 

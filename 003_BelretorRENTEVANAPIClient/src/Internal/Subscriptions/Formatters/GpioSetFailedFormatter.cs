@@ -18,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class GpioSetFailedFormatter : SubscriptionFormatter<GpioSetFailed, DtoGpioSetFailed>
     {
         public GpioSetFailedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_GPIO_SET_FAILED, (ushort) SubscriptionEventType.DeviceGpioSetFailed)
+            : base(ClientMessageId.DEVICE_GPIO_SET_FAILED, (ushort) SubscriptionEventType.DeviceGpioSetFailed)
         {
         }
 

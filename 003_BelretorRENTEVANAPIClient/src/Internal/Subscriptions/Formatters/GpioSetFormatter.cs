@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class GpioSetFormatter : SubscriptionFormatter<GpioSet, DtoGpioSet>
     {
         public GpioSetFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_GPIO_SET_SUCCEED, (ushort) SubscriptionEventType.DeviceGpioSet)
+            : base(ClientMessageId.DEVICE_GPIO_SET_SUCCEED, (ushort) SubscriptionEventType.DeviceGpioSet)
         {
         }
 

@@ -18,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<HallEffectStatusUpdated, DtoHallEffectStatusUpdated>
     {
         public HallEffectStatusUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_HALL_EFFECT_STATUS_UPDATED, (ushort)SubscriptionEventType.DeviceHallEffectStatusUpdated)
+            : base(ClientMessageId.DEVICE_HALL_EFFECT_STATUS_UPDATED, (ushort)SubscriptionEventType.DeviceHallEffectStatusUpdated)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
         SubscriptionFormatter<HumidityReadingUpdated, HumidityUpdated>
     {
         public  HumidityReadingUpdatedFormatter() 
-            : base((ushort) ClientMessageId.DEVICE_HUMIDITY_READING_UPDATED, (ushort)SubscriptionEventType.DeviceHumidityReadingUpdated)
+            : base(ClientMessageId.DEVICE_HUMIDITY_READING_UPDATED, (ushort)SubscriptionEventType.DeviceHumidityReadingUpdated)
         {
         }
 

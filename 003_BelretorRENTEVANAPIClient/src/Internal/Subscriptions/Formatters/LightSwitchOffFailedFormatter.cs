@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchOffFailedFormatter : SubscriptionFormatter<LightSwitchOffFailed, ClientDeviceLightDtos.SwitchFailed>
     {
         public LightSwitchOffFailedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_LIGHT_SWITCH_OFF_FAILED, (ushort)SubscriptionEventType.DeviceLightSwitchOffFailed)
+            : base(ClientMessageId.DEVICE_LIGHT_SWITCH_OFF_FAILED, (ushort)SubscriptionEventType.DeviceLightSwitchOffFailed)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchOnFailedFormatter : SubscriptionFormatter<LightSwitchOnFailed, ClientDeviceLightDtos.SwitchFailed>
     {
         public LightSwitchOnFailedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_LIGHT_SWITCH_ON_FAILED, (ushort)SubscriptionEventType.DeviceLightSwitchOnFailed)
+            : base(ClientMessageId.DEVICE_LIGHT_SWITCH_ON_FAILED, (ushort)SubscriptionEventType.DeviceLightSwitchOnFailed)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchedOffFormatter : SubscriptionFormatter<LightSwitchedOff, Switched>
     {
         public LightSwitchedOffFormatter()
-            : base((ushort) ClientMessageId.DEVICE_LIGHT_SWITCHED_OFF, (ushort) SubscriptionEventType.DeviceLightSwitchedOff)
+            : base(ClientMessageId.DEVICE_LIGHT_SWITCHED_OFF, (ushort) SubscriptionEventType.DeviceLightSwitchedOff)
         {
         }
 

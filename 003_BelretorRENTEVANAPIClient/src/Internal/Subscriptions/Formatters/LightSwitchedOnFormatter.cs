@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LightSwitchedOnFormatter : SubscriptionFormatter<LightSwitchedOn, ClientDeviceLightDtos.Switched>
     {
         public LightSwitchedOnFormatter()
-            : base((ushort)ClientMessageId.DEVICE_LIGHT_SWITCHED_ON, (ushort)SubscriptionEventType.DeviceLightSwitchedOn)
+            : base(ClientMessageId.DEVICE_LIGHT_SWITCHED_ON, (ushort)SubscriptionEventType.DeviceLightSwitchedOn)
         {
         }
 

@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class LockUpdatedFormatter : SubscriptionFormatter<LockUpdated, ClientDeviceFunctionalityDtos.LockUpdated>
     {
         public LockUpdatedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_LOCK_UPDATED, (ushort)SubscriptionEventType.DeviceLockUpdated)
+            : base(ClientMessageId.DEVICE_LOCK_UPDATED, (ushort)SubscriptionEventType.DeviceLockUpdated)
         {
         }
 

@@ -15,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class MessageDeliveredFormatter : SubscriptionFormatter<MessageDelivered, ClientMessageDtos.MessageDelivered>
     {
         public MessageDeliveredFormatter()
-            : base((ushort)ClientMessageId.MESSAGE_DELIVERED, (ushort)SubscriptionEventType.MessageDelivered)
+            : base(ClientMessageId.MESSAGE_DELIVERED, (ushort)SubscriptionEventType.MessageDelivered)
         {
         }
 

@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class MessageDeliveryFailedFormatter : SubscriptionFormatter<MessageDeliveryFailed, ClientMessageDtos.MessageDeliveryFailed>
     {
         public MessageDeliveryFailedFormatter()
-            : base((ushort)ClientMessageId.MESSAGE_DELIVERY_FAILED, (ushort)SubscriptionEventType.MessageDeliveryFailed)
+            : base(ClientMessageId.MESSAGE_DELIVERY_FAILED, (ushort)SubscriptionEventType.MessageDeliveryFailed)
         {
         }
 

@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class MessageReadFormatter : SubscriptionFormatter<MessageRead, ClientMessageDtos.MessageRead>
     {
         public MessageReadFormatter()
-            : base((ushort)ClientMessageId.MESSAGE_READ, (ushort)SubscriptionEventType.MessageRead)
+            : base(ClientMessageId.MESSAGE_READ, (ushort)SubscriptionEventType.MessageRead)
         {
         }
 

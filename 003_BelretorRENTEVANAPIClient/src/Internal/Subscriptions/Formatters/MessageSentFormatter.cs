@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class MessageSentFormatter : SubscriptionFormatter<MessageSent, ClientMessageDtos.MessageSent>
     {
         public MessageSentFormatter()
-            : base((ushort)ClientMessageId.MESSAGE_SENT, (ushort)SubscriptionEventType.MessageSent)
+            : base(ClientMessageId.MESSAGE_SENT, (ushort)SubscriptionEventType.MessageSent)
         {
         }
 

@@ -15,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ModelNumberUpdatedFormatter : SubscriptionFormatter<ModelNumberUpdated, ClientModelNumberDtos.ModelNumberUpdated>
     {
         public ModelNumberUpdatedFormatter()
-            : base((ushort)ClientMessageId.MODEL_NUMBER_UPDATED, (ushort)SubscriptionEventType.ModelNumberUpdated)
+            : base(ClientMessageId.MODEL_NUMBER_UPDATED, (ushort)SubscriptionEventType.ModelNumberUpdated)
         {
         }
 

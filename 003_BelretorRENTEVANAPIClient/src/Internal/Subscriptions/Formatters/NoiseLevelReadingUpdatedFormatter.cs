@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class NoiseLevelReadingUpdatedFormatter : SubscriptionFormatter<NoiseLevelReadingUpdated, ClientSensorDtos.NoiseLevelUpdated>
     {
         public NoiseLevelReadingUpdatedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_NOISE_LEVEL_READING_UPDATED, (ushort)SubscriptionEventType.DeviceNoiseLevelReadingUpdated)
+            : base(ClientMessageId.DEVICE_NOISE_LEVEL_READING_UPDATED, (ushort)SubscriptionEventType.DeviceNoiseLevelReadingUpdated)
         {
         }
 

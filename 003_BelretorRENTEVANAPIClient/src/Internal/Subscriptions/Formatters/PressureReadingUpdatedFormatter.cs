@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class PressureReadingUpdatedFormatter : SubscriptionFormatter<PressureReadingUpdated, ClientSensorDtos.PressureUpdated>
     {
         public PressureReadingUpdatedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_PRESSURE_READING_UPDATED, (ushort)SubscriptionEventType.DevicePressureReadingUpdated)
+            : base(ClientMessageId.DEVICE_PRESSURE_READING_UPDATED, (ushort)SubscriptionEventType.DevicePressureReadingUpdated)
         {
         }
 

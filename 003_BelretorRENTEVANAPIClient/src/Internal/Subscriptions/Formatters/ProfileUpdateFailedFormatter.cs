@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ProfileUpdateFailedFormatter : SubscriptionFormatter<ProfileUpdateFailed, ClientDeviceProfileDtos.UpdateFailed>
     {
         public ProfileUpdateFailedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_PROFILE_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceProfileUpdateFailed)
+            : base(ClientMessageId.DEVICE_PROFILE_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceProfileUpdateFailed)
         {
         }
 

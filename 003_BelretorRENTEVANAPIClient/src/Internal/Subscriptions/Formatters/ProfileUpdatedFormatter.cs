@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ProfileUpdatedFormatter : SubscriptionFormatter<ProfileUpdated, ClientDeviceProfileDtos.Updated>
     {
         public ProfileUpdatedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_PROFILE_UPDATED, (ushort)SubscriptionEventType.DeviceProfileUpdated)
+            : base(ClientMessageId.DEVICE_PROFILE_UPDATED, (ushort)SubscriptionEventType.DeviceProfileUpdated)
         {
         }
 

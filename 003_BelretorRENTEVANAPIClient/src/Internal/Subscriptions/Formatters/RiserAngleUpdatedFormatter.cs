@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserAngleUpdatedFormatter : SubscriptionFormatter<RiserAngleUpdated, ClientRiserTrackerDtos.AngleUpdated>
     {
         public RiserAngleUpdatedFormatter()
-            : base((ushort)ClientMessageId.RISER_ANGLE_UPDATED, (ushort)SubscriptionEventType.RiserAngleUpdated)
+            : base(ClientMessageId.RISER_ANGLE_UPDATED, (ushort)SubscriptionEventType.RiserAngleUpdated)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserGCountGetFailedFormatter : SubscriptionFormatter<RiserGCountGetFailed, ClientRiserTrackerDtos.RiserGCountGetFailed>
     {
         public RiserGCountGetFailedFormatter()
-            : base((ushort)ClientMessageId.RISER_G_COUNT_GET_FAILED, (ushort)SubscriptionEventType.RiserGCountGetFailed)
+            : base(ClientMessageId.RISER_G_COUNT_GET_FAILED, (ushort)SubscriptionEventType.RiserGCountGetFailed)
         {
         }
 

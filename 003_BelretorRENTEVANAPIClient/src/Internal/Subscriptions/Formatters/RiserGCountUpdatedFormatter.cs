@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserGCountUpdatedFormatter : SubscriptionFormatter<RiserGCountUpdated, ClientRiserTrackerDtos.RiserGCountUpdated>
     {
         public RiserGCountUpdatedFormatter()
-            : base((ushort)ClientMessageId.RISER_G_COUNT_UPDATED, (ushort)SubscriptionEventType.RiserGCountUpdated)
+            : base(ClientMessageId.RISER_G_COUNT_UPDATED, (ushort)SubscriptionEventType.RiserGCountUpdated)
         {
         }
 

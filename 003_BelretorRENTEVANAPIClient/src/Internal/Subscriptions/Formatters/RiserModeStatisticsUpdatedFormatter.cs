@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserModeStatisticsUpdatedFormatter : SubscriptionFormatter<RiserModeStatisticsUpdated, ClientRiserTrackerDtos.RiserModeStatisticsUpdated>
     {
         public RiserModeStatisticsUpdatedFormatter()
-            : base((ushort)ClientMessageId.RISER_MODE_STATISTICS_UPDATED, (ushort)SubscriptionEventType.RiserModeStatisticsUpdated)
+            : base(ClientMessageId.RISER_MODE_STATISTICS_UPDATED, (ushort)SubscriptionEventType.RiserModeStatisticsUpdated)
         {
         }
 

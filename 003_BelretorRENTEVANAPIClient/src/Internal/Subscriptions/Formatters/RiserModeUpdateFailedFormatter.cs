@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserModeUpdateFailedFormatter : SubscriptionFormatter<RiserModeUpdateFailed, ClientRiserTrackerDtos.RiserModeUpdateFailed>
     {
         public RiserModeUpdateFailedFormatter()
-            : base((ushort)ClientMessageId.RISER_MODE_UPDATE_FAILED, (ushort)SubscriptionEventType.RiserModeUpdateFailed)
+            : base(ClientMessageId.RISER_MODE_UPDATE_FAILED, (ushort)SubscriptionEventType.RiserModeUpdateFailed)
         {
         }
 

@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserModeUpdatedFormatter : SubscriptionFormatter<RiserModeUpdated, ClientRiserTrackerDtos.RiserModeUpdated>
     {
         public RiserModeUpdatedFormatter()
-            : base((ushort)ClientMessageId.RISER_MODE_UPDATED, (ushort)SubscriptionEventType.RiserModeUpdated)
+            : base(ClientMessageId.RISER_MODE_UPDATED, (ushort)SubscriptionEventType.RiserModeUpdated)
         {
         }
 

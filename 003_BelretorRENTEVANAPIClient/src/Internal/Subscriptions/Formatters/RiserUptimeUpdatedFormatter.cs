@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class RiserUptimeUpdatedFormatter : SubscriptionFormatter<RiserUptimeUpdated, ClientRiserTrackerDtos.UptimeUpdated>
     {
         public RiserUptimeUpdatedFormatter()
-            : base((ushort)ClientMessageId.RISER_UPTIME_UPDATED, (ushort)SubscriptionEventType.RiserUptimeUpdated)
+            : base(ClientMessageId.RISER_UPTIME_UPDATED, (ushort)SubscriptionEventType.RiserUptimeUpdated)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ScanWindowUpdateFailedFormatter : SubscriptionFormatter<ScanWindowUpdateFailed, ClientDeviceFunctionalityDtos.ScanWindowUpdateFailed>
     {
         public ScanWindowUpdateFailedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SCAN_WINDOW_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceScanWindowUpdateFailed)
+            : base(ClientMessageId.DEVICE_SCAN_WINDOW_UPDATE_FAILED, (ushort)SubscriptionEventType.DeviceScanWindowUpdateFailed)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ScanWindowUpdateSentFormatter : SubscriptionFormatter<ScanWindowUpdateSent, ClientDeviceFunctionalityDtos.ScanWindowUpdateSent>
     {
         public ScanWindowUpdateSentFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SCAN_WINDOW_UPDATE_SENT, (ushort)SubscriptionEventType.DeviceScanWindowUpdateSent)
+            : base(ClientMessageId.DEVICE_SCAN_WINDOW_UPDATE_SENT, (ushort)SubscriptionEventType.DeviceScanWindowUpdateSent)
         {
         }
 

@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class ScanWindowUpdatedFormatter : SubscriptionFormatter<ScanWindowUpdated, ClientDeviceFunctionalityDtos.ScanWindowUpdated>
     {
         public ScanWindowUpdatedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SCAN_WINDOW_UPDATED, (ushort)SubscriptionEventType.DeviceScanWindowUpdated)
+            : base(ClientMessageId.DEVICE_SCAN_WINDOW_UPDATED, (ushort)SubscriptionEventType.DeviceScanWindowUpdated)
         {
         }
 

@@ -19,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SelectAntennaFailedFormatter : SubscriptionFormatter<SelectAntennaFailed, ClientDeviceFunctionalityDtos.SelectAntennaFailed>
     {
         public SelectAntennaFailedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SELECT_ANTENNA_FAILED, (ushort)SubscriptionEventType.DeviceSelectAntennaFailed)
+            : base(ClientMessageId.DEVICE_SELECT_ANTENNA_FAILED, (ushort)SubscriptionEventType.DeviceSelectAntennaFailed)
         {
         }
 

@@ -19,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SelectAntennaSentFormatter : SubscriptionFormatter<SelectAntennaSent, ClientDeviceFunctionalityDtos.SelectAntennaSent>
     {
         public SelectAntennaSentFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SELECT_ANTENNA_SENT, (ushort)SubscriptionEventType.DeviceSelectAntennaSent)
+            : base(ClientMessageId.DEVICE_SELECT_ANTENNA_SENT, (ushort)SubscriptionEventType.DeviceSelectAntennaSent)
         {
         }
 

@@ -19,7 +19,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SelectAntennaSucceedFormatter : SubscriptionFormatter<SelectAntennaSucceed, ClientDeviceFunctionalityDtos.SelectAntennaSucceed>
     {
         public SelectAntennaSucceedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SELECT_ANTENNA_SUCCEED, (ushort)SubscriptionEventType.DeviceSelectAntennaSucceed)
+            : base(ClientMessageId.DEVICE_SELECT_ANTENNA_SUCCEED, (ushort)SubscriptionEventType.DeviceSelectAntennaSucceed)
         {
         }
 

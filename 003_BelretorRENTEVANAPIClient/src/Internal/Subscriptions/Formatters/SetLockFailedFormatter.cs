@@ -18,7 +18,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SetLockFailedFormatter : SubscriptionFormatter<SetLockFailed, ClientDeviceFunctionalityDtos.SetLockFailed>
     {
         public SetLockFailedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SET_LOCK_FAILED, (ushort)SubscriptionEventType.DeviceSetLockFailed)
+            : base(ClientMessageId.DEVICE_SET_LOCK_FAILED, (ushort)SubscriptionEventType.DeviceSetLockFailed)
         {
         }
 

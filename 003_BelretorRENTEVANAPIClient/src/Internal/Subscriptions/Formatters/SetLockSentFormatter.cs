@@ -15,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SetLockSentFormatter : SubscriptionFormatter<SetLockSent, ClientDeviceFunctionalityDtos.SetLockSent>
     {
         public SetLockSentFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SET_LOCK_SENT, (ushort)SubscriptionEventType.DeviceSetLockSent)
+            : base(ClientMessageId.DEVICE_SET_LOCK_SENT, (ushort)SubscriptionEventType.DeviceSetLockSent)
         {
         }
 

@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class SetLockSucceedFormatter : SubscriptionFormatter<SetLockSucceed, ClientDeviceFunctionalityDtos.SetLockSucceed>
     {
         public SetLockSucceedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_SET_LOCK_SUCCEED, (ushort)SubscriptionEventType.DeviceSetLockSucceed)
+            : base(ClientMessageId.DEVICE_SET_LOCK_SUCCEED, (ushort)SubscriptionEventType.DeviceSetLockSucceed)
         {
         }
 

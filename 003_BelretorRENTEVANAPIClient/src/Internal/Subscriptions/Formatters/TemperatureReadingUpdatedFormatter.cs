@@ -17,7 +17,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters
     internal class TemperatureReadingUpdatedFormatter : SubscriptionFormatter<TemperatureReadingUpdated, ClientSensorDtos.TemperatureUpdated>
     {
         public TemperatureReadingUpdatedFormatter()
-            : base((ushort)ClientMessageId.DEVICE_TEMPERATURE_READING_UPDATED, (ushort)SubscriptionEventType.DeviceTemperatureReadingUpdated)
+            : base(ClientMessageId.DEVICE_TEMPERATURE_READING_UPDATED, (ushort)SubscriptionEventType.DeviceTemperatureReadingUpdated)
         {
         }
 

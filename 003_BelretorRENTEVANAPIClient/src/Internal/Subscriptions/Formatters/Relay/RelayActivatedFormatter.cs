@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayActivatedFormatter : SubscriptionFormatter<RelayActivated, ClientRelayDtos.RelayActivated>
     {
         public RelayActivatedFormatter()
-            : base((ushort)ClientMessageId.RELAY_ACTIVATED, (ushort)SubscriptionEventType.RelayActivated)
+            : base(ClientMessageId.RELAY_ACTIVATED, (ushort)SubscriptionEventType.RelayActivated)
         {
         }
 

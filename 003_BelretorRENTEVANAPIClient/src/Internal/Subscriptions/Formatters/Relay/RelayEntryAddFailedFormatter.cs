@@ -15,7 +15,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayEntryAddFailedFormatter : SubscriptionFormatter<RelayEntryAddFailed, ClientRelayDtos.RelayEntryAddFailed>
     {
         public RelayEntryAddFailedFormatter()
-            : base((ushort)ClientMessageId.RELAY_ENTRY_ADD_FAILED, (ushort)SubscriptionEventType.RelayEntryAddFailed)
+            : base(ClientMessageId.RELAY_ENTRY_ADD_FAILED, (ushort)SubscriptionEventType.RelayEntryAddFailed)
         {
         }
 

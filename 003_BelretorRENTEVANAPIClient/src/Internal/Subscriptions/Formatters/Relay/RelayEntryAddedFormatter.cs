@@ -14,7 +14,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayEntryAddedFormatter : SubscriptionFormatter<RelayEntryAdded, ClientRelayDtos.RelayEntryAdded>
     {
         public RelayEntryAddedFormatter()
-            : base((ushort)ClientMessageId.RELAY_ENTRY_ADDED, (ushort)SubscriptionEventType.RelayEntryAdded)
+            : base(ClientMessageId.RELAY_ENTRY_ADDED, (ushort)SubscriptionEventType.RelayEntryAdded)
         {
         }
 

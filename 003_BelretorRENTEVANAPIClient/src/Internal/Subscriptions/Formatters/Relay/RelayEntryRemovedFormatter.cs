@@ -16,7 +16,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.Subscriptions.Formatters.Relay
     internal class RelayEntryRemovedFormatter : SubscriptionFormatter<RelayEntryRemoved, ClientRelayDtos.RelayEntryRemoved>
     {
         public RelayEntryRemovedFormatter()
-            : base((ushort)ClientMessageId.RELAY_ENTRY_REMOVED, (ushort)SubscriptionEventType.RelayEntryRemoved)
+            : base(ClientMessageId.RELAY_ENTRY_REMOVED, (ushort)SubscriptionEventType.RelayEntryRemoved)
         {
         }
 
