@@ -90,16 +90,13 @@ namespace Belretor.RENTEVAN.API.Client
             // ConfigureFormatterResolver is handed to the builder as a delegate rather than called
             // here. It runs against whatever resolver instance the builder gives it, and this
             // class holds no resolver of its own.
-            var connection =
-                new ConnectionBuilder(endPoint)
+            return new ConnectionBuilder(endPoint)
                     .WithId(connectionId)
                     .WithAuthentication(authenticationToken)
                     .WithSettings(settings)
                     .WithFormatterResolver(ConfigureFormatterResolver)
                     .WithVersion(version ?? ApplicationVersion.GetProductVersion(Assembly.GetAssembly(typeof(BackendConnection))))
                     .Build();
-
-            return connection;
         }
 
         /// <summary>

@@ -53,11 +53,9 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 			// Id, name and limit are copied from the query unchanged, so any defaulting or
 			// validation has to happen before this point.
-			var dto = new Protocol.Client.Dto.ClientZoneDtos.FindZones(
+			return new Protocol.Client.Dto.ClientZoneDtos.FindZones(
 
 				new Protocol.Client.Dto.ClientZoneDtos.ZoneQuery(request.Query.Id, request.Query.Name, request.Query.Limit));
-
-			return dto;
 
 		}
 

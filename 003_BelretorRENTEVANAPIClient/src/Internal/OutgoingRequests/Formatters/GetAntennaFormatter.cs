@@ -26,20 +26,17 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             // The enum value is sent as an int; the lock formatter uses the same messages, so this
             // id alone selects which setting comes back.
             var functionalityId = (int) DeviceFunctionality.Antenna;
-            var result = new GetDeviceFunctionality(request.DeviceId.ToULong(), functionalityId);
-
-            return result;
+            return new GetDeviceFunctionality(request.DeviceId.ToULong(), functionalityId);
         }
 
         protected override GetAntennaResponse CreateResponseFromDataObject(GetDeviceFunctionalityResponse dto)
         {
             // When the reply holds no value the antenna type is null, but the request status is
             // still passed through.
-            var result = new GetAntennaResponse(
+            return new GetAntennaResponse(
                 status: Enumeration.Cast<RequestResult.RequestStatus>(dto.RequestStatus),
                 antennaType: dto.Value.HasValue ?Enumeration.Cast<AntennaType>(dto.Value) : (AntennaType?)null,
                 errorMessage: null);
-            return result;
         }
     }
 

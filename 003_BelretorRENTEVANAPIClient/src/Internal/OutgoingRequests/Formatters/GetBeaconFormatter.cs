@@ -45,9 +45,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 			// The request id is cast to ulong because the protocol Get message addresses beacons
 			// by a numeric id.
-			var dto = new Get((ulong)request.Id);
-
-			return dto;
+			return new Get((ulong)request.Id);
 
 		}
 
@@ -79,7 +77,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 			// Id, parent and gateway each become a DeviceId, and the protocol mode is cast into
 			// the client DeviceMode enum.
-			var beacon = new Beacon
+			return new Beacon
 				(
 				id: new DeviceId(source.Id),
 				parentId: new DeviceId(source.ParentId),
@@ -91,10 +89,6 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 				hardwareVersion: source.Hardware,
 				lastActive: source.LastActive.FromDto()
 				);
-
-
-
-			return beacon;
 
 		}
 

@@ -39,8 +39,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		protected override Get CreateDataObjectFromRequest(GetDevice request)
 		{
 			// The request id is cast to ulong to fit the protocol Get message.
-			var dto = new Get((ulong) request.Id);
-			return dto;
+			return new Get((ulong) request.Id);
 		}
 
 
@@ -59,7 +58,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 			// The lock value is passed through as received; only the mode goes through an enum
 			// cast.
-			var device = new Client.Devices.Device(
+			return new Client.Devices.Device(
 				id: new DeviceId(source.Id),
 				batteryLevel: source.BatteryLevel,
 				modelNumber: source.ModelNumber,
@@ -68,8 +67,6 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 				hardwareVersion: source.Hardware,
 				networkLock: source.Lock,
 				lastActive: source.LastActive.FromDto());
-
-			return device;
 		}
 
 

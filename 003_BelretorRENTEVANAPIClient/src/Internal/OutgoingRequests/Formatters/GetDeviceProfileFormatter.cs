@@ -40,8 +40,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		protected override Get CreateDataObjectFromRequest(GetProfile request)
 		{
 			// The profile is looked up by the owning device's id, cast to ulong.
-			var dto = new Get((ulong) request.DeviceId);
-			return dto;
+			return new Get((ulong) request.DeviceId);
 		}
 
 

@@ -37,8 +37,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		/// </returns>
 		protected override Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioConfig CreateDataObjectFromRequest(GetGpioConfig request)
 		{
-			var dto = new Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioConfig(request.DeviceId.ToULong(), request.PinNumber);
-			return dto;
+			return new Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioConfig(request.DeviceId.ToULong(), request.PinNumber);
 		}
 
 

@@ -38,8 +38,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		/// </returns>
 		protected override Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioLevel CreateDataObjectFromRequest(GetGpioLevel request)
 		{
-			var dto = new Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioLevel(request.DeviceId.ToULong(), request.PinNumber);
-			return dto;
+			return new Protocol.Client.Dto.ClientDeviceGpioDtos.GetGpioLevel(request.DeviceId.ToULong(), request.PinNumber);
 		}
 
 

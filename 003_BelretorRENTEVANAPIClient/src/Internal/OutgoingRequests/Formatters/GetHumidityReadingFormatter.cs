@@ -48,9 +48,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 		{
 
 			// Only the device id is sent; the reply holds that device's latest reading.
-			var dto = new GetHumidity(request.DeviceId.ToULong());
-
-			return dto;
+			return new GetHumidity(request.DeviceId.ToULong());
 
 		}
 

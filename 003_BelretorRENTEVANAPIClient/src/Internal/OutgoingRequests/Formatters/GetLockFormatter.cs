@@ -28,20 +28,17 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             // Shares its message ids with the antenna formatter; only this functionality id
             // selects the lock setting.
             var functionalityId = (int)DeviceFunctionality.Lock;
-            var result = new GetDeviceFunctionality(deviceId, functionalityId);
-
-            return result;
+            return new GetDeviceFunctionality(deviceId, functionalityId);
         }
 
         protected override GetLockResponse CreateResponseFromDataObject(GetDeviceFunctionalityResponse dto)
         {
             // The value is passed through as it stands, so a missing value reaches the caller
             // unchanged.
-            var result = new GetLockResponse(
+            return new GetLockResponse(
                 status: Enumeration.Cast<RequestResult.RequestStatus>(dto.RequestStatus),
                 networkLock: dto.Value,
                 errorMessage: null);
-            return result;
         }
     }
 
