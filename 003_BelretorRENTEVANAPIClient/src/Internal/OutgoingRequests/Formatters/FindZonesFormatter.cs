@@ -91,7 +91,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 				// A zone with no beacons gets an empty beacon array rather than null, so every
 				// Zone returned carries a usable list.
-				var t = (z.Beacons == null || z.Beacons.Length == 0) ? new ZoneBeacon[0] :
+				var beacons = (z.Beacons == null || z.Beacons.Length == 0) ? new ZoneBeacon[0] :
 
 					z.Beacons.Select(
 						(s) => new ZoneBeacon(new DeviceId(s.Id), s.Radius, s.Added.FromDto())).ToArray();
@@ -103,7 +103,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 					z.Name,
 					z.Created.FromDto(),
 					z.Modified.FromDto(),
-					t);
+					beacons);
 
 
 
