@@ -4,7 +4,7 @@ using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
 using Response = Belretor.RENTEVAN.API.Client.Zones.RemoveZoneResult;
 using Request = Belretor.RENTEVAN.API.Client.Zones.RemoveZone;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.RemoveZone;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.RemoveZone;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -12,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// <summary>
     /// Deletes a zone by its id; the reply is the generic request-completed message.
     /// </summary>
-    internal class RemoveZoneFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class RemoveZoneFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// Message codes for the request and its reply.
@@ -22,8 +22,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             ClientMessageId.ZONE_REMOVE_COMPLETED)
         { }
 
-        protected override ResultDto CreateDataObjectFromRequest(Request request) => 
-            new ResultDto(request.Id);
+        protected override RequestDto CreateDataObjectFromRequest(Request request) => 
+            new RequestDto(request.Id);
 
         /// <summary>
         /// The raw status is cast straight to the result enum, so any status value passes through

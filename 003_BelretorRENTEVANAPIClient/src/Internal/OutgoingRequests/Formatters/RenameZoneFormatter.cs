@@ -4,7 +4,7 @@ using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
 using Response = Belretor.RENTEVAN.API.Client.Zones.RenameZoneResult;
 using Request = Belretor.RENTEVAN.API.Client.Zones.RenameZone;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.RenameZone;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.RenameZone;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -12,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// <summary>
     /// Renames a zone; the id and the new name are passed through without checks.
     /// </summary>
-    internal class RenameZoneFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class RenameZoneFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// Message codes for the request and its reply.
@@ -22,8 +22,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             ClientMessageId.ZONE_RENAME_COMPLETED)
         { }
 
-        protected override ResultDto CreateDataObjectFromRequest(Request request) => 
-            new ResultDto(request.Id, request.Name);
+        protected override RequestDto CreateDataObjectFromRequest(Request request) => 
+            new RequestDto(request.Id, request.Name);
 
         /// <summary>
         /// Only the status and the error come back, not the new name.

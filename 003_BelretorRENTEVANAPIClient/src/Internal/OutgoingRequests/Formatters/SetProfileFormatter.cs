@@ -4,7 +4,7 @@ using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
 using Response = Belretor.RENTEVAN.API.Client.Devices.Profiles.SetProfileResult;
 using Request = Belretor.RENTEVAN.API.Client.Devices.Profiles.SetProfile;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceProfileDtos.Set;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceProfileDtos.Set;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -13,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// Applies a profile to a device; the profile id and its parameter are passed through
     /// unchanged.
     /// </summary>
-    internal class SetProfileFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class SetProfileFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// Message codes for the request and its reply.
@@ -26,8 +26,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// <summary>
         /// The order of device, profile id and parameter must match the message constructor.
         /// </summary>
-        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
-            new ResultDto(
+        protected override RequestDto CreateDataObjectFromRequest(Request request) =>
+            new RequestDto(
                 request.DeviceId.ToULong(),
                 request.ProfileId,
                 request.ProfileParameter);

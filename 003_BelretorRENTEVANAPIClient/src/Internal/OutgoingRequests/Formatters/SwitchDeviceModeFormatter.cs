@@ -4,7 +4,7 @@ using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
 using Response = Belretor.RENTEVAN.API.Client.Devices.DeviceMode.SwitchDeviceModeResult;
 using Request = Belretor.RENTEVAN.API.Client.Devices.DeviceMode.SwitchDeviceMode;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos.SwitchDeviceMode;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceDtos.SwitchDeviceMode;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -13,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// Switches a device's operating mode; the mode enum goes out as one byte, so its values are
     /// the wire values.
     /// </summary>
-    internal class SwitchDeviceModeFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class SwitchDeviceModeFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// Message codes for the request and its reply.
@@ -23,8 +23,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             ClientMessageId.DEVICE_MODE_SWITCH_COMPLETED)
         { }
 
-        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
-            new ResultDto(
+        protected override RequestDto CreateDataObjectFromRequest(Request request) =>
+            new RequestDto(
                 request.DeviceId.ToULong(), 
                 (byte) request.DeviceMode);
 

@@ -4,7 +4,7 @@ using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
 using Response = Belretor.RENTEVAN.API.Client.Devices.Lights.LightSwitchResult;
 using Request = Belretor.RENTEVAN.API.Client.Devices.Lights.SwitchLightOff;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceLightDtos.SwitchOff;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceLightDtos.SwitchOff;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -12,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// <summary>
     /// Turns a light off on a device, addressed by the device id and the light id.
     /// </summary>
-    internal class SwitchLightOffFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class SwitchLightOffFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// The reply code 68 is the same one the switch-on formatter uses.
@@ -22,8 +22,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             ClientMessageId.DEVICE_LIGHT_SWITCH_COMPLETED)
         { }
 
-        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
-            new ResultDto(
+        protected override RequestDto CreateDataObjectFromRequest(Request request) =>
+            new RequestDto(
                 request.DeviceId.ToULong(),
                 request.LightId);
 

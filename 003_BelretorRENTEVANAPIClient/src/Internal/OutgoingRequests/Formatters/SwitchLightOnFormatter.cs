@@ -4,7 +4,7 @@ using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
 using Response = Belretor.RENTEVAN.API.Client.Devices.Lights.LightSwitchResult;
 using Request = Belretor.RENTEVAN.API.Client.Devices.Lights.SwitchLightOn;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceLightDtos.SwitchOn;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceLightDtos.SwitchOn;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -12,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// <summary>
     /// Turns a light on for the requested duration; it shares its result type with switch-off.
     /// </summary>
-    internal class SwitchLightOnFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class SwitchLightOnFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// The request code differs from switch-off, but the reply code 68 is the same.
@@ -25,8 +25,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// <summary>
         /// The duration is passed through unchanged, without checks.
         /// </summary>
-        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
-            new ResultDto(
+        protected override RequestDto CreateDataObjectFromRequest(Request request) =>
+            new RequestDto(
                 request.DeviceId.ToULong(),
                 request.LightId,
                 request.Duration);

@@ -4,7 +4,7 @@ using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 
 using Response = Belretor.RENTEVAN.API.Client.RiserTrackers.UpdateRiserModeResult;
 using Request = Belretor.RENTEVAN.API.Client.RiserTrackers.UpdateRiserMode;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientRiserTrackerDtos.UpdateRiserMode;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientRiserTrackerDtos.UpdateRiserMode;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -12,7 +12,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// <summary>
     /// Updates a riser tracker's mode; the mode enum goes out as one byte.
     /// </summary>
-    internal class UpdateRiserModeFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class UpdateRiserModeFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// Message codes for the request and its reply.
@@ -22,8 +22,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
             ClientMessageId.RISER_MODE_UPDATE_COMPLETED)
         { }
 
-        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
-            new ResultDto(
+        protected override RequestDto CreateDataObjectFromRequest(Request request) =>
+            new RequestDto(
                 request.DeviceId.ToULong(), 
                 (byte) request.RiserMode);
 

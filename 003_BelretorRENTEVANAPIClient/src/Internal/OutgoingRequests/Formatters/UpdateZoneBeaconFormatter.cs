@@ -5,7 +5,7 @@ using Belretor.RENTEVAN.Common.Utils;
 
 using Response = Belretor.RENTEVAN.API.Client.Zones.UpdateZoneBeaconResult;
 using Request = Belretor.RENTEVAN.API.Client.Zones.UpdateZoneBeacon;
-using ResultDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.UpdateBeacon;
+using RequestDto = Belretor.RENTEVAN.Protocol.Client.Dto.ClientZoneDtos.UpdateBeacon;
 using ResultDtoReceived = Belretor.RENTEVAN.Protocol.Core.Dto.CommonDtos.RequestCompleted;
 
 namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
@@ -13,7 +13,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
     /// <summary>
     /// Updates a beacon's radius inside a zone.
     /// </summary>
-    internal class UpdateZoneBeaconFormatter : OutgoingRequestFormatter<Request, Response, ResultDto, ResultDtoReceived>
+    internal class UpdateZoneBeaconFormatter : OutgoingRequestFormatter<Request, Response, RequestDto, ResultDtoReceived>
     {
         /// <summary>
         /// Message codes for the request and its reply.
@@ -27,8 +27,8 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// Zone id, then the beacon id as an unsigned 64-bit number, then the radius, in the order
         /// the message expects.
         /// </summary>
-        protected override ResultDto CreateDataObjectFromRequest(Request request) =>
-            new ResultDto(request.ZoneId, request.BeaconId.ToULong(), request.BeaconRadius);
+        protected override RequestDto CreateDataObjectFromRequest(Request request) =>
+            new RequestDto(request.ZoneId, request.BeaconId.ToULong(), request.BeaconRadius);
 
         protected override Response CreateResponseFromDataObject(ResultDtoReceived dto)
             => new Response((Response.RequestStatus) dto.Status, dto.Error);
