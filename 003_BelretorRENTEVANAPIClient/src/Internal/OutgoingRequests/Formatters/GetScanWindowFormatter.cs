@@ -1,6 +1,7 @@
 using Belretor.RENTEVAN.Protocol.Client.Protocol;
 using Belretor.RENTEVAN.API.Core.OutgoingRequests;
 using Belretor.RENTEVAN.API.Client.Devices.Functionality.ScanWindow;
+using Belretor.RENTEVAN.API.Client.Devices.Functionality;
 using static Belretor.RENTEVAN.Protocol.Client.Dto.ClientDeviceFunctionalityDtos;
 using static Belretor.RENTEVAN.Protocol.Core.Dto.Extensions;
 using Belretor.RENTEVAN.Protocol.Client.Dto;
@@ -22,7 +23,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         {
             // The 0 is sent as the functionality selector; any other value would query a different
             // functionality.
-            return new GetDeviceFunctionality(request.DeviceId.ToULong(), 0);
+            return new GetDeviceFunctionality(request.DeviceId.ToULong(), (int) DeviceFunctionality.ScanWindow);
         }
         protected override GetScanWindowResponse CreateResponseFromDataObject(GetDeviceFunctionalityResponse dto)
         {

@@ -26,7 +26,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         {
             // Selector 0x01 marks this payload as an antenna choice; scan window uses 0x00 and
             // lock uses 0x02.
-            const byte functionality = 0x01;
+            const byte functionality = (byte) DeviceFunctionality.Antenna;
             // The payload is one byte holding the antenna type's enum value.
             return new RequestDto(request.DeviceId.ToULong(), functionality, new[] {(byte) request.AntennaType});
         }

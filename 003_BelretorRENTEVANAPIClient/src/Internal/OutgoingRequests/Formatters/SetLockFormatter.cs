@@ -23,7 +23,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         /// </summary>
         protected override RequestDto CreateDataObjectFromRequest(SetLockRequest request) => new RequestDto(
             request.DeviceId.ToULong(),
-            0x02,
+            (int) DeviceFunctionality.Lock,
             new[] { request.Lock, Convert.ToByte(request.Multicast) });
 
         /// <summary>

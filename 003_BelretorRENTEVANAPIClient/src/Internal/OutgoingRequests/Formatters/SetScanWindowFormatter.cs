@@ -28,7 +28,7 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
         protected override RequestDto CreateDataObjectFromRequest(Request request)
         {
             // Selector 0x00 marks a scan-window payload.
-            const byte functionality = 0x00;
+            const byte functionality = (byte) DeviceFunctionality.ScanWindow;
             // The window size is sent as the single payload byte.
             return new RequestDto(request.BeaconId.ToULong(), functionality, new[] { request.WindowSize });
         }
