@@ -52,14 +52,14 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 			// A reply without a pin level yields null.
 			if (dto.GpioLevel == null) return null;
 
-			var value = dto.GpioLevel;
+			var pinLevel = dto.GpioLevel;
 
 			// The raw property value is cast straight to GpioLevel, so the enum values have to
 			// match the protocol's numbering.
 			return new GpioLevelState(
-				(DeviceId) value.DeviceId,
-				value.PinNumber,
-				(GpioLevel) value.PropertyValue,
+				(DeviceId) pinLevel.DeviceId,
+				pinLevel.PinNumber,
+				(GpioLevel) pinLevel.PropertyValue,
 				dto.GpioLevel.LastTransition.FromDto(),
 				dto.GpioLevel.LastUpdate.FromDto());
 		}

@@ -71,16 +71,16 @@ namespace Belretor.RENTEVAN.API.Client.Internal.OutgoingRequests.Formatters
 
 
 
-			var sensor = dto.HumidityReading;
+			var reading = dto.HumidityReading;
 
 
 
 			// The humidity value is passed through unchanged, and the update time is converted
 			// from its protocol form.
 			return new HumidityReading(
-				(DeviceId)sensor.DeviceId,
-				sensor.Humidity,
-				sensor.Updated.FromDto());
+				(DeviceId)reading.DeviceId,
+				reading.Humidity,
+				reading.Updated.FromDto());
 
 		}
 
