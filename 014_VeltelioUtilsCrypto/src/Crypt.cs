@@ -304,18 +304,18 @@ namespace Veltelio.Utils.Crypto
                         if (_key == null)
                         {
                             var challenge = Challenge;
-                            var stp1 = new byte[KeyLength];
-                            for (var i = 0; i < stp1.Length; i++) stp1[i] = (byte)(i + Encoding.ASCII.GetBytes("A")[0]);
+                            var plate = new byte[KeyLength];
+                            for (var i = 0; i < plate.Length; i++) plate[i] = (byte)(i + Encoding.ASCII.GetBytes("A")[0]);
 
                             var p = Encoding.ASCII.GetBytes(_passphrase);
                             var j = 0;
-                            for (var i = 0; i < stp1.Length; i++)
+                            for (var i = 0; i < plate.Length; i++)
                             {
-                                stp1[i] ^= (byte)(p[j++] ^ challenge[i & (challenge.Length - 1)]);
+                                plate[i] ^= (byte)(p[j++] ^ challenge[i & (challenge.Length - 1)]);
                                 if (j == p.Length) j = 0;
                             }
 
-                            _key = Scrambler.Scramble(stp1);
+                            _key = Scrambler.Scramble(plate);
                         }
 
                         return _key;
@@ -468,15 +468,15 @@ namespace Veltelio.Utils.Crypto
 
                 if (Debugger.IsAttached)
                 {
-                    byte[] abc;
-                    if (!UnScramble(result, out abc))
+                    byte[] unscrambled;
+                    if (!UnScramble(result, out unscrambled))
                     {
                         throw new Exception("Scrambler is broken - checksum error");
                     }
 
                     for (var i = 0; i < 14; i++)
                     {
-                        if (abc[i] != data[i])
+                        if (unscrambled[i] != data[i])
                         {
                             throw new Exception("Scrambler is broken - data error");
                         }
@@ -682,7 +682,7 @@ namespace Veltelio.Utils.Crypto
                     AsyncHelper.RunBackgroundTaskPreserveScope(async () =>
                     {
                         // Its own operation context: the caller's scope ends before this loop does, and StopAsync needs one.
-                        using var osc = new Veltelio.Utils.CommonStd.OperationContext.OperationContextScope();
+                        using var scope = new Veltelio.Utils.CommonStd.OperationContext.OperationContextScope();
                         using (var poolItem = BufferPool.Get())
                         {
                             var buffer = poolItem.Value;
@@ -755,24 +755,24 @@ namespace Veltelio.Utils.Crypto
 
                 private static async Task WriteFunc(WeakReference<TlsWriter> weak)
                 {
-                    if (!weak.TryGetTarget(out var th)) return;
+                    if (!weak.TryGetTarget(out var writer)) return;
                     try
                     {
-                        if (th._authComplete)
+                        if (writer._authComplete)
                         {
-                            var bytes = th._buffer.FlushToArray();
+                            var bytes = writer._buffer.FlushToArray();
                             if (bytes.Length > 0)
                             {
-                                await th._stream.WriteAsync(bytes, 0, bytes.Length);
-                                await th._stream.FlushAsync();
+                                await writer._stream.WriteAsync(bytes, 0, bytes.Length);
+                                await writer._stream.FlushAsync();
                             }
                         }
 
-                        if (th._disposeChildrenWhenDone) th.DisposeChildren();
+                        if (writer._disposeChildrenWhenDone) writer.DisposeChildren();
                     }
                     catch
                     {
-                        th.WriteError?.Invoke();
+                        writer.WriteError?.Invoke();
                     }
                 }
 

@@ -214,7 +214,7 @@ namespace Veltelio.Utils.Crypto
 					{
 						try
 						{
-							using var osc = new Veltelio.Utils.CommonStd.OperationContext.OperationContextScope();
+							using var scope = new Veltelio.Utils.CommonStd.OperationContext.OperationContextScope();
 
 							await _outputDataWriter.PokeAndWait();
 							_outputDataWriter.Dispose();
