@@ -14,20 +14,20 @@ namespace Veltelio.Utils.Crypto
 			uint sum1 = 0;
 			uint sum2 = 0;
 			uint count = (uint) text.Length;
-			var tlen = 0;
+			var position = 0;
 
 
 			while (count > 0)
 			{
-				var tlen1 = count > 256 ? 256 : count;
-				count -= tlen1;
+				var blockLength = count > 256 ? 256 : count;
+				count -= blockLength;
 				do
 				{
-					sum1 += text[tlen++];
+					sum1 += text[position++];
 					sum1 %= MODULUS;
 					sum2 += sum1;
 					sum2 %= MODULUS;
-				} while (--tlen1 > 0);
+				} while (--blockLength > 0);
 			}
 
 			return sum2 << 8 | sum1;
