@@ -13,11 +13,10 @@ namespace Veltelio.Utils.Crypto
 	{
 		public static string OpenSslDecrypt(byte[] encrypted, string passphrase)
 		{
-			var result = encrypted;
 			var salt = new byte[8];
-			var cipherText = new byte[result.Length - salt.Length - 8];
-			Buffer.BlockCopy(result, 8, salt, 0, salt.Length);
-			Buffer.BlockCopy(result, salt.Length + 8, cipherText, 0, cipherText.Length);
+			var cipherText = new byte[encrypted.Length - salt.Length - 8];
+			Buffer.BlockCopy(encrypted, 8, salt, 0, salt.Length);
+			Buffer.BlockCopy(encrypted, salt.Length + 8, cipherText, 0, cipherText.Length);
 
 			DeriveKeyAndIv(passphrase, salt, out var key, out var iv);
 			return DecryptStringFromBytesAes(cipherText, key, iv);
