@@ -21,8 +21,7 @@ namespace Veltelio.Utils.CommonStd {
             // Next excludes its upper bound, so baseValue + half itself is never produced.
             var randomVariance = random.Next((int)halfPossibleVariance * 2);
 
-            var randomValue = (int)(minimum + randomVariance);
-            return randomValue;
+            return (int)(minimum + randomVariance);
         }
     }
 }

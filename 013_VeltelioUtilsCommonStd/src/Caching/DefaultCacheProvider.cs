@@ -58,8 +58,7 @@ public class DefaultCacheProvider : ICacheProvider
     /// <param name="key">Cache entry key</param>
     public void Remove(string key)
     {
-        var generatedKey = GenerateKey(key);
-        Cache.Remove(generatedKey);
+        Cache.Remove(GenerateKey(key));
     }
 
     /// <summary>

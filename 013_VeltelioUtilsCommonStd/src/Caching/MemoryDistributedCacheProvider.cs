@@ -90,8 +90,7 @@ public class MemoryDistributedCacheProvider : IDistributedCacheProvider
     /// <param name="key">Cache entry key</param>
     public void Remove(string key)
     {
-        var generatedKey = GenerateKey(key);
-        Cache.Remove(generatedKey);
+        Cache.Remove(GenerateKey(key));
     }
 
     public static string GenerateKey(string originalKey)

@@ -193,8 +193,7 @@ namespace Veltelio.Utils.CommonStd.Classes
                 {
                     // Each queued array is consumed whole; an empty array reads as 0 bytes and
                     // throws in ReadAsync.
-                    byte[] buffer = await inputBuffer.TakeAsync(cancel);
-                    _buffer = buffer;
+                    _buffer = await inputBuffer.TakeAsync(cancel);
                     return _buffer.Length;
                 };
         }

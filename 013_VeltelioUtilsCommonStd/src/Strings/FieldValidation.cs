@@ -29,9 +29,7 @@ namespace Veltelio.Utils.CommonStd.Strings
 		public static string FilterName(this string str)
 		{
 			// Keeps letters, digits, underscores and spaces only; a null str throws.
-			str = Regex.Replace(str, @"[^\w ]", "").Trim();
-
-			return str;
+			return Regex.Replace(str, @"[^\w ]", "").Trim();
 		}
 
 		public static string FilterPhoneNumber(this string str, string countryCode = null)

@@ -669,9 +669,7 @@ namespace Veltelio.Utils.CommonStd.Strings
 			}
 			catch (FormatException)
 			{
-				DateTime? parsed;
-				parsed = null;
-				return parsed;
+				return null;
 			}
 		}
 		public static string JoinIfNotNull(this IEnumerable<string> values, string separator)

@@ -173,8 +173,7 @@ namespace Veltelio.Utils.CommonStd.Tasks
                 return new WaitResult<T>(false); // timed out
             // The task is finished here, so Result does not block; a faulted task throws wrapped
             // in AggregateException.
-            var res = new WaitResult<T>(true) { Result = task.Result };
-            return res;
+            return new WaitResult<T>(true) { Result = task.Result };
         }
 
         public static async Task<bool> WaitFor<T>(TaskCompletionSource<T> taskSource, TimeSpan timeout)

@@ -29,8 +29,7 @@ namespace Veltelio.Utils.CommonStd.TenantResolver {
             // then skips.
             var lines = fileText.Split('\n', '\r');
 
-            var tenantHost = lines.FirstOrDefault(v => !string.IsNullOrWhiteSpace(v) && !v.StartsWith("#"))?.Trim();
-            return tenantHost;
+            return lines.FirstOrDefault(v => !string.IsNullOrWhiteSpace(v) && !v.StartsWith("#"))?.Trim();
         }
 
         private static string[] GetFileLocations(string fileName, string rootPath) {

@@ -93,8 +93,7 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Tools
         /// <returns>Returns <c>true</c> if the IP address is in this IPNetwork; otherwise, <c>false</c>.</returns>
         public bool Contains(string ipAddress)
         {
-            var address = IPAddress.Parse(ipAddress);
-            return Contains(address);
+            return Contains(IPAddress.Parse(ipAddress));
         }
 
         /// <summary>
