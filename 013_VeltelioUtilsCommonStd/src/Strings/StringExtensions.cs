@@ -157,7 +157,7 @@ namespace Veltelio.Utils.CommonStd.Strings
 
 			string s = str.ToLowerInvariant();
 			//Handle existing numbers first, this will test for non-zero
-			if (long.TryParse(str, out long I) && I != 0L)
+			if (long.TryParse(str, out long number) && number != 0L)
 				return true;
 
 			//if none were found the original text as it is, indicates that it is a boolean
@@ -297,32 +297,32 @@ namespace Veltelio.Utils.CommonStd.Strings
 			}
 			// Null or blank versions count as "0". The part after the first '-' is a build number
 			// that is compared only when the base parts match exactly as text.
-			var x1 = (!string.IsNullOrWhiteSpace(x) ? x : "0").Split('-').ToList();
-			var y1 = (!string.IsNullOrWhiteSpace(y) ? y : "0").Split('-').ToList();
+			var xParts = (!string.IsNullOrWhiteSpace(x) ? x : "0").Split('-').ToList();
+			var yParts = (!string.IsNullOrWhiteSpace(y) ? y : "0").Split('-').ToList();
 
-			List<int> x2, y2;
-			if (x1[0] != y1[0])
+			List<int> xNumbers, yNumbers;
+			if (xParts[0] != yParts[0])
 			{
 				// Every dotted or dashed part must be numeric, otherwise int.Parse throws. "1.2"
 				// against "1.2.0" makes the loop stop after two parts; "1.2.0" has more parts and
 				// therefore ranks higher.
-				x2 = (from n in x1[0].Split(StringExtensions.Splits) select int.Parse(n)).ToList();
-				y2 = (from n in y1[0].Split(StringExtensions.Splits) select int.Parse(n)).ToList();
+				xNumbers = (from n in xParts[0].Split(StringExtensions.Splits) select int.Parse(n)).ToList();
+				yNumbers = (from n in yParts[0].Split(StringExtensions.Splits) select int.Parse(n)).ToList();
 			}
 			else
 			{
 				// When the base parts match, only the build numbers are compared, and a missing or
 				// non-numeric build number counts as 0. "1.2-5" against "1.2" gives -1.
-				x2 = new List<int> { (x1.ElementAtOrDefault(1)).ToNullInt() ?? 0 };
-				y2 = new List<int> { (y1.ElementAtOrDefault(1)).ToNullInt() ?? 0 };
+				xNumbers = new List<int> { (xParts.ElementAtOrDefault(1)).ToNullInt() ?? 0 };
+				yNumbers = new List<int> { (yParts.ElementAtOrDefault(1)).ToNullInt() ?? 0 };
 			}
 
 			int i = 0;
-			for (; i < x2.Count && i < y2.Count; ++i)
-				if (x2[i] != y2[i])
-					return x2[i] > y2[i] ? -1 : 1;
+			for (; i < xNumbers.Count && i < yNumbers.Count; ++i)
+				if (xNumbers[i] != yNumbers[i])
+					return xNumbers[i] > yNumbers[i] ? -1 : 1;
 			// After a shared prefix, the version with more parts is the higher one.
-			return (i >= x2.Count) ? (i >= y2.Count) ? 0 : 1 : -1;
+			return (i >= xNumbers.Count) ? (i >= yNumbers.Count) ? 0 : 1 : -1;
 		}
 
 		/// <summary>
@@ -521,8 +521,8 @@ namespace Veltelio.Utils.CommonStd.Strings
 		{
 			try
 			{
-				var ulc = ulong.Parse(str);
-				return ulc.ToString("X16");
+				var number = ulong.Parse(str);
+				return number.ToString("X16");
 			}
 			catch (Exception er)
 			{
@@ -535,8 +535,8 @@ namespace Veltelio.Utils.CommonStd.Strings
 		{
 			try
 			{
-				var ulc = ulong.Parse(str);
-				return ulc.ToString("X");
+				var number = ulong.Parse(str);
+				return number.ToString("X");
 			}
 			catch (Exception er)
 			{
@@ -549,8 +549,8 @@ namespace Veltelio.Utils.CommonStd.Strings
 		{
 			// Embedded quotes are escaped with a backslash, and the value is wrapped in quotes
 			// only when it contains the separator or a line break.
-			var r = str.Replace("\"", "\\\"");
-			return r.IndexOfAny(new[] { separator, '\r', '\n' }) >= 0 ? "\"" + r + "\"" : r;
+			var escaped = str.Replace("\"", "\\\"");
+			return escaped.IndexOfAny(new[] { separator, '\r', '\n' }) >= 0 ? "\"" + escaped + "\"" : escaped;
 		}
 
 		/// <summary>
@@ -563,10 +563,10 @@ namespace Veltelio.Utils.CommonStd.Strings
 		/// </summary>
 		public static bool IsValidGuid(this string str, bool allowEmpty)
 		{
-			var valid = Guid.TryParse(str, out Guid meh);
+			var valid = Guid.TryParse(str, out Guid guid);
 			if (allowEmpty)
 				return valid;
-			return valid && !meh.Equals(Guid.Empty);
+			return valid && !guid.Equals(Guid.Empty);
 		}
 
 		public static bool IsValidGuid(this string str) => IsValidGuid(str, false);
