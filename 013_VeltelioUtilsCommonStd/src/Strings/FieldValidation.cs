@@ -211,18 +211,18 @@ namespace Veltelio.Utils.CommonStd.Strings
 			try
 			{
 				// http://www.codeproject.com/Articles/26553/Swedish-personal-id-number-parser-in-C-NET , http://sv.wikipedia.org/wiki/Luhn-algoritmen , http://www.skatteverket.se/skatt/beslutochdomar/omtser/45/2009/26.5.f330a70123776ac72f78000192910.html
-				var xtract = ssn.Length == 12;
+				var withCentury = ssn.Length == 12;
 
-				_ = int.TryParse(ssn.AsSpan(xtract ? 2 : 0, 1).ToString(), out var a1);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 3 : 1, 1).ToString(), out var a2);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 4 : 2, 1).ToString(), out var a3);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 5 : 3, 1).ToString(), out var a4);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 6 : 4, 1).ToString(), out var a5);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 7 : 5, 1).ToString(), out var a6);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 8 : 6, 1).ToString(), out var a7);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 9 : 7, 1).ToString(), out var a8);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 10 : 8, 1).ToString(), out var a9);
-				_ = int.TryParse(ssn.AsSpan(xtract ? 11 : 9, 1).ToString(), out var k1);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 2 : 0, 1).ToString(), out var a1);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 3 : 1, 1).ToString(), out var a2);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 4 : 2, 1).ToString(), out var a3);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 5 : 3, 1).ToString(), out var a4);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 6 : 4, 1).ToString(), out var a5);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 7 : 5, 1).ToString(), out var a6);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 8 : 6, 1).ToString(), out var a7);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 9 : 7, 1).ToString(), out var a8);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 10 : 8, 1).ToString(), out var a9);
+				_ = int.TryParse(ssn.AsSpan(withCentury ? 11 : 9, 1).ToString(), out var k1);
 
 
 				var luhnBase = 10;
