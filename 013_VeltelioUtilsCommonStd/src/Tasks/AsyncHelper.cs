@@ -231,9 +231,9 @@ namespace Veltelio.Utils.CommonStd.Tasks
                     }
                     else
                     {
-                        var tt = t as Task<T>;
+                        var resultTask = t as Task<T>;
                         // A task without a result completes with default.
-                        tcs.TrySetResult(tt != null ? tt.Result : default);
+                        tcs.TrySetResult(resultTask != null ? resultTask.Result : default);
                     }
 
                     // The callback gets the adapted task, so its AsyncState is the caller's state.

@@ -40,7 +40,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry {
             base.OnSummary(name, totalCount, totalDuration);
             var now = DateTime.UtcNow;
             var key = $"{OperationContext.OperationContext.TenantId}_{name}";
-            var lastValue = LastValue.TryGetValue(key, out var tuple) ? tuple : null;
+            var lastValue = LastValue.TryGetValue(key, out var found) ? found : null;
 
             // With no count threshold set, every summary qualifies. When the duration option is
             // null the last comparison is false.

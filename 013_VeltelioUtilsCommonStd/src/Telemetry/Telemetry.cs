@@ -112,7 +112,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
             DateTimeOffset? timestamp = null)
 
         {
-            var t = new TelemetryTrace()
+            var trace = new TelemetryTrace()
             {
                 Message = message,
                 SeverityLevel = severityLevel,
@@ -125,11 +125,11 @@ namespace Veltelio.Utils.CommonStd.Telemetry
             {
                 // Created only when details must be stored, since passing null properties clears
                 // the default dictionary.
-                if (t.Properties == null) { t.Properties = new Dictionary<string, string>(); }
-                t.Properties["Details"] = details;
+                if (trace.Properties == null) { trace.Properties = new Dictionary<string, string>(); }
+                trace.Properties["Details"] = details;
             }
 
-            Trace(t);
+            Trace(trace);
         }
 
         /// <summary>

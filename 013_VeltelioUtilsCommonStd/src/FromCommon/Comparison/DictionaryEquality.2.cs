@@ -96,10 +96,10 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Comparison
         {
             // Keys and values are sorted so that insertion order does not change the hash; this
             // needs the types to be comparable, or OrderBy throws.
-            int a = HashHelper.CombineHash(obj.Keys.OrderBy(x => x));
-            int b = HashHelper.CombineHash(obj.Values.OrderBy(x => x));
+            int keysHash = HashHelper.CombineHash(obj.Keys.OrderBy(x => x));
+            int valuesHash = HashHelper.CombineHash(obj.Values.OrderBy(x => x));
 
-            return HashHelper.CombineHash(a, b);
+            return HashHelper.CombineHash(keysHash, valuesHash);
         }
     }
 }

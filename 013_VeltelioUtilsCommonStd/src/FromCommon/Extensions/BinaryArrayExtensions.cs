@@ -40,13 +40,13 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Extensions
         /// </summary>
         public static int BinaryFirstIndexEndOf(this byte[] array, int index, params char[] bytes)
         {
-            int x = 0;
+            int matched = 0;
             for (; index < array.Length; index++)
             {
-                if (array[index] == bytes[x])
+                if (array[index] == bytes[matched])
                 {
-                    x++;
-                    if (x == bytes.Length)
+                    matched++;
+                    if (matched == bytes.Length)
                     {
                         return index + 1;
                     }
@@ -55,8 +55,8 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Extensions
                 {
                     // Steps back so the loop's increment restarts one past the failed match start,
                     // so overlapping prefixes like "aab" in "aaab" are found.
-                    index -= x;
-                    x = 0;
+                    index -= matched;
+                    matched = 0;
                 }
             }
 

@@ -15,12 +15,12 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Extensions
             // makes each step linear for non-list collections.
             for (var i = collection.Count - 1; i >= 0; i--)
             {
-                var t = collection.ElementAt(i);
-                if (predicate(t))
+                var item = collection.ElementAt(i);
+                if (predicate(item))
                 {
                     // Remove takes out the first equal item, which for duplicates may not be the
                     // one at position i.
-                    collection.Remove(t);
+                    collection.Remove(item);
                 }
             }
             return collection;

@@ -111,11 +111,11 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Tools
                 return false;
             }
 
-            var ip1 = _ipAddress.ToBitArray();
-            var ip2 = ipAddress.ToBitArray();
+            var networkBits = _ipAddress.ToBitArray();
+            var addressBits = ipAddress.ToBitArray();
             for (var i = 0; i < _subnet; i++)
             {
-                if (ip1[i] != ip2[i]) return false;
+                if (networkBits[i] != addressBits[i]) return false;
             }
             return true;
         }
