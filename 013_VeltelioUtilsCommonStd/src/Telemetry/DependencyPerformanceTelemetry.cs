@@ -35,8 +35,8 @@ namespace Veltelio.Utils.CommonStd.Telemetry {
             if (Checkpoints.Any()) {
                 // Every checkpoint is joined into one string, for example "load Dur: 12.5ms Cnt: 3
                 // | ".
-                var cps = Checkpoints.Aggregate(string.Empty, (res, nxt) => res + $"{nxt.CheckpointText} Dur: {nxt.Duration.TotalMilliseconds}ms Cnt: {nxt.Count} | ");
-                Properties["Checkpoints"] = cps;
+                var checkpointsText = Checkpoints.Aggregate(string.Empty, (text, checkpoint) => text + $"{checkpoint.CheckpointText} Dur: {checkpoint.Duration.TotalMilliseconds}ms Cnt: {checkpoint.Count} | ");
+                Properties["Checkpoints"] = checkpointsText;
             }
             
             Telemetry.Dependency(new TelemetryDependency {

@@ -72,8 +72,8 @@ namespace Veltelio.Utils.CommonStd.Telemetry {
                 if (Checkpoints.Any()) {
                     // Durations are cut down to whole milliseconds here, unlike the dependency
                     // summary.
-                    var cps = Checkpoints.Aggregate(string.Empty, (res, nxt) => res + $"{nxt.CheckpointText} Dur: {(int)nxt.Duration.TotalMilliseconds}ms Cnt: {nxt.Count} | ");
-                    Properties["Checkpoints"] = cps;
+                    var checkpointsText = Checkpoints.Aggregate(string.Empty, (text, checkpoint) => text + $"{checkpoint.CheckpointText} Dur: {(int)checkpoint.Duration.TotalMilliseconds}ms Cnt: {checkpoint.Count} | ");
+                    Properties["Checkpoints"] = checkpointsText;
                 }
 
                 Telemetry.Event(Name, Properties, Metrics, _createdTimeUtc);

@@ -38,7 +38,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
             {
                 // Each checkpoint becomes "text Dur: Nms Cnt: n | ", with the trailing separator
                 // kept on the last one.
-                string checkpointsText = Checkpoints.Aggregate(string.Empty, (res, nxt) => res + string.Format("{0} Dur: {1}ms Cnt: {2} | ", nxt.CheckpointText, nxt.Duration.TotalMilliseconds, nxt.Count));
+                string checkpointsText = Checkpoints.Aggregate(string.Empty, (text, checkpoint) => text + string.Format("{0} Dur: {1}ms Cnt: {2} | ", checkpoint.CheckpointText, checkpoint.Duration.TotalMilliseconds, checkpoint.Count));
                 this.Properties["Checkpoints"] = checkpointsText;
             }
 

@@ -105,7 +105,7 @@ namespace Veltelio.Utils.CommonStd.Telemetry
                 {
                     // Durations are truncated here, unlike the rounded total; 12.6 ms becomes
                     // 12ms.
-                    string checkpointsText = Checkpoints.Aggregate(string.Empty, (res, nxt) => res + string.Format("{0} Dur: {1}ms Cnt: {2} | ", nxt.CheckpointText, (int)nxt.Duration.TotalMilliseconds, nxt.Count));
+                    string checkpointsText = Checkpoints.Aggregate(string.Empty, (text, checkpoint) => text + string.Format("{0} Dur: {1}ms Cnt: {2} | ", checkpoint.CheckpointText, (int)checkpoint.Duration.TotalMilliseconds, checkpoint.Count));
                     Properties["Checkpoints"] = checkpointsText;
                 }
                 Telemetry.Trace(
