@@ -21,15 +21,15 @@ namespace Veltelio.Utils.CommonStd
         {
             // Callbacks are queued under the lock but run outside it, one after another, so
             // callbacks never run while the list is locked.
-            List<Func<Task>> rubberStamps;
+            List<Func<Task>> pendingUpdates;
             lock (UpdateFuncList)
             {
                 if (UpdateFuncList.Count == 0)
                     return;
-                rubberStamps = UpdateFuncList.ToList();
+                pendingUpdates = UpdateFuncList.ToList();
                 UpdateFuncList.Clear();
             }
-            foreach (var fn in rubberStamps)
+            foreach (var fn in pendingUpdates)
                 await fn();
         }));
 
@@ -40,7 +40,7 @@ namespace Veltelio.Utils.CommonStd
         {
             AutoCleanTimer = new Timer(_ =>
             {
-                var rubberStamps = new List<AutoCache>();
+                var liveCaches = new List<AutoCache>();
 
                 lock (CacheItemList)
                 {
@@ -49,13 +49,13 @@ namespace Veltelio.Utils.CommonStd
                     foreach (var weakReference in CacheItemList.ToList())
                     {
                         if (weakReference.TryGetTarget(out var target))
-                            rubberStamps.Add(target);
+                            liveCaches.Add(target);
                         else
                             CacheItemList.Remove(weakReference);
                     }
                 }
 
-                foreach (var autoCache in rubberStamps)
+                foreach (var autoCache in liveCaches)
                     autoCache.DoAutoClean();
             }, null, TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1));
         }
@@ -89,13 +89,13 @@ namespace Veltelio.Utils.CommonStd
 
         public static void WipeAllCaches()
         {
-            List<WeakReference<AutoCache>> rubberStamps;
+            List<WeakReference<AutoCache>> cacheReferences;
             lock (CacheItemList)
             {
-                rubberStamps = CacheItemList.ToList();
+                cacheReferences = CacheItemList.ToList();
             }
 
-            foreach (var cacheItem in rubberStamps)
+            foreach (var cacheItem in cacheReferences)
             {
                 if (cacheItem.TryGetTarget(out var target))
                     target.ForceExpire();
@@ -483,13 +483,13 @@ namespace Veltelio.Utils.CommonStd
         public void ForceExpireWhere(Predicate<TValue> predicate)
         {
             // The callbacks take each item's own lock, so the store lock is released first.
-            List<KeyValuePair<TKey, AutoCacheItem<TValue>>> rubberStamps; // Avoids locking _store during call to ForceExpireWhere
+            List<KeyValuePair<TKey, AutoCacheItem<TValue>>> entries; // Avoids locking _store during call to ForceExpireWhere
             lock (_store)
             {
-                rubberStamps = _store.ToList();
+                entries = _store.ToList();
             }
 
-            foreach (var item in rubberStamps)
+            foreach (var item in entries)
                 item.Value.ForceExpireWhere(item.Key, predicate);
         }
 
@@ -519,13 +519,13 @@ namespace Veltelio.Utils.CommonStd
         {
             DebugLog("ForceExpire WIPE");
 
-            List<AutoCacheItem<TValue>> rubberStamps; // Avoids locking _store during call to ForceExpire
+            List<AutoCacheItem<TValue>> items; // Avoids locking _store during call to ForceExpire
             lock (_store)
             {
-                rubberStamps = _store.Values.ToList();
+                items = _store.Values.ToList();
             }
 
-            foreach (var item in rubberStamps)
+            foreach (var item in items)
                 item.ForceExpire();
         }
 
