@@ -120,7 +120,7 @@ namespace Veltelio.Utils.CommonStd.Classes
     {
         private readonly Queue<T> _queue = new Queue<T>();
         private readonly Queue<TaskCompletionSource<T>> _waiters = new Queue<TaskCompletionSource<T>>();
-        private readonly SemaphoreSlim _ss = new SemaphoreSlim(1, 1);
+        private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
         private bool _complete = false;
 
         public async Task<int> CountAsync()
@@ -130,14 +130,14 @@ namespace Veltelio.Utils.CommonStd.Classes
 
         public async Task<int> CountAsync(CancellationToken ct)
         {
-            await _ss.WaitAsync(ct);
+            await _semaphore.WaitAsync(ct);
             try
             {
                 return _queue.Count;
             }
             finally
             {
-                _ss.Release();
+                _semaphore.Release();
             }
         }
 
@@ -148,7 +148,7 @@ namespace Veltelio.Utils.CommonStd.Classes
 
         public async Task CompleteAddingAsync(CancellationToken ct)
         {
-            await _ss.WaitAsync(ct);
+            await _semaphore.WaitAsync(ct);
             try
             {
                 _complete = true;
@@ -162,7 +162,7 @@ namespace Veltelio.Utils.CommonStd.Classes
             }
             finally
             {
-                _ss.Release();
+                _semaphore.Release();
             }
         }
 
@@ -173,7 +173,7 @@ namespace Veltelio.Utils.CommonStd.Classes
 
         public async Task AddAsync(T item, CancellationToken ct)
         {
-            await _ss.WaitAsync(ct);
+            await _semaphore.WaitAsync(ct);
             try
             {
                 if (_complete)
@@ -190,7 +190,7 @@ namespace Veltelio.Utils.CommonStd.Classes
             }
             finally
             {
-                _ss.Release();
+                _semaphore.Release();
             }
         }
 
@@ -201,14 +201,14 @@ namespace Veltelio.Utils.CommonStd.Classes
 
         public async Task ClearAsync(CancellationToken ct)
         {
-            await _ss.WaitAsync(ct);
+            await _semaphore.WaitAsync(ct);
             try
             {
                 _queue.Clear();
             }
             finally
             {
-                _ss.Release();
+                _semaphore.Release();
             }
         }
 
@@ -230,7 +230,7 @@ namespace Veltelio.Utils.CommonStd.Classes
         public async Task<T> AddAndTakeAsync(T item, CancellationToken ct)
         {
             TaskCompletionSource<T> source;
-            await _ss.WaitAsync(ct);
+            await _semaphore.WaitAsync(ct);
             CancellationTokenRegistration reg;
             try
             {
@@ -257,7 +257,7 @@ namespace Veltelio.Utils.CommonStd.Classes
             }
             finally
             {
-                _ss.Release();
+                _semaphore.Release();
             }
             // Awaited outside the semaphore, so adders can get in and complete it.
             var returnValue = await source.Task;

@@ -13,21 +13,21 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Classes
   {
     private readonly Queue<T> _queue = new Queue<T>();
     private readonly Queue<TaskCompletionSource<T>> _waiters = new Queue<TaskCompletionSource<T>>();
-    private readonly SemaphoreSlim _ss = new SemaphoreSlim(1, 1);
+    private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
     private bool _complete = false;
 
     public async Task<int> CountAsync() => await CountAsync(CancellationToken.None);
     public async Task<int> CountAsync(CancellationToken ct)
     {
-      await _ss.WaitAsync(ct);
+      await _semaphore.WaitAsync(ct);
       try { return _queue.Count; }
-      finally { _ss.Release(); }
+      finally { _semaphore.Release(); }
     }
 
     public async Task CompleteAddingAsync() => await CompleteAddingAsync(CancellationToken.None);
     public async Task CompleteAddingAsync(CancellationToken ct)
     {
-      await _ss.WaitAsync(ct);
+      await _semaphore.WaitAsync(ct);
       try
       {
         // Pending waiters are released here with null, since no later add can end them.
@@ -35,13 +35,13 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Classes
         while (_waiters.Count > 0)
           _waiters.Dequeue().TrySetResult(null);
       }
-      finally { _ss.Release(); }
+      finally { _semaphore.Release(); }
     }
 
     public async Task AddAsync(T item) => await AddAsync(item, CancellationToken.None);
     public async Task AddAsync(T item, CancellationToken ct)
     {
-      await _ss.WaitAsync(ct);
+      await _semaphore.WaitAsync(ct);
       try
       {
         if (_complete)
@@ -54,15 +54,15 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Classes
             return;
         _queue.Enqueue(item);
       }
-      finally { _ss.Release(); }
+      finally { _semaphore.Release(); }
     }
 
     public async Task ClearAsync() => await ClearAsync(CancellationToken.None);
     public async Task ClearAsync(CancellationToken ct)
     {
-      await _ss.WaitAsync(ct);
+      await _semaphore.WaitAsync(ct);
       try { _queue.Clear(); }
-      finally { _ss.Release(); }
+      finally { _semaphore.Release(); }
     }
 
     public async Task<T> TakeAsync() => await TakeAsync(CancellationToken.None);
@@ -75,7 +75,7 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Classes
     public async Task<T> AddAndTakeAsync(T item, CancellationToken ct)
     {
       TaskCompletionSource<T> tcs;
-      await _ss.WaitAsync(ct);
+      await _semaphore.WaitAsync(ct);
       CancellationTokenRegistration reg;
       try
       {
@@ -105,7 +105,7 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Classes
 
         _waiters.Enqueue(tcs);
       }
-      finally { _ss.Release(); }
+      finally { _semaphore.Release(); }
 
       // The registration is disposed only after a result arrives; a cancelled await throws and
       // skips the Dispose.
