@@ -12,15 +12,15 @@ namespace Veltelio.Utils.CommonStd.Strings
 		/// Throws if the params array itself is null, for example when a single null string is
 		/// passed alone.
 		/// </summary>
-		public static bool AnyNull(params object[] objects) => ((IEnumerable<object>)objects).Any(v => v == null);
+		public static bool AnyNull(params object[] objects) => objects.Any(v => v == null);
 
 		public static bool NotNullOrWhitespace(params string[] strings) => !Validation.AnyNullOrWhitespace(strings);
 
-		public static bool AnyNullOrWhitespace(params string[] strings) => ((IEnumerable<string>)strings).Any(new Func<string, bool>(string.IsNullOrWhiteSpace));
+		public static bool AnyNullOrWhitespace(params string[] strings) => strings.Any(string.IsNullOrWhiteSpace);
 
-		public static bool AllLong(params string[] strings) => ((IEnumerable<string>)strings).All(v => long.TryParse(v, out _));
+		public static bool AllLong(params string[] strings) => strings.All(v => long.TryParse(v, out _));
 
-		public static bool AllInt(params string[] strings) => ((IEnumerable<string>)strings).All(v => int.TryParse(v, out _));
+		public static bool AllInt(params string[] strings) => strings.All(v => int.TryParse(v, out _));
 
 		/// <summary>
 		/// Two nulls compare as equal, and a null compared with a value that is not null gives
