@@ -83,7 +83,7 @@ namespace Veltelio.Utils.CommonStd
 
         public static void Shutdown()
         {
-            AutoCleanTimer.Change(-1, -1);
+            AutoCleanTimer.Change(Timeout.Infinite, Timeout.Infinite);
             AutoCleanTimer.Dispose();
         }
 
