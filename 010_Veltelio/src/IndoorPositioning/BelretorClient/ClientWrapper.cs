@@ -402,6 +402,6 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             await runMe.Tcs.Task;
         }
 
-        private void sh(object sender, ConnectionClosedEventArgs args) => Disconnect();
+        private void OnConnectionClosed(object sender, ConnectionClosedEventArgs args) => Disconnect();
     }
 }
