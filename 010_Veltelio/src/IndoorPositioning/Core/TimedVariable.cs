@@ -36,7 +36,7 @@ namespace Veltelio.IndoorPositioning.Core
         private DateTime _setDefaultTime;
         private DateTime? _valueSetTimeUtc;
 
-        private System.Threading.Tasks.Task _runningThing = System.Threading.Tasks.Task.CompletedTask;
+        private System.Threading.Tasks.Task _runningTask = System.Threading.Tasks.Task.CompletedTask;
 
         private TimedVariable(TimeSpan? timeIn = null, TimeSpan? timeOut = null)
         {
@@ -104,7 +104,7 @@ namespace Veltelio.IndoorPositioning.Core
                     _deleteTime = DateTime.UtcNow + _timeIn + _timeOut;
 
                     //If we are currently waiting for another new value to be set..
-                    if (!_runningThing.IsCompleted && _hasPendingValue)
+                    if (!_runningTask.IsCompleted && _hasPendingValue)
                     {
                         //..and if the value we are trying to set is the same as the pending one, there is nothing to do
                         if (_pendingValue is null ? value is null : _pendingValue.Equals(value))
@@ -248,7 +248,7 @@ namespace Veltelio.IndoorPositioning.Core
                     if (_timeIn == TimeSpan.Zero)
                         SetValue(value, false);
 
-                    _runningThing = System.Threading.Tasks.Task.Run(Main);
+                    _runningTask = System.Threading.Tasks.Task.Run(Main);
                 }
             }
         }
