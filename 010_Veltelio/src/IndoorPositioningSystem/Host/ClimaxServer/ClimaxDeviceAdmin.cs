@@ -174,7 +174,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 				Log($"Could not send sniffer settings to device {device.ip}. Could not find client", IpsLogLevel.Debug);
 				return;
 			}
-			var messageUrl = $"SNIFU:PROG,1111,{device.mac}@{Program.MyIp}:{53076}\r\n";
+			var messageUrl = $"SNIFU:PROG,1111,{device.mac}@{Program.MyIp}:{ClimaxServer.UdpListenPort}\r\n";
 			var messageSniff = $"SNIFF:PROG,1111,1\r\n";
 			var binaryDataUrl = System.Text.Encoding.ASCII.GetBytes(messageUrl);
 			device.client.Write(binaryDataUrl, 0, binaryDataUrl.Length);
@@ -197,7 +197,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 								Convert.ToBase64String(Encoding.UTF8.GetBytes(ClimaxUser + ":" + ClimaxPassword)));
 
 				var form = new StringContent(
-					$"srp_en=1&srp_url={Program.MyIp}%3A{53077}&smspwd=PROG&c1=1111&act=Submit"
+					$"srp_en=1&srp_url={Program.MyIp}%3A{ClimaxServer.TcpListenPort}&smspwd=PROG&c1=1111&act=Submit"
 				);
 				var result = await client.PostAsync("srp.htm", form);
 				if (result.IsSuccessStatusCode)
@@ -226,7 +226,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
 								Convert.ToBase64String(Encoding.UTF8.GetBytes(ClimaxUser + ":" + ClimaxPassword)));
 
 				var form = new StringContent(
-					$"srp_en=1&srp_url={Program.MyIp}%3A{53077}&smspwd=PROG&c1=1111&act=Submit"
+					$"srp_en=1&srp_url={Program.MyIp}%3A{ClimaxServer.TcpListenPort}&smspwd=PROG&c1=1111&act=Submit"
 				);
 				var result = await client.PostAsync("srp.htm", form);
 				if (result.IsSuccessStatusCode)
