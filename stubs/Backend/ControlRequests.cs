@@ -1,5 +1,5 @@
 // The stand-in backend's answers to relay, device property and device functionality requests
-// (jobs B3, B5, B6), computed from the BackendStore; a change is kept in the store and announced
+// computed from the BackendStore; a change is kept in the store and announced
 // to the subscriptions, the way a device would confirm it.
 using System;
 using System.Linq;
@@ -21,7 +21,7 @@ namespace Stubs.Backend
         {
             var store = server.Store;
 
-            // B3 relays (beacons with a relay); the entry type travels in the metadata.
+            // relays (beacons with a relay); the entry type travels in the metadata.
             server.Handle(ClientMessageId.RELAY_ENTRIES_GET, (s, r) =>
             {
                 var request = server.Serializer.Deserialize<ClientRelayDtos.GetRelayEntries>(r.Data, out var metadata);
@@ -82,7 +82,7 @@ namespace Stubs.Backend
                 return server.Reply(r, ClientMessageId.RELAY_SET_STATE_RESULT, new ClientRelayDtos.SetRelayStateResult(Success, null));
             });
 
-            // B5 device properties: ids and values are kept as hex in the store.
+            // device properties: ids and values are kept as hex in the store.
             server.Handle(ClientMessageId.DEVICE_PROPERTY_GET_REQUEST, (s, r) =>
             {
                 var request = server.Read<ClientDevicePropertyDtos.GetDevicePropertyRequest>(r);
@@ -135,7 +135,7 @@ namespace Stubs.Backend
                 return server.Reply(r, ClientMessageId.DEVICE_PROPERTY_WRITE_RESPONSE, new ClientDevicePropertyDtos.WriteDevicePropertyResponse(request.DeviceId, request.Property, status));
             });
 
-            // B6 device functionality: scan window, antenna, lock.
+            // device functionality: scan window, antenna, lock.
             server.Handle(ClientMessageId.DEVICE_GET_FUNCTIONALITY, (s, r) =>
             {
                 var request = server.Read<ClientDeviceFunctionalityDtos.GetDeviceFunctionality>(r);

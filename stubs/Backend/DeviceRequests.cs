@@ -1,4 +1,4 @@
-// The stand-in backend's answers about alarms, beacons and devices (jobs B1, B2, B4), computed
+// The stand-in backend's answers about alarms, beacons and devices, computed
 // from the BackendStore; a change is kept in the store and announced to the subscriptions.
 using System;
 using System.Linq;
@@ -18,7 +18,7 @@ namespace Stubs.Backend
         {
             var store = server.Store;
 
-            // B1 alarms
+            // alarms
             server.Handle(ClientMessageId.ALARM_GET, (s, r) => server.Reply(r, ClientMessageId.ALARM_GET_COMPLETED,
                 new ClientAlarmDtos.GetCompleted(ToDto(store.Alarm(server.Read<ClientAlarmDtos.Get>(r).DeviceId)))));
             server.Handle(ClientMessageId.ALARM_GET_ALL, (s, r) => server.Reply(r, ClientMessageId.ALARM_GET_ALL_COMPLETED,
@@ -40,7 +40,7 @@ namespace Stubs.Backend
                     counter?.Value, counter == null ? $"No counter '{get.CounterId}' on device {get.DeviceId:X12}." : null));
             });
 
-            // B2 beacons
+            // beacons
             server.Handle(ClientMessageId.BEACON_GET, (s, r) => server.Reply(r, ClientMessageId.BEACON_GET_COMPLETED,
                 new ClientBeaconDtos.GetCompleted(BeaconDto(store.Beacon(server.Read<ClientBeaconDtos.Get>(r).Id)))));
             server.Handle(ClientMessageId.BEACON_GET_ALL, (s, r) => server.Reply(r, ClientMessageId.BEACON_GET_ALL_COMPLETED,
@@ -67,7 +67,7 @@ namespace Stubs.Backend
                 return server.Reply(r, ClientMessageId.BEACON_DISCONNECT_DEVICES_COMPLETED, new CommonDtos.RequestCompleted(Success, null));
             });
 
-            // B4 devices
+            // devices
             server.Handle(ClientMessageId.DEVICE_GET, (s, r) => server.Reply(r, ClientMessageId.DEVICE_GET_COMPLETED,
                 new ClientDeviceDtos.GetCompleted(DeviceDto(store.Device(server.Read<ClientDeviceDtos.Get>(r).Id)))));
             server.Handle(ClientMessageId.DEVICE_GET_ALL, (s, r) => server.Reply(r, ClientMessageId.DEVICE_GET_ALL_COMPLETED,

@@ -1,5 +1,5 @@
 // The stand-in backend's answers about messages, the network tree, riser trackers, sensors, zones
-// and gateways (jobs B7-B12), computed from the BackendStore. Changes a request makes, and
+// and gateways, computed from the BackendStore. Changes a request makes, and
 // readings or gateway state a device reports (ReportReading, SetGatewayConnected), are kept in
 // the store and announced to the subscriptions.
 using System;
@@ -20,7 +20,7 @@ namespace Stubs.Backend
         {
             var store = server.Store;
 
-            // B7 messages: the latest message to each device.
+            // messages: the latest message to each device.
             server.Handle(ClientMessageId.MESSAGE_SEND, (s, r) =>
             {
                 var request = server.Read<ClientMessageDtos.SendMessage>(r);
@@ -50,12 +50,12 @@ namespace Stubs.Backend
                 return server.Reply(r, ClientMessageId.MESSAGE_FIND_ALL_COMPLETED, new ClientMessageDtos.FindAllCompleted(found.Select(MessageDto).ToArray()));
             });
 
-            // B8 network tree: gateways, beacons and devices joined by their parents.
+            // network tree: gateways, beacons and devices joined by their parents.
             server.Handle(ClientMessageId.NETWORKTREE_GET_NODES, (s, r) => server.Reply(r, ClientMessageId.NETWORKTREE_GET_NODES_COMPLETED, Nodes(store)));
             server.Handle(ClientMessageId.NETWORKTREE_GET_NODES_EXTENDED, (s, r) => server.Reply(r, ClientMessageId.NETWORKTREE_GET_NODES_COMPLETED_EXTENDED,
                 new ClientNetworkNodesDtos.GetNetworkNodesExtendedResponse(Nodes(store), Success)));
 
-            // B9 riser trackers
+            // riser trackers
             server.Handle(ClientMessageId.RISER_MODE_UPDATE, (s, r) =>
             {
                 var request = server.Read<ClientRiserTrackerDtos.UpdateRiserMode>(r);
@@ -79,7 +79,7 @@ namespace Stubs.Backend
                 return DeviceRequests.Completed(server, r, ClientMessageId.RISER_G_COUNT_GET_COMPLETED, Success, null);
             });
 
-            // B10 sensors
+            // sensors
             server.Handle(ClientMessageId.DEVICE_TEMPERATURE_READING_GET, (s, r) => server.Reply(r, ClientMessageId.DEVICE_TEMPERATURE_READING_GET_COMPLETED,
                 new ClientSensorDtos.GetTemperatureCompleted(Temperature(store.Reading(server.Read<ClientSensorDtos.GetTemperature>(r).DeviceId, "temperature")))));
             server.Handle(ClientMessageId.DEVICE_TEMPERATURE_READING_GET_ALL, (s, r) => server.Reply(r, ClientMessageId.DEVICE_TEMPERATURE_READING_GET_ALL_COMPLETED,
@@ -134,7 +134,7 @@ namespace Stubs.Backend
                 return server.Reply(r, ClientMessageId.DEVICE_GPIO_SET_COMPLETED, new ClientDeviceGpioDtos.SetGpioResult(request.DeviceId, Success, null));
             });
 
-            // B11 zones
+            // zones
             server.Handle(ClientMessageId.ZONE_CREATE, (s, r) =>
             {
                 var name = server.Read<ClientZoneDtos.CreateZone>(r).Name;
@@ -194,7 +194,7 @@ namespace Stubs.Backend
                 return server.Reply(r, ClientMessageId.ZONE_FIND_ALL_COMPLETED, new ClientZoneDtos.FindZonesCompleted(found.Select(ZoneDto).ToArray()));
             });
 
-            // B12 gateways
+            // gateways
             server.Handle(ClientMessageId.GATEWAY_GET_API_VERSION, (s, r) =>
             {
                 var gateway = store.Gateways.FirstOrDefault(g => g.Id == server.Read<ClientGatewayDtos.GetApiVersion>(r).GatewayId);
