@@ -478,9 +478,9 @@ namespace Veltelio.IndoorPositioning.BelretorClient
             }
         }
 
-        public async Task<DeviceModeUpdated> SwitchDeviceMode(string deviceIdString, DeviceMode mode, string v)
+        public async Task<DeviceModeUpdated> SwitchDeviceMode(string deviceIdString, DeviceMode mode, string logDec)
         {
-            var result = await _wrapper.RunAsync($"{v}: SwitchDeviceMode {deviceIdString} {mode}",
+            var result = await _wrapper.RunAsync($"{logDec}: SwitchDeviceMode {deviceIdString} {mode}",
                 c => c.SwitchDeviceMode(DeviceId.Parse(deviceIdString), (Api.Devices.DeviceMode.DeviceMode)(byte)mode));
             return result.Success ? new DeviceModeUpdated() : null;
         }

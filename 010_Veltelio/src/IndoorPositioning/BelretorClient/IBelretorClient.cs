@@ -75,7 +75,7 @@ public interface IBelretorClient
     Task<BelretorBeacon> GetBeacon(string logDec, string Id);
     Task<Device> GetDevice(string logDec, string Id);
     Task<GetDevicePropertiesResponse> GetDeviceProperties(string logDec, string Id);
-    Task<DeviceModeUpdated> SwitchDeviceMode(string deviceIdString, DeviceMode mode, string v);
+    Task<DeviceModeUpdated> SwitchDeviceMode(string deviceIdString, DeviceMode mode, string logDec);
     Task<DevicesDisconnected> DisconnectDevices(string beaconId, string logDec);
     Task<GetLockResponse> GetLock(string logDec, string id);
     Task<ReadDevicePropertyResult> ReadDeviceProperty(string requester, string deviceMac, string propertyId);
