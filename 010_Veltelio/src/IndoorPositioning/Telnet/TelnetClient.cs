@@ -1091,14 +1091,14 @@ namespace Veltelio.IndoorPositioning.Telnet
 
 							string Path(string name)
 							{
-								const string t = "Data/firmware";
-								var folder = System.IO.Path.GetFullPath(t).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
-								var full = System.IO.Path.GetFullPath(System.IO.Path.Combine(t, name));
+								const string firmwareFolder = "Data/firmware";
+								var folder = System.IO.Path.GetFullPath(firmwareFolder).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+								var full = System.IO.Path.GetFullPath(System.IO.Path.Combine(firmwareFolder, name));
 								if (!full.StartsWith(folder, StringComparison.Ordinal))
 								{
 									throw new ArgumentException($"Invalid firmware file name ({name})");
 								}
-								return t + @"/" + name;
+								return firmwareFolder + @"/" + name;
 							}
 							if (args[1].Contains("://"))
 							{
