@@ -343,11 +343,11 @@ namespace Veltelio.IndoorPositioning
                 bitmap.SetPixel(x, y, Color.FromArgb(255, r, g, old.B));
             }
 
-            var j = (int) (position.X * 2 - minX);
-            var k = (int) (position.Y * 2 - minY);
-            var o = bitmap.GetPixel(j, k);
+            var positionX = (int) (position.X * 2 - minX);
+            var positionY = (int) (position.Y * 2 - minY);
+            var positionPixel = bitmap.GetPixel(positionX, positionY);
             // The blue value 254 marks the computed position, unlike the 150 used for beacons.
-            bitmap.SetPixel(j, k, Color.FromArgb(255, o.R, o.G, 254));
+            bitmap.SetPixel(positionX, positionY, Color.FromArgb(255, positionPixel.R, positionPixel.G, 254));
             bitmap.Save($"{HeatFolder}/{ServerTime.UtcNow.ToString("yyyyMMddHHmmss")}_{trackerId.Replace(" ", "")}_{position.Zone?.Name.Replace(" ", "")}_{position.X}_{position.Y}_{position.Probability}.png", ImageFormat.Png);
         }
 
