@@ -137,7 +137,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
                         var dict = JsonConvert.DeserializeObject<Dictionary<string, object>>(Encoding.ASCII.GetString(Convert.FromBase64String(args[5].Trim())).Replace("}'KNXopen':0}", "}").Replace("}'KNXopen':1}", "}"));
                         ip = IPAddress.Parse(dict["CtrlIP"].ToString());
                         priority = int.Parse(dict["SxcastPriority"].ToString());
-                        version = dict.ContainsKey("SpuxBuild") ? dict["SpuxBuild"].ToString().Trim() : (string)null;
+                        version = dict.ContainsKey("SpuxBuild") ? dict["SpuxBuild"].ToString().Trim() : null;
                         break;
                 }
 
