@@ -162,7 +162,7 @@ namespace Veltelio.IndoorPositioning.DoorControl
 
         /// <summary>DOORCONTROL_THRESHOLD_MODIFICATION_1039 moves the radius for devices of type 1039 (tracker).</summary>
         private static int TypeOffset(Tracker tracker) =>
-            (int)tracker.Device.Type == 1039 ? Program.Configuration.Settings.DoorcontrolThresholdModification1039 : 0;
+            tracker.Device.Type == UnityWebService.VeltelioTouchClient.DeviceType.Tracker ? Program.Configuration.Settings.DoorcontrolThresholdModification1039 : 0;
 
         private static sbyte SignalRadius(Beacon door, int typeOffset) =>
             (sbyte)Math.Clamp((door.Device.DoorControl?.SignalThreshold ?? 0) + typeOffset, sbyte.MinValue, sbyte.MaxValue);
