@@ -552,7 +552,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 							break;
 						}
 
-						var deviceName = Program.Ips.PosBeacons.TryGetValue(allArgs, out var bacon) ? bacon.Name : Program.Ips.DoorControlBeacons.TryGetValue(allArgs, out var doorBeacon) ? doorBeacon.Name : allArgs;;
+						var deviceName = Program.Ips.PosBeacons.TryGetValue(allArgs, out var posBeacon) ? posBeacon.Name : Program.Ips.DoorControlBeacons.TryGetValue(allArgs, out var doorBeacon) ? doorBeacon.Name : allArgs;;
 						_client.WriteLine($"[{ServerTime.NorwayNow:HH:mm:ss.fff}] Requesting beacon status for {deviceName}...");
 						try
 						{
@@ -767,9 +767,9 @@ namespace Veltelio.IndoorPositioning.Telnet
 								_client.WriteLine($"{type}");
 							}
 
-							var wasweak = new WeakReference<Negotiator>(_client);
+							var weakClient = new WeakReference<Negotiator>(_client);
 							FollowCancellation = new CancellationTokenSource();
-							StreamingSubscriptions.Add(new TelnetStreamSession(Guid.NewGuid(), wasweak,
+							StreamingSubscriptions.Add(new TelnetStreamSession(Guid.NewGuid(), weakClient,
 								new[]
 								{
 									new StreamingTarget
@@ -792,9 +792,9 @@ namespace Veltelio.IndoorPositioning.Telnet
 								_client.WriteLine($"{type}");
 							}
 
-							var wasweak = new WeakReference<Negotiator>(_client);
+							var weakClient = new WeakReference<Negotiator>(_client);
 							FollowCancellation = new CancellationTokenSource();
-							StreamingSubscriptions.Add(new TelnetStreamSession(Guid.NewGuid(), wasweak,
+							StreamingSubscriptions.Add(new TelnetStreamSession(Guid.NewGuid(), weakClient,
 								new[]
 								{
 									new StreamingTarget
