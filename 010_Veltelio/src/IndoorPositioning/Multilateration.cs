@@ -304,9 +304,9 @@ namespace Veltelio.IndoorPositioning
             var maxY = Math.Max(beaconPositions.Max(x => x.Y) ?? int.MinValue, cubeSignalCounts.Keys.Max(x => x.Position.Y.Value)) * 2;
 
             var width = (int)(maxX - minX);
-            var heigth = (int)(maxY - minY);
+            var height = (int)(maxY - minY);
 
-            var bitmap = new Bitmap(width + 1, heigth + 1);
+            var bitmap = new Bitmap(width + 1, height + 1);
             foreach (var beaconPosition in beaconPositions)
             {
                 var x = (int)((beaconPosition.X * 2 - minX)!.Value);
