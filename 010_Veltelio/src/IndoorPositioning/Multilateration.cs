@@ -246,7 +246,7 @@ namespace Veltelio.IndoorPositioning
 
                 var value = (cacheKey, result);
                 // Overwrites the tracker's entry regardless of the old value.
-                PositionCalculationCache.AddOrUpdate(tracker.Id, value, (stuff, weDoNotCareAbout) => value);
+                PositionCalculationCache.AddOrUpdate(tracker.Id, value, (_, _) => value);
 
                 // Whether the heat folder exists is checked once per instance and remembered; a
                 // folder created later is not picked up.
