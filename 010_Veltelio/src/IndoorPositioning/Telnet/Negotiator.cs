@@ -73,7 +73,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 		/// <summary>
 		/// Code page 437 is used for terminals that report "ansi".
 		/// </summary>
-		private static readonly Encoding Enc457 = Encoding.GetEncoding(437);
+		private static readonly Encoding Enc437 = Encoding.GetEncoding(437);
 		private static readonly Encoding EncAscii = Encoding.ASCII;
 
 		public Negotiator(TcpClient client)
@@ -516,7 +516,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 		{
 			if (_ansi)
 			{
-				Write(Encoding.Convert(Enc457, EncAscii, Enc457.GetBytes(
+				Write(Encoding.Convert(Enc437, EncAscii, Enc437.GetBytes(
 					s.Replace('┌', '_').Replace('└', '\\').Replace('├', '|').Replace('┬', '_').Replace('─', '_').Replace('│', '|')
 					)));
 			}
