@@ -91,7 +91,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
 
                         var msg = Encoding.ASCII.GetString(state1, 0, state1.Length);
 
-                        ProssesCommand(msg, recv, length, mCastSocket.LocalEndPoint);
+                        ProcessCommand(msg, recv, length, mCastSocket.LocalEndPoint);
                     }
                     catch (SocketException)
                     {
@@ -114,7 +114,7 @@ namespace Veltelio.IndoorPositioningSystem.Host
             }
         }
         
-        private static void ProssesCommand(string command, byte[] bytes, int length, EndPoint localEndPoint)
+        private static void ProcessCommand(string command, byte[] bytes, int length, EndPoint localEndPoint)
         {
             var args = command.Split(new[] { ' ', '\n' });
             try
