@@ -215,10 +215,10 @@ namespace Veltelio.IndoorPositioning
             {
                 // If the key is present but not an integer, the property keeps its default of 0
                 // and no error is logged here, so index 0 is used silently.
-                var prob = ConfigReadTools.GetConfigString(keys, "PROBABILITY_DISTRIBUTION_DISTANCE_INDEX", ref isValid).ToNullInt();
-                if (prob != null)
+                var distanceIndex = ConfigReadTools.GetConfigString(keys, "PROBABILITY_DISTRIBUTION_DISTANCE_INDEX", ref isValid).ToNullInt();
+                if (distanceIndex != null)
                 {
-                    ProbabilityDistributionDistanceIndex = prob.Value;
+                    ProbabilityDistributionDistanceIndex = distanceIndex.Value;
                 }
             }
             else
