@@ -122,7 +122,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 			while (true)
 			{
 				byte b = await _reader.ReadAsync(cancel);
-				if (b == 0) b = LF; // linux telnet has wired behavior on enter key, it's sends 0
+				if (b == NUL) b = LF; // linux telnet has wired behavior on enter key, it's sends 0
 
 				// A client whose first byte is not IAC is treated as raw for the whole session: no
 				// editing, echo or history.
@@ -550,10 +550,10 @@ namespace Veltelio.IndoorPositioning.Telnet
 					// Normalizes line endings: bare CR is dropped and every LF becomes CR LF.
 					switch (b)
 					{
-						case 13:
+						case CR:
 							continue;
-						case 10:
-							o.Add(13,10);
+						case LF:
+							o.Add(CR,LF);
 							continue;
 					}
 					o.Add(b);
