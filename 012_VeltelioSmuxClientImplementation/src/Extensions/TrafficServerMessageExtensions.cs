@@ -118,8 +118,7 @@ namespace Veltelio.SmuxClient.Implementation.Extensions
             string firmwareVersion = null)
         {
             // A first report compares against an empty state, so every non-null field is sent.
-            var lastMessageFound = LastReportedMessages.TryGetValue(deviceId, out var lastMessageCached);
-            if (!lastMessageFound) lastMessageCached = new DeviceStateChanged();
+            if (!LastReportedMessages.TryGetValue(deviceId, out var lastMessageCached)) lastMessageCached = new DeviceStateChanged();
             
             var deviceStateChanged = new DeviceStateChanged
             {
