@@ -384,15 +384,15 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                   climaxPacket.DeviceAction = parts[5];
                   climaxPacket.Rssi = rssi;
 
-                  var macParts = parts[7].Split(':');
-                  var secondCombineParts = macParts[2].Split('.');
+                  var timeParts = parts[7].Split(':');
+                  var secondCombineParts = timeParts[2].Split('.');
 
                   var dateParts = parts[8].Split('-');
                   if (int.TryParse(dateParts[0], out int day) &&
                       int.TryParse(dateParts[1], out int month) &&
                       int.TryParse(dateParts[2], out int year) &&
-                      int.TryParse(macParts[0], out int hours) &&
-                      int.TryParse(macParts[1], out int minutes) &&
+                      int.TryParse(timeParts[0], out int hours) &&
+                      int.TryParse(timeParts[1], out int minutes) &&
                       int.TryParse(secondCombineParts[0], out int seconds))
                   {
                      climaxPacket.TimestampGmt = new DateTime(year, month, day, hours, minutes, seconds);
