@@ -415,9 +415,9 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                      };
                   }
 
-                  if (parts.Length >= 11 && int.TryParse(parts[10], out int temp))
+                  if (parts.Length >= 11 && int.TryParse(parts[10], out int signalStrength))
                   {
-                     climaxPacket.SignalStrength = temp;
+                     climaxPacket.SignalStrength = signalStrength;
                   }
 
                   if (parts.Length >= 15)
