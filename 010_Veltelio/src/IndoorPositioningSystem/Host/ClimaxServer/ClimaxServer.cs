@@ -399,8 +399,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                      if (secondCombineParts.Length > 1 &&
                          int.TryParse(secondCombineParts[1], out int milliseconds))
                      {
-                        var tempSendTime = climaxPacket.TimestampGmt.Value;
-                        climaxPacket.TimestampGmt = tempSendTime.AddSeconds(double.Parse($"0.{secondCombineParts[1]}",
+                        climaxPacket.TimestampGmt = climaxPacket.TimestampGmt.Value.AddSeconds(double.Parse($"0.{secondCombineParts[1]}",
                            CultureInfo.InvariantCulture));
                      }
                   }
