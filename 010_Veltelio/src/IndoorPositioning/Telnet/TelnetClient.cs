@@ -1180,10 +1180,10 @@ namespace Veltelio.IndoorPositioning.Telnet
 						break;
 					case "TRAFFICSERVERS":
 						_client.WriteLine(null);
-						var tservers = Program.TrafficServerClient != null ? await Program.TrafficServerClient.GetCurrentConnection() : null;
-						if (tservers != null)
+						var connection = Program.TrafficServerClient != null ? await Program.TrafficServerClient.GetCurrentConnection() : null;
+						if (connection != null)
 						{
-							_client.WriteLine("Currently connected to trafficserver: " + tservers.Host);
+							_client.WriteLine("Currently connected to trafficserver: " + connection.Host);
 						}
 						else
 						{
