@@ -493,8 +493,8 @@ namespace Veltelio.IndoorPositioning.Telnet
 							targetAntenna = AntennaType.External;
 						}
 
-						var antennaWasSelect = await Program.BelretorClient.SelectAntenna(deviceId, targetAntenna, "Telnet", throwErrors: false);
-						if (antennaWasSelect == null)
+						var selectedAntenna = await Program.BelretorClient.SelectAntenna(deviceId, targetAntenna, "Telnet", throwErrors: false);
+						if (selectedAntenna == null)
 						{
 							_client.WriteLine(
 								$"Failed SelectAntenna on device: {deviceId} antenna: {args[1]}, Error: see IPS console log");
@@ -503,7 +503,7 @@ namespace Veltelio.IndoorPositioning.Telnet
 						{
 
 							_client.WriteLine(
-								$"Antenna was set to {antennaWasSelect}");
+								$"Antenna was set to {selectedAntenna}");
 						}
 
 						break;
