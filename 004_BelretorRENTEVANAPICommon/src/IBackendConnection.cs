@@ -1,118 +1,114 @@
 using System;
+using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 
+
+using Belretor.RENTEVAN.API.Common.Authentication;
+using Belretor.RENTEVAN.API.Common.ConnectionEvents;
+using Belretor.RENTEVAN.API.Common.MessageHandlers;
+using Belretor.RENTEVAN.API.Common.Messaging;
 using Belretor.RENTEVAN.API.Common.Subscriptions;
 
-namespace Belretor.RENTEVAN.API.Common {
+
+namespace Belretor.RENTEVAN.API.Common
+{
     /// <summary>
-    /// Public API to the mesh domain backend connection. Main focus of all client operations.
-    /// 
-    /// This is the main API object.
-    /// 
-    /// Instances of this object are created with the <see cref="ConnectionFactory.CreateConnection(ConnectionSettings)"/>, 
-    /// and will connect to the target domain controller. The lifetime of 
-    /// an instance is controlled by calling <see cref="ConnectAsync"/>, 
-    /// and <see cref="CloseAsync"/> methods.
-    /// 
-    /// An instance of <see cref="IBackendConnection"/> is not necessarily in a connected
-    /// state, it may even be in a connecting state. User can check connection state by 
-    /// using <see cref="IsConnected"/> property. In order to be notified when the connection goes down, 
-    /// use <see cref="Disconnected"/> event.
+    /// Contract for one client connection to the backend, disposable once done with.
     /// </summary>
-    public interface IBackendConnection : IDisposable {
+    public interface IBackendConnection :IDisposable
+    {
+		#region Properties
+
+		/// <summary>
+		/// Identifies this connection instance.
+		/// </summary>
+		Guid Id { get; }
+        IPEndPoint RemoteAddress { get; }
+
+        #endregion
+
+        #region Connection Preparation
         /// <summary>
-        /// Logical connection server name.
+        /// Directly connect to the server
         /// </summary>
-        string ServerName { get; }
-        /// <summary>
-        /// Available connection interfaces.
-        /// </summary>
-        ConnectionInterface[] AvailableInterfaces { get; }
-        /// <summary>
-        /// Connection currently used to connect to the server.
-        /// </summary>
-        ConnectionInterface? CurrentInterface { get; }
+        Task<ConnectResult> Connect(CancellationToken cancellationToken = default(CancellationToken));
+
+
+
+
+		#endregion
+
+		#region Methods
+		/// <summary>
+		/// Closes client connection to the API Server
+		/// </summary>
+		Task<CloseResult> Close();
+
+        #endregion
+
+
+        #region Connection Events
 
         /// <summary>
-        /// Gets random connection ID.
+        /// Lifecycle events; Disconnected and Closed carry the close result, TransportClosed
+        /// carries the transport exception.
         /// </summary>
-        Guid ConnectionId { get; }
+        event EventHandler<ConnectionEventArgs> Connecting;
+        event EventHandler<ConnectionEventArgs> Connected;
+        event EventHandler<ConnectionEventArgs> Reconnecting;
+        event EventHandler<ConnectionEventArgs> Disconnecting;
+        event EventHandler<ConnectionDisconnectedEventArgs> Disconnected;
+        event EventHandler<ConnectionClosedEventArgs> Closed;
+        event EventHandler<TransportClosedEventArgs> TransportClosed;
+
+        #endregion
+
+
+        #region General
+
+
+        IAuthenticationToken AuthenticationToken { get; }
+
+        ConnectionSettings Settings { get; }
+
+        #endregion
+
+
+
+
+        #region Events
+
         /// <summary>
-        /// Indicates whether the connection is currently connected and authenticated with the server.
+        /// Registers a handler for one event type; the returned subscription is used to unsubscribe
+        /// later.
         /// </summary>
+        Task<EventSubscription<TEvent>> SubscribeTo<TEvent>(ISubscriptionEventHandler<TEvent> eventHandler) where TEvent : IEvent;
+
+        #endregion
+
+        #region Messages
+
+        /// <summary>
+        /// Registers a callback for one incoming message type; the optional second callback is told
+        /// why the handler was dropped and may be null.
+        /// </summary>
+        Task HandleMessage<TMessage>(Action<TMessage> onMessage, Action<MessageHandlerDropReason, API.Common.Exceptions.APIException> onHandlerDropped = null) where TMessage : IIncomingMessage;
+
+
+        /// <summary>
+        /// Sends without waiting for a reply.
+        /// </summary>
+        Task SendMessage<TMessage>(TMessage message) where TMessage : IOutgoingMessage;
+
+        /// <summary>
+        /// Sends a request whose type fixes the expected response type, and completes with that
+        /// response.
+        /// </summary>
+        Task<TResponse> SendRequest<TRequest, TResponse>(TRequest request) where TRequest : IOutgoingRequest<TResponse>;
+
+        #endregion
+
         bool IsConnected { get; }
-        /// <summary>
-        /// Indicates whether heartbeat logging is enabled. Cannot be changed.
-        /// </summary>
-        bool HeartbeatLoggingEnabled { get; }
-        /// <summary>
-        /// Indicates whether the connection is closed, either gracefully or due to timeout and/or unexpected error.
-        /// </summary>
-        bool IsClosed { get; }
-        /// <summary>
-        /// Indicates how many times the client has attempted to reconnect to the server. Incremented with each attempt. 
-        /// Can either be successful or not.
-        /// </summary>
-        int ReconnectAttempts { get; }
-        /// <summary>
-        /// Gets current total number of successful request attempts being processed.
-        /// </summary>
-        int TotalRequestAttempts { get; }
-        /// <summary>
-        /// Gets maximum number of pending requests.
-        /// </summary>
-        int MaxPendingRequests { get; }
-        /// <summary>
-        /// Gets maximum number of subscriptions user can create.
-        /// </summary>
-        int MaxSubscriptions { get; }
-        /// <summary>
-        /// Gets maximum number of message handlers user can create.
-        /// </summary>
-        int MaxMessageHandlers { get; }
-
-        /// <summary>
-        /// Attempts to establish connection to the server using supported connection interfaces.
-        /// 
-        /// If user does not explicitly call this method, it will be called when sending the first request 
-        /// to the server.
-        /// 
-        /// The API library will use connection settings provided to <see cref="ConnectionFactory.CreateConnection(ConnectionSettings)"/> 
-        /// method, to determine maximum number of connect attempts, time to wait for connect to server, and so on. 
-        /// See <see cref="ConnectionSettings"/> and <see cref="ConnectionSettingsBuilder"/> for more details.
-        /// </summary>
-        /// <returns></returns>
-        Task<ConnectResult> ConnectAsync();
-        /// <summary>
-        /// Gracefully closes connection to the server.
-        /// </summary>
-        /// <returns></returns>
-        Task<ConnectionClosedEvent> CloseAsync();
-
-        /// <summary>
-        /// Sets reconnect handler to the client.
-        /// </summary>
-        /// <param name="reconnectHandler"><see cref="IReconnectHandler"/> instance.</param>
-        void SetReconnectHandler(IReconnectHandler reconnectHandler);
-
-        /// <summary>
-        /// Sets the subscription queue capacity to existing subscriptions. This will also be used for all new subscriptions.
-        /// </summary>
-        /// <param name="capacity">New subscription queue capacity.</param>
-        void SetSubscriptionEventQueueCapacityTo(int capacity);
-        /// <summary>
-        /// Sets the message handler queue capacity to existing message handlers. This will also be used for all new message handlers.
-        /// </summary>
-        /// <param name="capacity">New message handler queue capacity.</param>
-        void SetMessageHandlerQueueCapacityTo(int capacity);
-
-        /// <summary>
-        /// Subscribes to event. Use this method if you want to handle events with your custom handler.
-        /// </summary>
-        /// <typeparam name="TEvent">Event type to subscribe to. This generic argument is used by the API to create correct 
-        /// event subscription for the event type.</typeparam>
-        /// <param name="handler">Handler used to handle received events.</param>
-        /// <returns>Instance of <see cref="EventSubscription{TEvent}"/> object</returns>
-        Task<EventSubscription<TEvent>> SubscribeTo<TEvent>(ISubscriptionEventHandler<TEvent> handler) where TEvent : Messaging.IEvent;
     }
 }
