@@ -1,6 +1,6 @@
 // Stands in for the controller: announces itself the way the host's ControllerDiscovery listens for (a scrambled
 // "discovery" datagram on the discovery group, port 19656: one nonce byte, then the text RC4-encrypted with the
-// state that 014's Crypt.Scrambler.UnscrambleBroadcast gives for that nonce). The group is a setting: in runs and
+// state that Crypt.Scrambler.UnscrambleBroadcast gives for that nonce). The group is a setting: in runs and
 // tests it is this machine (127.0.0.1), never the real multicast group. Then it plays the controller's Smux server
 // (the smux stand-in): it takes the host's controller link and sends it zone_event_request / zone_event_sync.
 using System;

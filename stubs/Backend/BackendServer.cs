@@ -1,5 +1,5 @@
-// Stands in for the backend server (device gateway, RENTEVAN protocol) that the 003 API and the
-// host's ClientWrapper talk to: the program's own 009 TcpAcceptor on 127.0.0.1, framed packages
+// Stands in for the backend server (device gateway, RENTEVAN protocol) that the RENTEVAN API client and the
+// host's ClientWrapper talk to: the program's own TcpAcceptor on 127.0.0.1, framed packages
 // (MessagePackage, protobuf DTOs), the session (connect key, heartbeats), subscriptions and the
 // requests answered from a BackendStore.
 using System;

@@ -13,7 +13,7 @@ namespace Stubs.Backend
 {
     public static class ControlRequests
     {
-        // Status codes of the answers (the 003 result enums).
+        // Status codes of the answers (the API client's result enums).
         private const byte Success = 0, DeviceNotFound = 1, NotConnected = 2, Error = 4;
         private const int ScanWindow = 0, Antenna = 1, Lock = 2;
 

@@ -11,7 +11,7 @@ namespace Stubs.Backend
 {
     public static class DeviceRequests
     {
-        // Status codes of the answers (the 003 result enums).
+        // Status codes of the answers (the API client's result enums).
         private const byte Success = 0, NotFound = 1, NoRoute = 2, AlreadyCleared = 4;
 
         public static void Register(BackendServer server)

@@ -27,7 +27,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
 {
     /// <summary>
     /// The host's view of the backend: every call is queued on the ClientWrapper and runs against
-    /// the 003 API, answers are mapped to the light types of this folder. Calls that the console
+    /// the RENTEVAN API client, answers are mapped to the light types of this folder. Calls that the console
     /// reports as "see log" answer null on failure, the others throw.
     /// </summary>
     public class BelretorClient : IBelretorClient
@@ -439,7 +439,7 @@ namespace Veltelio.IndoorPositioning.BelretorClient
 
         /// <summary>
         /// A device entry names the device by its address; a group entry by site (upper 32 bits) and
-        /// group mask (lower 32 bits), as the 003 call composes it.
+        /// group mask (lower 32 bits), as the API client's call composes it.
         /// </summary>
         public async Task<RelayEntryAdded> AddRelayEntry(string relayId, ulong relayEntryIdentifier, RelayEntryType type, sbyte signalRadius, byte priority, TimeSpan onEnterRadiusDelay, RelayState onEnterRadiusAction, TimeSpan onLeaveRadiusDelay, RelayState onLeaveRadiusAction, string requester)
         {
