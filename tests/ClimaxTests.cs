@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Stubs;
@@ -69,7 +72,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H2_AReportIsAcked_AButtonPressRaisesTheAlarmAtTheControllerAndInTelemetry_AMalformedOneIsDropped()
+        public async Task AReportIsAcked_AButtonPressRaisesTheAlarmAtTheControllerAndInTelemetry_AMalformedOneIsDropped()
         {
             await ControllerTests.LinkControllerAsync(_host, 10, "5.4.1");
             await using var device = ClimaxSetup.Device("127.0.0.4", "0011AABBCC04");
@@ -93,15 +96,21 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H3_MacRegistrationIsAnsweredOk()
+        public async Task MacRegistrationIsAnsweredOk()
         {
             await using var device = ClimaxSetup.Device("127.0.0.3", "0011AABBCC03");
 
             Assert.Equal("OK", await device.RegisterAsync());
+
+            // A registration that comes in one segment with the line before it is answered too.
+            using var tcp = new TcpClient(new IPEndPoint(IPAddress.Parse("127.0.0.3"), 0));
+            await tcp.ConnectAsync(ClimaxSetup.Registration);
+            await tcp.GetStream().WriteAsync(Encoding.ASCII.GetBytes("<OK>\r\nMAC:0011AABBCC03\r\n"));
+            Assert.Equal("OK", await new StreamReader(tcp.GetStream(), Encoding.ASCII).ReadLineAsync().WaitAsync(ClimaxSetup.Wait));
         }
 
         [Fact]
-        public async Task H4_TheAdminFindsTheReceiverAndPointsItAtThisHost()
+        public async Task TheAdminFindsTheReceiverAndPointsItAtThisHost()
         {
             await ClimaxSetup.AdminHasRunAsync(_host);
             // The search's answer comes in after the run has looked for receivers to configure, so the
@@ -128,7 +137,7 @@ namespace Veltelio.Tests
         }
 
         [Fact]
-        public async Task H7_ControllerStateAndDeviceStateChangesReachTheTrafficServer()
+        public async Task ControllerStateAndDeviceStateChangesReachTheTrafficServer()
         {
             await ClimaxSetup.AdminHasRunAsync(_host);
             await using var controller = ClimaxSetup.Device("127.0.0.5", ClimaxSetup.OtherControllerMac);
