@@ -89,40 +89,40 @@ namespace Veltelio.IndoorPositioning
 
             List<CubeCoordinate> list;
 
-            // Only finding or creating the bucket happens under the Store lock; the bucket itself
-            // is then guarded by its own lock.
+            // The bucket is found or created and searched under the Store lock, which the cleanup
+            // also holds, so it cannot drop the bucket or its cells meanwhile.
             lock (Store)
             {
                 if ( !Store.TryGetValue( hashCode, out list ) )
                     Store[ hashCode ] = list = new List<CubeCoordinate>( 1 );
-            }
 
-            lock (list)
-            {
-                // Fast path for a bucket holding just this cell; each hit pushes its expiry thirty
-                // minutes ahead.
-                if ( list.Count == 1 && list[ 0 ].Equals( mapX, mapY, floor ) )
+                lock (list)
                 {
-                    list[ 0 ].ExpiryTimeTicks = ServerTime.UtcNow.Ticks + CubeLifeTimeTicks;
-                    return list[ 0 ];
-                }
-
-                CubeCoordinate result = list.FirstOrDefault( m => m.Equals( mapX, mapY, floor ) );
-                // The zone is fixed when the cell is first created; later calls with a different
-                // zone get the existing cell and its original zone.
-                if ( result == null )
-                {
-                    result = new CubeCoordinate( mapX, mapY, floor, zone )
+                    // Fast path for a bucket holding just this cell; each hit pushes its expiry thirty
+                    // minutes ahead.
+                    if ( list.Count == 1 && list[ 0 ].Equals( mapX, mapY, floor ) )
                     {
-                        ExpiryTimeTicks = ServerTime.UtcNow.Ticks + CubeLifeTimeTicks
-                    };
+                        list[ 0 ].ExpiryTimeTicks = ServerTime.UtcNow.Ticks + CubeLifeTimeTicks;
+                        return list[ 0 ];
+                    }
 
-                    list.Add( result );
+                    CubeCoordinate result = list.FirstOrDefault( m => m.Equals( mapX, mapY, floor ) );
+                    // The zone is fixed when the cell is first created; later calls with a different
+                    // zone get the existing cell and its original zone.
+                    if ( result == null )
+                    {
+                        result = new CubeCoordinate( mapX, mapY, floor, zone )
+                        {
+                            ExpiryTimeTicks = ServerTime.UtcNow.Ticks + CubeLifeTimeTicks
+                        };
 
-                    Count++;
+                        list.Add( result );
+
+                        Count++;
+                    }
+
+                    return result;
                 }
-
-                return result;
             }
         }
 
