@@ -198,6 +198,8 @@ namespace Veltelio.Tests
             split.WriteInput(new byte[] { 4, 5 }, 0, 2);
             Assert.Equal(2, await pending.WaitAsync(TimeSpan.FromSeconds(5)));
             Assert.Equal(new byte[] { 4, 5 }, buffer.Take(2));
+            split.WriteInput(new byte[] { 6 }, 0, 1);
+            Assert.Equal(1, split.EndRead(split.BeginRead(buffer, 0, buffer.Length, null, null)));
 
             pending = split.ReadAsync(buffer, 0, buffer.Length);
             split.Running = false;

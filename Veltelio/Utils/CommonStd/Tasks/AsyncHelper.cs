@@ -210,7 +210,8 @@ namespace Veltelio.Utils.CommonStd.Tasks
             // When the state already matches, the task itself serves as the result.
             if (task.AsyncState == state)
             {
-                return task.ContinueWith(t => callback(t));
+                task.ContinueWith(t => callback?.Invoke(t));
+                return task;
             }
 
             var tcs = new TaskCompletionSource<T>(state);
