@@ -313,6 +313,9 @@ namespace Veltelio.Tests
             Assert.Contains("Value: 'AQID'", await console.CommandAsync($"READDEVICEPROPERTY 0120 {HostSetup.Tracker}"));
             Assert.Contains("ERROR: ReadDeviceProperty failed", await console.CommandAsync($"READDEVICEPROPERTY 0999 {HostSetup.Tracker}"));
             Assert.Contains("No device connected", await console.CommandAsync("CLIMAXCONNECTIONS"));
+            // Mistyped commands are answered, and the session goes on.
+            Assert.Contains("Wrong number of arguments", await console.CommandAsync("CLIMAX_TCP"));
+            Assert.Contains("Failed SetBeaconScanWindow", await console.CommandAsync($"SET_BEACON_WINDOW {HostSetup.BeaconRoom102} wide"));
             var groups = await console.CommandAsync("DOOR_GROUPS");
             Assert.Contains("----- GROUP 1-----", groups);
             Assert.Contains($"{HostSetup.Tracker} (Tracker Anna)", groups);

@@ -462,9 +462,9 @@ namespace Veltelio.IndoorPositioning.Telnet
 						}
 
 						var deviceId = args[0];
-						var windowSize = byte.Parse(args[1]);
 						try
 						{
+							var windowSize = byte.Parse(args[1]);
 							var windowWasSet = await Program.BelretorClient.SetBeaconScanWindow(deviceId, windowSize, "Telnet", true);
 							_client.WriteLine(
 								windowWasSet == windowSize
@@ -1228,10 +1228,10 @@ namespace Veltelio.IndoorPositioning.Telnet
 							Program.Ips.AllBeacons.TryGetValue(beaconId, out var beacon);
 							_client.WriteLine($"----- BEACON {beacon}-----");
 							// Check if this is a climax so we just can check if all is ok :), or many to many:)
-							if (beacon.Device.Tech == DeviceTech.Climax)
+							if (beacon?.Device.Tech == DeviceTech.Climax)
 							{
 								Program.DoorMan.DesiredStateInputData.TryGetValue(beacon.Id, out var desires);
-								foreach (var entry in desires)
+								foreach (var entry in desires ?? new())
 								{
 									foreach (var desireTracker in entry.Trackers)
 									{
@@ -1274,6 +1274,12 @@ namespace Veltelio.IndoorPositioning.Telnet
 						break;
 
 					case "CLIMAX_TCP":
+						if (args.Count == 0)
+						{
+							_client.WriteLine("Wrong number of arguments...");
+							break;
+						}
+
 						if (Program.Ips.DoorControlBeacons.TryGetValue(args[0], out var climaxBeacon) && climaxBeacon.ClimaxTcpClient != null)
 						{
 							_client.WriteLine("Sending message to PWSR...");
