@@ -258,6 +258,7 @@ namespace Veltelio.Tests
             Assert.Equal("004791234567", "+47 912 34 567".FilterPhoneNumber(Iso3166TwoLetterCodes.Norway));
             Assert.True("01010750160".IsValidPersonalIdentityNumber("NO"));
             Assert.False("01010750161".IsValidPersonalIdentityNumber("NO"));
+            Assert.False("A1010750160".IsValidPersonalIdentityNumber("NO")); // a letter is no 0
             Assert.True("0707614285".IsValidPersonalIdentityNumber("DK"));
             Assert.False("0707614284".IsValidPersonalIdentityNumber("DK"));
             Assert.True(Validation.AnyNullOrWhitespace("a", " "));
@@ -418,6 +419,7 @@ namespace Veltelio.Tests
             var x = new Dictionary<string, object> { ["a"] = 1L, ["b"] = "t" };
             var y = new Dictionary<string, object> { ["b"] = "t", ["a"] = 1 };
             Assert.True(x.CreateComparer().Equals(x, y));
+            Assert.Equal(DictionaryEquality<string, object>.Default.GetHashCode(x), DictionaryEquality<string, object>.Default.GetHashCode(y));
             y["b"] = "u";
             Assert.False(DictionaryEquality<string, object>.Default.Equals(x, y));
             Assert.NotEqual(HashHelper.CombineHash(1, 2), HashHelper.CombineHash(2, 1));

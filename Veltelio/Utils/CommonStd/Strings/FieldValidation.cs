@@ -141,18 +141,17 @@ namespace Veltelio.Utils.CommonStd.Strings
 
 			if (countryCode == "NO")
 			{
-				// Any() requires only one digit; other non-digits parse as 0 in the checksum.
-				if (pid.Length != 11 || pid.Any(char.IsDigit) == false || !IsValidNorwegianNationalIdentityNumber(pid))
+				if (pid.Length != 11 || pid.All(char.IsDigit) == false || !IsValidNorwegianNationalIdentityNumber(pid))
 					return false;
 			}
 			else if (countryCode == "SE")
 			{
-				if (pid.Length != 12 || pid.Any(char.IsDigit) == false || !IsValidSwedishNationalIdentityNumber(pid))
+				if (pid.Length != 12 || pid.All(char.IsDigit) == false || !IsValidSwedishNationalIdentityNumber(pid))
 					return false;
 			}
 			else if (countryCode == "DK")
 			{
-				if (pid.Length != 10 || pid.Any(char.IsDigit) == false || !IsValidDanishNationalIdentityNumber(pid))
+				if (pid.Length != 10 || pid.All(char.IsDigit) == false || !IsValidDanishNationalIdentityNumber(pid))
 					return false;
 			}
 

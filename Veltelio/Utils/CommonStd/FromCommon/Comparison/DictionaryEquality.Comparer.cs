@@ -94,10 +94,10 @@ namespace Veltelio.Utils.CommonStd.FromCommon.Comparison
 
         public override int GetHashCode(IDictionary<TKey, TValue> obj)
         {
-            // Keys and values are sorted so that insertion order does not change the hash; this
-            // needs the types to be comparable, or OrderBy throws.
-            int keysHash = HashHelper.CombineHash(obj.Keys.OrderBy(x => x));
-            int valuesHash = HashHelper.CombineHash(obj.Values.OrderBy(x => x));
+            // The hashes of the keys and of the values are sorted so that insertion order does not
+            // change the hash, whatever the types; a null value hashes as 0.
+            int keysHash = HashHelper.CombineHash(obj.Keys.Select(x => x.GetHashCode()).OrderBy(x => x));
+            int valuesHash = HashHelper.CombineHash(obj.Values.Select(x => x?.GetHashCode() ?? 0).OrderBy(x => x));
 
             return HashHelper.CombineHash(keysHash, valuesHash);
         }
