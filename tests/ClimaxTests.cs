@@ -92,6 +92,12 @@ namespace Veltelio.Tests
                 && ClimaxSetup.Json(r)["Properties"].Value<string>("Guid") == ClimaxSetup.PullCordId.ToString()
                 && ClimaxSetup.Json(r)["Properties"].Value<string>("EventType") == nameof(AlarmTypeCodes.PatientSignal), ClimaxSetup.Wait));
 
+            // The tamper flag of a report raises sabotage, On.
+            Assert.True(await device.SendReportAsync(ClimaxSetup.Report(ClimaxSetup.PullCord, 2, 2, 8), ClimaxSetup.Wait));
+            var sabotage = await _host.Controller.WaitForAsync(r => r.TimeUtc >= sent && r.Verb == "zone_event"
+                && ClimaxSetup.Json(r).Value<int>("EventType") == (int)AlarmTypeCodes.SabotageTriggered, ClimaxSetup.Wait);
+            Assert.Equal(AlarmStateCodes.On, (AlarmStateCodes)ClimaxSetup.Json(sabotage).Value<int>("EventState"));
+
             Assert.False(await device.SendReportAsync("0012ABA001,0A,00,01", TimeSpan.FromSeconds(2)));
         }
 

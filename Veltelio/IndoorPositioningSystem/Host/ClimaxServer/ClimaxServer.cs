@@ -785,7 +785,7 @@ namespace Veltelio.IndoorPositioningSystem.Host.ClimaxServer
                if (statusChange.NewState.HasFlag(RfStatus.Tamper))
                {
                   await Program.ReportAlarmToWorld(statusChange.Device.Id, statusChange.Device.Name,
-                     AlarmStateCodes.SensorBatteryLow, GuidType.Device, statusChange.Device.UnityDeviceId,
+                     AlarmStateCodes.On, GuidType.Device, statusChange.Device.UnityDeviceId,
                      AlarmTypeCodes.SabotageTriggered,
                      new ReportAlarmData
                      {
